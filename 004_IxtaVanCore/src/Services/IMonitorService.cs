@@ -1,0 +1,12 @@
+/*
+ * Contract that reports the primary display's DPI as a double.
+ */
+using SystemPoint = System.Windows.Point;
+using MyPoint = IxtaVan.Core.Model.Point;
+
+namespace IxtaVan.Core.Services;
+
+public interface IMonitorService
+{
+    double GetPrimaryDPI();
+}

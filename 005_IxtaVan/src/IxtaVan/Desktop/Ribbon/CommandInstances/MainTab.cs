@@ -1,0 +1,19 @@
+/*
+ * Defines the top ribbon tab as an empty class whose attributes give its ID, label and order and
+ * list, through Group, the eight group classes it contains.
+ */
+using IxtaVan.Desktop.Ribbon;
+using IxtaVan.Desktop.Ribbon.Attributes;
+using Labels;
+using Markup;
+
+namespace IxtaVan.Desktop.Ribbon.CommandInstances;
+
+[ID("EASTARTAB"), Label("DORLATRA", "欢迎使用EASTAR"), Order(1)]
+[Group(typeof(LibraryGroup)), Group(typeof(ToolGroup))]
+[Group(typeof(EffectGroup)), Group(typeof(PowerVGroup))]
+[Group(typeof(QuickGroup)), Group(typeof(DebugGroup))]
+[Group(typeof(ReferenceGroup)), Group(typeof(AboutGroup))]
+public class MainTab
+{
+}

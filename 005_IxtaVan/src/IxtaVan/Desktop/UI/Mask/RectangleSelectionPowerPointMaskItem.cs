@@ -1,0 +1,9 @@
+/*
+ * Mask item type that adds no members to BasePowerPointMaskItem.
+ */
+namespace IxtaVan.Desktop.UI.Mask;
+
+
+public class RectangleSelectionPowerPointMaskItem : BasePowerPointMaskItem
+{
+}

@@ -1,0 +1,20 @@
+/*
+ * Code-behind for the account page, one of the user centre's pages. The constructor only loads its
+ * empty-grid XAML.
+ */
+using System.Windows;
+using System.Windows.Controls;
+
+namespace IxtaVan.Desktop.UserControls.UserCenter
+{
+    /// <summary>
+    /// AccountUserControl.xaml 的交互逻辑
+    /// </summary>
+    public partial class AccountUserControl : UserControl
+    {
+        public AccountUserControl()
+        {
+            InitializeComponent();
+        }
+    }
+}

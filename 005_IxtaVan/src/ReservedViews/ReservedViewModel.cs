@@ -1,0 +1,11 @@
+/*
+ * Declares an empty internal view model that inherits only BaseViewModel behavior.
+ */
+using IxtaVan.Desktop.ViewModels;
+
+namespace ReservedViews
+{
+    internal class ReservedViewModel : BaseViewModel
+    {
+    }
+}

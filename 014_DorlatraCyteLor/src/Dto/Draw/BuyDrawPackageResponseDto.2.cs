@@ -1,0 +1,6 @@
+namespace Dorlatra.CyteLor.Dto.Draw
+{
+    public class BuyDrawPackageResponseDto : BaseResponseDto
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using Newtonsoft.Json;
+
+namespace Dorlatra.CyteLor.Dto.Pay
+{
+    public class GetPayOrderStateResponseDto : BaseResponseDto
+    {
+    }
+}

@@ -1,0 +1,12 @@
+using Dorlatra.CyteLor.Attributes;
+using Newtonsoft.Json;
+
+namespace Dorlatra.CyteLor.Dto.Plugins
+{
+    [ModelHasChecked]
+    public class GetCommonPluginsResponseDto : BaseResponseDto
+    {
+        [JsonProperty("data")]
+        public ComponentInfo[] Data { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dorlatra.CyteLor.Dto.Plugins
+{
+    public class GetComponentsResponseDto : BaseResponseDto
+    {
+
+    }
+}

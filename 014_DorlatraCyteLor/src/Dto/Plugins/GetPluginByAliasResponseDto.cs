@@ -1,0 +1,18 @@
+/*
+ * Wraps one ComponentInfo from the JSON "data" key; Info stays null when data is absent or null.
+ */
+using Dorlatra.CyteLor.Attributes;
+using Newtonsoft.Json;
+
+namespace Dorlatra.CyteLor.Dto.Plugins
+{
+    [UseOrigin]
+    public class GetPluginByAliasResponseDto : BaseResponseDto
+    {
+        [JsonProperty("data")]
+        public ComponentInfo Info
+        {
+            get; set;
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Dorlatra.CyteLor.Attributes;
+using Newtonsoft.Json;
+
+namespace Dorlatra.CyteLor.Dto.Plugins
+{
+    [UseOrigin]
+    public class GetPluginByIdResponseDto : BaseResponseDto
+    {
+        [JsonProperty("data")]
+        public ComponentInfo Info { get; set; }
+    }
+}

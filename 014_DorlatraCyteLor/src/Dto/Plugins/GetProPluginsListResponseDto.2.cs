@@ -1,0 +1,13 @@
+using Dorlatra.CyteLor.Attributes;
+using Newtonsoft.Json;
+
+namespace Dorlatra.CyteLor.Dto.Plugins
+{
+    public class GetProPluginsListResponseDto : BaseResponseDto
+    {
+        [JsonProperty("total")]
+        public int Total { get; set; }
+        [JsonProperty("rows")]
+        public ComponentInfo[] Rows { get; set; }
+    }
+}

@@ -1,0 +1,15 @@
+/*
+ * Wraps the JSON "data" array of ComponentInfo entries available to the user.
+ */
+using Dorlatra.CyteLor.Attributes;
+using Newtonsoft.Json;
+
+namespace Dorlatra.CyteLor.Dto.Plugins
+{
+    [ModelHasChecked]
+    public class GetUserAvailablePluginsResponseDto : BaseResponseDto
+    {
+        [JsonProperty("data")]
+        public ComponentInfo[] Data { get; set; }
+    }
+}

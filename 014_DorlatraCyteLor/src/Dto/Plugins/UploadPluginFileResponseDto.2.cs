@@ -1,0 +1,6 @@
+namespace Dorlatra.CyteLor.Dto.Plugins
+{
+    public class UploadPluginFileResponseDto : BaseResponseDto
+    {
+    }
+}

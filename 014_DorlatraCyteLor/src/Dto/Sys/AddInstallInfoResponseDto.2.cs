@@ -1,0 +1,6 @@
+namespace Dorlatra.CyteLor.Dto.Sys
+{
+    public class AddInstallInfoResponseDto : BaseResponseDto
+    {
+    }
+}

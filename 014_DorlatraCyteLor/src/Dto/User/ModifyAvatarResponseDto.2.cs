@@ -1,0 +1,10 @@
+using Dorlatra.CyteLor.Attributes;
+using Newtonsoft.Json;
+
+namespace Dorlatra.CyteLor.Dto.User
+{
+    [ModelHasChecked]
+    public class ModifyAvatarResponseDto : BaseResponseDto
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dorlatra.CyteLor.Enums
+{
+    public static class UserRoles
+    {
+        public const string Normal = "normal";
+    }
+}

@@ -1,0 +1,136 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Threading.Tasks;
+
+namespace Dorlatra.CyteLor.Helpers
+{
+    public static class FileDownloadHelper
+    {
+        private static readonly Lazy<WebClient> _client =
+            new Lazy<WebClient>(() =>
+            {
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+                return new WebClient();
+            });
+
+        //This is your http client handle it as a signleton
+        private static readonly Lazy<HttpClient> _httpClient =
+            new Lazy<HttpClient>(() => {
+                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+                return new HttpClient();
+            });
+
+        public static void Download(Uri uri, string localPath, DownloadProgressChangedEventHandler downloadEvents)
+        {
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+
+            _client.Value.DownloadProgressChanged += downloadEvents;
+
+            _client.Value.DownloadFile(uri, localPath);
+
+            _client.Value.DownloadProgressChanged -= downloadEvents;
+
+        }
+
+
+        public static async Task DownloadAsync(Uri uri, string localPath)
+        {
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+
+            await _client.Value.DownloadFileTaskAsync(uri, localPath);
+        }
+
+
+        public static void Download(Uri uri, string localPath)
+        {
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+
+            _client.Value.DownloadFile(uri, localPath);
+        }
+
+        /// <summary>
+        /// 可尝试绕过异常
+        /// </summary>
+        /// <param name="uri"></param>
+        /// <param name="localPath"></param>
+        public static void DownloadUnsafe(Uri uri, string localPath)
+        {
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+
+            var newUri =new Uri(uri.OriginalString.Replace("https://", "http://"));
+
+            _client.Value.DownloadFile(newUri, localPath);
+        }
+
+        public static void DownloadClassic(Uri uri, string localPath)
+        {
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+
+            var responseMessage = _httpClient.Value.SendAsync(
+                new HttpRequestMessage(HttpMethod.Get, uri)).GetAwaiter().GetResult();
+
+            responseMessage.EnsureSuccessStatusCode();
+
+            var readAsStream = responseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
+
+            using (var fs = new FileStream(localPath, FileMode.Create))
+            {
+                readAsStream.CopyTo(fs);
+            }
+        }
+
+        public static void DownloadClassicUnsafe(Uri uri, string localPath)
+        {
+            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
+
+            var responseMessage = _httpClient.Value.SendAsync(
+                new HttpRequestMessage(HttpMethod.Get, uri)
+            ).GetAwaiter().GetResult();
+
+            responseMessage.EnsureSuccessStatusCode();
+
+            var readAsStream = responseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();//远程流
+
+            using (var fs = new FileStream(localPath, FileMode.Create))
+            {
+                readAsStream.CopyTo(fs);
+            }
+        }
+
+        /// <summary>
+        /// 尝试最坏情况下除开WebException的每一种方法
+        /// </summary>
+        /// <param name="uri"></param>
+        /// <param name="localPath"></param>
+        public static void DownloadTryBest(Uri uri, string localPath)
+        {
+            try
+            {
+                Download(uri, localPath);
+            }
+            catch (Exception)
+            {
+                try
+                {
+                    DownloadClassic(uri, localPath);
+                }
+                catch (Exception)
+                {
+                    try
+                    {
+                        DownloadClassicUnsafe(uri, localPath);
+                    }
+                    catch (Exception)
+                    {
+                        throw new WebException($"网络异常 uri {uri} localPath {localPath}");
+                    }
+                }
+            }
+        }
+
+
+
+    }
+}

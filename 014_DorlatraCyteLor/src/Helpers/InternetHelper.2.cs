@@ -1,0 +1,6 @@
+namespace Dorlatra.CyteLor.Helpers
+{
+    public class InternetHelper
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace Dorlatra.CyteLor.Helpers
+{
+    public class TestHelper
+    {
+        public TestHelper()
+        {
+
+        }
+
+        public void Test()
+        {
+        }
+    }
+}

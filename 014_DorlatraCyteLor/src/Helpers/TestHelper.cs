@@ -1,0 +1,9 @@
+namespace Dorlatra.CyteLor.Helpers
+{
+    public class TestHelper
+    {
+        public void Test()
+        {
+        }
+    }
+}

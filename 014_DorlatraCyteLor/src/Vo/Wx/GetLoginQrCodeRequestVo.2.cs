@@ -1,0 +1,9 @@
+namespace Dorlatra.CyteLor.Vo.Wx
+{
+    public class GetLoginQrCodeRequestVo
+    {
+        public GetLoginQrCodeRequestVo()
+        {
+        }
+    }
+}
