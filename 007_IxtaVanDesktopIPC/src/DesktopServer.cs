@@ -100,5 +100,11 @@ public static class Listener
         {
             return;
         }
+
+        // Ends the accept loop: the cancelled token stops the next round and closing the socket
+        // breaks the pending Accept and frees the port for a later Launch.
+        _cancelSource.Cancel();
+        _listenSocket.Close();
+        _launched = false;
     }
 }

@@ -35,9 +35,10 @@ namespace Dorlatra.CyteLor.API
     [Description("你知道吗，有些东西我们是用DEBUG来做的，所以永远也无法编译进元数据里面去。")]
     public static class API
     {
+        // The server address is a setting: IXTAVAN_API_BASE points the client elsewhere (e.g. a local stand-in).
         private static HttpClient _httpClient = new HttpClient
         {
-            BaseAddress = new Uri("https://plugins.service.example")
+            BaseAddress = new Uri(Environment.GetEnvironmentVariable("IXTAVAN_API_BASE") is { Length: > 0 } apiBase ? apiBase : "https://plugins.service.example")
         };
         public static async Task<GetAccountCoinResponseDto> GetAccountCoin(GetAccountCoinRequestVo vo)
         {
