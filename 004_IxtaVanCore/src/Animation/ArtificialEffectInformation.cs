@@ -107,7 +107,7 @@ namespace IxtaVan.Core.Animation
                 // Before the effect starts, entrance effects hide the object and other effects
                 // leave it visible. The method then goes on, so the behaviours still receive a
                 // negative time.
-                objectState.Visibility = (NativeType.GetAbstactType() != ArtificialAbstractTypes.Enter);
+                objectState.Visibility = (NativeType.GetAbstactType() != NativeAnimAbstractType.Enter);
             }
             // Only times inside the effect are eased; at or past the end, the raw time is passed
             // on.

@@ -587,13 +587,13 @@ namespace IxtaVan.Core.Animation
                     var Set = behavior.SetEffect;
                     // Property is only assigned when it is set and is not none.
                     if (set.Property != null &&
-                        set.Property != (int)MsoAnimProperty.msoAnimPropertyNone)
+                        set.Property != (int)MsoAnimProperty.msoAnimNone)
                         Set.Property = (MsoAnimProperty)set.Property;
                     // This test is separate from the one above, and a null Property also passes
                     // it, since a null int? never equals a number. Example: Property null with
                     // Value set leaves the property untouched but still writes To, while Property
                     // equal to none writes neither.
-                    if (set.Property != (int)MsoAnimProperty.msoAnimPropertyNone)
+                    if (set.Property != (int)MsoAnimProperty.msoAnimNone)
                         Set.To = set.Value;
                     break;
             }
@@ -728,9 +728,9 @@ namespace IxtaVan.Core.Animation
                     // Uses the same split between the two Set tests as AddBehaviorOnEffect, so a
                     // null Property still writes To.
                     if (set.Property != null &&
-                        set.Property != (int)MsoAnimProperty.msoAnimPropertyNone)
+                        set.Property != (int)MsoAnimProperty.msoAnimNone)
                         Set.Property = (MsoAnimProperty)set.Property;
-                    if (set.Property != (int)MsoAnimProperty.msoAnimPropertyNone)
+                    if (set.Property != (int)MsoAnimProperty.msoAnimNone)
                         Set.To = set.Value;
                     break;
             }

@@ -24,7 +24,7 @@ namespace IxtaVan.Core.Animation
     [XmlInclude(typeof(RotationBehaviorInformation))]
     [XmlInclude(typeof(FilterBehaviorInformation))]
     [XmlInclude(typeof(MotionBehaviorInformation))]
-    public class BehaviorInformation : TimeInformation
+    public abstract class BehaviorInformation : TimeInformation
     {
         public int AnimType { get; set; }
         public virtual BehaviorInformation TryConvertToPropertyBehavior()

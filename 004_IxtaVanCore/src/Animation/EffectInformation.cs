@@ -116,10 +116,8 @@ namespace IxtaVan.Core.Animation
         {
             // 使用新的方法
             EffectInformation information = null;
-            // The serializer is built with TimeInformation as the root type; anything that
-            // deserializes to a type other than EffectInformation comes back as null from the as
-            // cast.
-            var reader = new XmlSerializer(typeof(TimeInformation));
+            // Read with the same root type that ToString writes.
+            var reader = new XmlSerializer(typeof(EffectInformation));
             using (MemoryStream stream = new MemoryStream(Encoding.UTF8.GetBytes(metadata)))
             {
                 information = reader.Deserialize(stream) as EffectInformation;

@@ -37,7 +37,7 @@ namespace IxtaVan.Core.Animation
         /// </summary>
         public override BehaviorInformation TryConvertToPropertyBehavior()
         {
-            if (MainFilter == (int)Microsoft.Office.Interop.PowerPoint.MsoAnimFilterEffect.msoAnimFilterEffectFade)
+            if (MainFilter == (int)Microsoft.Office.Interop.PowerPoint.MsoAnimFilterEffectType.msoAnimFilterEffectTypeFade)
             {
                 var information = new PropertyBehaviorInformation();
                 TimeInformation.CopyTo(this, information);

@@ -15,5 +15,7 @@ public enum NativeAnimAbstractType
     Enter,
     Exit,
     Emphass,
-    Path
+    Path,
+    Emphasis = Emphass,
+    Entrance = Enter,
 }

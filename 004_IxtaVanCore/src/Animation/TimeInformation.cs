@@ -73,7 +73,7 @@ namespace IxtaVan.Core.Animation
 
 		public abstract object Clone();
 
-		public virtual void ToPreview(Preview.ObjectState objectState, float second)
+		public virtual void ToPreview(ObjectState objectState, float second)
 		{
 
 		}

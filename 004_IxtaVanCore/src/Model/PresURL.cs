@@ -5,7 +5,6 @@
  * compares both fields.
  */
 using IxtaVan.Core.PPTNative;
-using IxtaVan.Core.Plugin.Serialize;
 using Microsoft.Office.Interop.PowerPoint;
 using System.IO;
 using System.Linq;

@@ -5,6 +5,7 @@
  */
 using IxtaVan.Core.Animation;
 using Microsoft.Office.Interop.PowerPoint;
+using EffectInformation = IxtaVan.Core.Animation.EffectInformation;
 using System.Collections.Generic;
 using System.Linq;
 

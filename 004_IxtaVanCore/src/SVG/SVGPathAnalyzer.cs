@@ -79,6 +79,9 @@ namespace IxtaVan.Core.SVG
                 }
 
             }
+            // A number that ends the text has no separator after it.
+            if (startIndex < length)
+                ret.Add(data.Substring(startIndex));
 
             return ret.ToArray();
         }

@@ -2,7 +2,6 @@
  * Contract that reports the primary display's DPI as a double.
  */
 using SystemPoint = System.Windows.Point;
-using MyPoint = IxtaVan.Core.Model.Point;
 
 namespace IxtaVan.Core.Services;
 

@@ -13,7 +13,7 @@ using System.Linq;
 
 namespace IxtaVan.Core.Utils
 {
-    public class AnimationHelper
+    public static class AnimationHelper
     {
         /// <summary>
         /// Returns the same effect type as GetAnimEffect, fallback included, but as an int.
@@ -150,7 +150,7 @@ namespace IxtaVan.Core.Utils
             return AnimEffectData.GetNativeAnimEffect(name);
         }
 
-        public static NativeAnimType GetNativeAnimType(Effect effect)
+        public static NativeAnimType GetNativeAnimType(this Effect effect)
         {
             return AnimEffectData.GetNativeAnimType(effect);
         }

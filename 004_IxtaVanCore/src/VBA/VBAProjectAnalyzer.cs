@@ -147,8 +147,8 @@ namespace IxtaVan.Core.VBA
         {
             for (int i = start; i < start + count; i++)
             {
-                // The indexer with arguments i and 1 reads one line of text.
-                string name = codeModule[i, 1];
+                // get_Lines with arguments i and 1 reads one line of text.
+                string name = codeModule.get_Lines(i, 1);
                 if (AnalyzeLine(name) == VBACodeLineType.PublicSub)
                 {
                     if (GetParamterCount(name) == 0)
@@ -176,7 +176,7 @@ namespace IxtaVan.Core.VBA
         {
             for (int i = start; i < start + count; i++)
             {
-                string name = codeModule[i, 1];
+                string name = codeModule.get_Lines(i, 1);
                 if (AnalyzeLine(name) == VBACodeLineType.PublicSub)
                 {
                     if (GetParamterCount(name) == 1)

@@ -869,7 +869,7 @@ namespace Lorroro.Expression
 
         private static bool IsAddOrSub(MetaNode node)
         {
-            return node.Type == MetaNodeType.OperatorBinary && (node.KeyWord == MetaKeyWordType.Add || node.KeyWord == MetaKeyWordType.Add);
+            return node.Type == MetaNodeType.OperatorBinary && (node.KeyWord == MetaKeyWordType.Add || node.KeyWord == MetaKeyWordType.Sub);
         }
 
         private static bool IsMulOrDivOrMod(MetaNode node)
@@ -906,8 +906,8 @@ namespace Lorroro.Expression
                     nodeA.Type.HasFlag(MetaNodeType.Function));
             }
             else if (nodeB.KeyWord == MetaKeyWordType.Pow //中括号的设计就行，因为前后看的括号不用平局了
-                || (nodeA.KeyWord == MetaKeyWordType.Add || nodeA.KeyWord == MetaKeyWordType.Sub)
-                || nodeA.Type.HasFlag(MetaNodeType.Empty) || nodeA.Type.HasFlag(MetaNodeType.Function))
+                || ((nodeA.KeyWord == MetaKeyWordType.Add || nodeA.KeyWord == MetaKeyWordType.Sub) && !IsAddOrSub(nodeB))
+                || nodeA.Type == MetaNodeType.Empty || nodeA.Type.HasFlag(MetaNodeType.Function))
                 return true;
             else
                 return false;

@@ -1,5 +1,5 @@
 /*
- * Defines RGBValue, a red, green and blue triple stored as XML attributes. It converts implicitly
+ * Defines Color (formerly TorriTro.TimeAxis.RGBValue), a red, green and blue triple stored as XML attributes. It converts implicitly
  * from WPF colors and brushes, int arrays, color strings and int tuples, and packs to and from a
  * single long.
  */
@@ -8,7 +8,7 @@ using System.Drawing;
 using System.Windows.Media;
 using System.Xml.Serialization;
 
-namespace TorriTro.TimeAxis
+namespace IxtaVan.Core
 {
     /// <summary>
     /// 用于RGB结果的序列化和反序列化经过挤牙膏 基于五个需求
@@ -16,7 +16,7 @@ namespace TorriTro.TimeAxis
     /// Xml 的定义格式是
     /// 属性 red = "55" green ="32"
     /// </summary>
-    public struct RGBValue
+    public struct Color
     {
         [XmlAttribute("red")]
         public int Red;
@@ -25,7 +25,7 @@ namespace TorriTro.TimeAxis
         [XmlAttribute("blue")]
         public int Blue;
 
-        public RGBValue(int red, int green, int blue)
+        public Color(int red, int green, int blue)
         {
             Red = red;
             Green = green;
@@ -33,14 +33,14 @@ namespace TorriTro.TimeAxis
         }
 
         /// <summary>
-        /// Equal when all three channels match; an argument that is not an RGBValue falls back to
+        /// Equal when all three channels match; an argument that is not a Color falls back to
         /// the base comparison.
         /// </summary>
         public override bool Equals(object obj)
         {
-            if (obj is RGBValue)
+            if (obj is Color)
             {
-                RGBValue another = (RGBValue)obj;
+                Color another = (Color)obj;
                 if (another.Red != this.Red)
                 {
                     return false;
@@ -73,39 +73,39 @@ namespace TorriTro.TimeAxis
         /// <summary>
         /// Alpha is dropped here and in the brush conversion.
         /// </summary>
-        public static implicit operator RGBValue(System.Windows.Media.Color color)
+        public static implicit operator Color(System.Windows.Media.Color color)
         {
-            return new RGBValue(color.R, color.G, color.B);
+            return new Color(color.R, color.G, color.B);
         }
-        public static implicit operator RGBValue(System.Windows.Media.SolidColorBrush brush)
+        public static implicit operator Color(System.Windows.Media.SolidColorBrush brush)
         {
             System.Windows.Media.Color color = brush.Color;
-            return new RGBValue(color.R, color.G, color.B);
+            return new Color(color.R, color.G, color.B);
         }
         /// <summary>
         /// Uses the first three items and ignores the rest; arrays with fewer than three items give
         /// the default value.
         /// </summary>
-        public static implicit operator RGBValue(int[] color)
+        public static implicit operator Color(int[] color)
         {
             if (color.Length < 3)
             {
                 return default;
             }
-            return new RGBValue(color[0], color[1], color[2]);
+            return new Color(color[0], color[1], color[2]);
         }
         /// <summary>
         /// Parses through WPF ColorConverter, so any text it accepts works, and text it rejects
         /// raises its exception here.
         /// </summary>
-        public static implicit operator RGBValue(string hex)
+        public static implicit operator Color(string hex)
         {
             System.Windows.Media.Color color = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(hex);
-            return new RGBValue(color.R, color.G, color.B);
+            return new Color(color.R, color.G, color.B);
         }
-        public static implicit operator RGBValue(Tuple<int, int, int> color)
+        public static implicit operator Color(Tuple<int, int, int> color)
         {
-            return new RGBValue(color.Item1, color.Item2, color.Item3);
+            return new Color(color.Item1, color.Item2, color.Item3);
         }
 
         /// <summary>
@@ -121,12 +121,12 @@ namespace TorriTro.TimeAxis
         /// Takes the low three bytes, with red lowest, so a channel above 255 packed by ToLong does
         /// not come back unchanged.
         /// </summary>
-        public static RGBValue Parse(long colorValue)
+        public static Color Parse(long colorValue)
         {
             var r = (byte)(colorValue & 255);
             var g = (byte)((colorValue >> 8) & 255);
             var b = (byte)((colorValue >> 16) & 255);
-            return new RGBValue(r, g, b);
+            return new Color(r, g, b);
         }
     }
 }

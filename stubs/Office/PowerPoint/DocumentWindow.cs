@@ -1,0 +1,11 @@
+// Stand-in for PowerPoint's interop assembly Microsoft.Office.Interop.PowerPoint (see stubs/Office/README.md).
+
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    public interface DocumentWindow
+    {
+        Selection Selection { get; }
+        View View { get; }
+        void Activate();
+    }
+}

@@ -1,0 +1,17 @@
+// Stand-in for PowerPoint's interop assembly Microsoft.Office.Interop.PowerPoint (see stubs/Office/README.md).
+using System.Collections;
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    public interface ShapeRange : IEnumerable
+    {
+    }
+
+    public interface SlideRange : IEnumerable
+    {
+    }
+
+    public interface Slides : IEnumerable
+    {
+        Slide FindBySlideID(int SlideID);
+    }
+}

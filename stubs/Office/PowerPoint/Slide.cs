@@ -1,0 +1,17 @@
+// Stand-in for PowerPoint's interop assembly Microsoft.Office.Interop.PowerPoint (see stubs/Office/README.md).
+
+namespace Microsoft.Office.Interop.PowerPoint
+{
+    public interface Slide
+    {
+        /// <summary>The Presentation that holds the slide.</summary>
+        object Parent { get; }
+        Shapes Shapes { get; }
+        int SlideID { get; }
+        int SlideNumber { get; }
+        TimeLine TimeLine { get; }
+        Tags Tags { get; }
+        CustomerData CustomerData { get; }
+        void Select();
+    }
+}
