@@ -6,27 +6,30 @@ namespace IxtaVan.Core.Plugin;
 
 public enum EffectTriggerMode
 {
-    Before,
+    Default,
     OnClick,
-    After,
+    AfterPrevious,
 }
 
 public enum EffectAddMode
 {
-    AddMode,
-    ReplaceMode,
+    Default,
+    Cover,
+    AfterPrevious,
+    ManualClick,
 }
 
 public enum EffectEditMode
 {
-    DoNothing,
+    Default,
     DoEdit,
 }
 
 public enum EffectTriggerWordMode
 {
     Default,
-    ByCharacher,
+    ByCharacter,
+    ByParagraph,
 }
 
 public interface IEffectSetting

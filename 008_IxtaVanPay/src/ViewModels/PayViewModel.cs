@@ -16,7 +16,6 @@ using IxtaVan.Pay.Utils;
 
 using IxtaVan.Pro.Events;
 
-using IxtaVan.SharedEventBus.Bus;
 
 using IxtaVan.Storage.Models;
 using IxtaVan.Theme.Helper;

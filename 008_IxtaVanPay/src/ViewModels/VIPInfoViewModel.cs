@@ -6,7 +6,7 @@
  * SolidColorBrushHelper.FromHex, so a colour string and its brush always change together. All
  * other properties go through SetProperty, so bound views update on every real change.
  */
-using IxtaVan.Theme.Helper;
+using IxtaVan.Desktop.Helper;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Dorlatra.CyteLor.Dto.VIP;
 using System.Collections.Generic;

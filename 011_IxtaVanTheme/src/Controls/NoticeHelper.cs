@@ -15,13 +15,13 @@ namespace IxtaVan.Theme.Controls
     /// </summary>
     public class NoticeHelper
     {
-        public static bool? Show(string title, string content)
+        public static bool? Show(string title, string content = "")
         {
             // No handlers are attached, and the button type stays at the window's YesNo default.
             return Show(title, content, null, null);
         }
 
-        public static bool? Show(string title, string content, Action<NoticeWindow> okHandler, Action<NoticeWindow> cancelHandler)
+        public static bool? Show(string title, string content, Action<NoticeWindow> okHandler, Action<NoticeWindow> cancelHandler = null)
         {
             NoticeWindow noticeWindow = NoticeWindow.CreateNoticeWindow(okHandler, cancelHandler);
             noticeWindow.Title = title;

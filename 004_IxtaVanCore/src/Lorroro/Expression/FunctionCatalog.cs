@@ -31,7 +31,7 @@ namespace Lorroro.Expression
 
         public static FunctionCatalog DefaultFunctions { get; } = new FunctionCatalog
         {
-            [nameof(MetaKeyWordType.rand)] = new FunctionRecord(0, (a, b, c, d, e, f) => _random.NextDouble()),
+            [nameof(MetaKeyWordType.rand)] = new FunctionRecord(1, (a, b, c, d, e, f) => _random.NextDouble() * a),
             [nameof(MetaKeyWordType.abs)] = new FunctionRecord(1, (a, b, c, d, e, f) => Math.Abs(a)),
             [nameof(MetaKeyWordType.sin)] = new FunctionRecord(1, (a, b, c, d, e, f) => Math.Sin(a)),
             [nameof(MetaKeyWordType.cos)] = new FunctionRecord(1, (a, b, c, d, e, f) => Math.Cos(a)),

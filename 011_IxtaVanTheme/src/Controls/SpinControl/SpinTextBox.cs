@@ -123,6 +123,7 @@ namespace IxtaVan.Theme.Controls.SpinControl
         /// </summary>
         private bool _isLastEmptyString;
         private MouseWatcher _mouseWatcher;
+        private double m_dvalue;
 
         protected SpinTextBoxDisplayTextConverter _displayTextConverter;
 

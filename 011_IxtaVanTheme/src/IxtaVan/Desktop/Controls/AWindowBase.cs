@@ -121,8 +121,8 @@ namespace IxtaVan.Desktop.Controls
                 return;
             }
 
-            // Process.Start hands the link to the shell, which opens it with the default handler.
-            Process.Start(HelpLink);
+            // UseShellExecute hands the link to the shell, which opens it with the default handler.
+            Process.Start(new ProcessStartInfo(HelpLink) { UseShellExecute = true });
         }
 
         /// <summary>

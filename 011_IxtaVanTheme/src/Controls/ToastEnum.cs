@@ -1,0 +1,8 @@
+namespace IxtaVan.Theme.Controls
+{
+    public enum ToastEnum
+    {
+        Info,
+        Error,
+    }
+}
