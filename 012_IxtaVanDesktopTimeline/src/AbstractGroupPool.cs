@@ -126,8 +126,8 @@ namespace IxtaVan.Desktop.Timeline
         }
 
         /// <summary>
-        /// Same passes as CombineAccurate, except the regrouped output holds the matching template
-        /// children themselves, while unmatched leftovers are the input effects.
+        /// Same passes as CombineAccurate, with effects compared to the template children by
+        /// IsRawEqual; the output holds the input effects.
         /// </summary>
         public XNode[] CombineRaw(XGroup xgroup, IList<XEffect> effects)
         {
@@ -148,7 +148,7 @@ namespace IxtaVan.Desktop.Timeline
                     var matchedEffect = candidates.FirstOrDefault(e => e.IsRawEqual(child));
                     if (matchedEffect != null)
                     {
-                        candidatesToGroup.Add(child);
+                        candidatesToGroup.Add(matchedEffect);
                         candidates.Remove(matchedEffect);
                         Logger.Trace($"AbstractGroupPool.CombineRaw: index {matchedEffect.OriginIndex} 已被放入候选队列");
                     }

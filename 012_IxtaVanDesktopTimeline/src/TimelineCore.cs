@@ -8,6 +8,7 @@
  * UIDs, so they are only distinct when the UIDs are, as ResetUID makes them.
  */
 using System;
+using RGBValue = IxtaVan.Core.Color;
 using System.Linq;
 using System.Collections.Generic;
 using System.IO;

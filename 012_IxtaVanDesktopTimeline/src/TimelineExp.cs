@@ -61,7 +61,7 @@ namespace IxtaVan.Desktop.Timeline
             // This comes after the shorthand pass, since the r in rand or rnd is a bare match that
             // the loop skips.
             exp = exp.Replace("rnd", "rand");
-            return CalculateHelper.TryCalculate(exp, ref rst);
+            return CalculateHelper.TryCalculate(exp, out rst);
         }
 
         /// <summary>

@@ -23,7 +23,10 @@ namespace IxtaVan.Desktop.Timeline
     public enum TimelineMenuType
     {
         Animation,
-        Tag
+        Tag,
+        // the names the timeline editor (TimelineS2) passes: the track area and the marker strip
+        Timeline = Animation,
+        InformationPanel = Tag
     }
 
     public class TimelineMenuContext : ObservableObject

@@ -21,7 +21,7 @@ namespace IxtaVan.Desktop.Timeline
 {
     public enum TimelineEditMode
     {
-        Modern, Classic
+        RangeMode, ClassicMode
     }
 
     class TimelineRebackContext
@@ -102,11 +102,11 @@ namespace IxtaVan.Desktop.Timeline
         {
             XEffect xEffect = new XEffect();
             xEffect.DisplayName = _renamer.Rename(effect.DisplayName);
-            xEffect.EffectNativeType = effect.GetAnimEffectCode();
+            xEffect.EffectNativeType = AnimationHelper.GetAnimEffectCode(effect);
             xEffect.AbstractTypeCode = (int)NativeAnimType.GetAbstactType(effect);
             xEffect.ShapeID = effect.Shape.Id;
             xEffect.IsExit = (int)effect.Exit;
-            xEffect.BehaviorCode = effect.CreateBehaviorCode();
+            xEffect.BehaviorCode = AnimationHelper.CreateBehaviorCode(effect);
             xEffect.OriginIndex = effect.Index;
             // Start is the trigger delay and end is delay plus duration; for example, delay 0.5
             // and duration 2 give 0.5 to 2.5.

@@ -50,6 +50,11 @@ namespace TorriTro.TimeAxis
         private double _startValue;
 
         /// <summary>
+        /// The last Value, kept so that a change of IsNaN can redraw it.
+        /// </summary>
+        private double _rawValue;
+
+        /// <summary>
         /// Set when the last committed text was blank; UpdateToTextBox then builds the text from an
         /// empty string, which both converters render as zero.
         /// </summary>
@@ -391,7 +396,7 @@ namespace TorriTro.TimeAxis
                 if (this._displayTextConverter == null)
                 {
                     var valueType = (SpinValueEnum)e.NewValue;
-                    if (valueType == SpinValueEnum.Normal)
+                    if (valueType == SpinValueEnum.Number)
                     {
                         _displayTextConverter = new SpinTextBoxDisplayTextConverter() as SpinTextBoxDisplayTextConverter;
                     }
@@ -495,7 +500,7 @@ namespace TorriTro.TimeAxis
             if (this._displayTextConverter == null)
             {
                 SpinValueEnum valueType = this.SpinValueType;
-                if (valueType == SpinValueEnum.Normal)
+                if (valueType == SpinValueEnum.Number)
                 {
                     _displayTextConverter = new SpinTextBoxDisplayTextConverter() as SpinTextBoxDisplayTextConverter;
                 }

@@ -6,7 +6,6 @@
  * in seconds and a table of ratios between them, which the rank helpers use to test whether one
  * interval is wide enough on screen.
  */
-using TorriTro.AssistUtility;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -32,6 +31,14 @@ namespace TorriTro.TimeAxis
         /// 空间位置，映射到宽度上就能得到y和width
         /// </summary>
         public double PositionRatio;
+    }
+
+    /// <summary>
+    /// The ticks Plan found, in time order.
+    /// </summary>
+    internal class TickMarkPlanResult
+    {
+        public List<TickMark> ResultTicks;
     }
 
     /// <summary>

@@ -8,6 +8,7 @@
  * and raises OnIsExtendChanged.
  */
 using System;
+using RGBValue = IxtaVan.Core.Color;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -73,7 +74,7 @@ namespace TorriTro.TimeAxis
         }
 
         public static readonly DependencyProperty IsChildProperty =
-        DependencyProperty.Register("IsChild", typeof(bool), typeof(XEffectControl), new PropertyMetadata(null));
+        DependencyProperty.Register("IsChild", typeof(bool), typeof(XEffectControl), new PropertyMetadata(false));
         public bool IsChild
         {
             get { return (bool)GetValue(IsChildProperty); }

@@ -6,6 +6,7 @@
  * _isMouseMoved, which decide once per press whether the release means Click or XDragCompleted.
  */
 using System;
+using RGBValue = IxtaVan.Core.Color;
 using System.Windows;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;

@@ -15,7 +15,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using TorriTro.TimeAxis.Extension;
 using WpfAnimatedGif;
 
 namespace TorriTro.TimeAxis

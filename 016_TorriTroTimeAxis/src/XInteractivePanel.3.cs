@@ -10,10 +10,6 @@
  */
 namespace TorriTro.TimeAxis
 {
-    using TorriTro.ObjectPoolUtil;
-    using TorriTro.ResourceHelper;
-    using TorriTro.SignalASPTimeTick.Difference;
-    using Std.Lib;
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
@@ -119,7 +115,8 @@ namespace TorriTro.TimeAxis
             _tickAreaBorder1.MouseLeftButtonDown += _tickAreaBorder_MouseLeftButtonDown;
             _tickAreaBorder1.MouseLeftButtonUp += _tickAreaBorder_MouseLeftButtonUp;
             _tickAreaBorder1.MouseMove += _tickAreaBorder_MouseMove;
-            // Both thumbs start collapsed, so only the tick-area border takes input at first.
+            // Both thumbs start collapsed, so only the tick-area border takes input at first;
+            // ArrangeCurrentTimeControl shows them while CurrentTime is in view.
             _currentTimeThumb.Visibility = Visibility.Collapsed;
             _currentTimeHandler.Visibility = Visibility.Collapsed;
         }
@@ -208,12 +205,12 @@ namespace TorriTro.TimeAxis
             // The flag is set first so that, once the thread is resumed or started, it returns at
             // the top of its loop. If it is sleeping between scroll steps, it returns after that
             // sleep. The spin then blocks the caller until the thread reports Stopped. A stopped
-            // thread is neither Suspended nor Unstarted, so later drags leave it alone and
+            // thread is neither waiting nor Unstarted, so later drags leave it alone and
             // auto-scroll stays off afterwards.
             _tempCurrentTimeUpdateMouseThreadAbortFlag = true;
-            if (_tempCurrentTimeUpdateMouseThread.ThreadState == ThreadState.Suspended)
+            if (_tempCurrentTimeUpdateMouseThread.ThreadState == ThreadState.WaitSleepJoin)
             {
-                _tempCurrentTimeUpdateMouseThread.Resume();
+                _tempCurrentTimeUpdateMouseThreadWake.Set();
             }
             else if (_tempCurrentTimeUpdateMouseThread.ThreadState == ThreadState.Unstarted)
             {
@@ -226,8 +223,8 @@ namespace TorriTro.TimeAxis
         }
 
         /// <summary>
-        /// The worker loop runs for the thread's whole life. It parks itself with Suspend whenever
-        /// there is no live drag, meaning no token source or a cancelled one, and is woken by
+        /// The worker loop runs for the thread's whole life. It parks itself on its wake event
+        /// whenever there is no live drag, meaning no token source or a cancelled one, and is woken by
         /// DragStarted or ReleaseTempUpdateMouseThread. During a drag it runs one scroll step on
         /// the UI thread through the synchronous Dispatcher.Invoke, then sleeps
         /// TempUpdateMouseThreadInterval.
@@ -243,7 +240,7 @@ namespace TorriTro.TimeAxis
                 if (_tempCurrentTimeUpdateMouseThreadCancellationTokenSource == null || _tempCurrentTimeUpdateMouseThreadCancellationTokenSource.IsCancellationRequested)
                 {
                     //pause
-                    Thread.CurrentThread.Suspend();
+                    _tempCurrentTimeUpdateMouseThreadWake.WaitOne();
                 }
                 else
                 {
@@ -350,9 +347,9 @@ namespace TorriTro.TimeAxis
             // branch. It is then resumed if it parked itself earlier, or started if this is the
             // first drag.
             _tempCurrentTimeUpdateMouseThreadCancellationTokenSource = new CancellationTokenSource();
-            if (_tempCurrentTimeUpdateMouseThread.ThreadState == ThreadState.Suspended)
+            if (_tempCurrentTimeUpdateMouseThread.ThreadState == ThreadState.WaitSleepJoin)
             {
-                _tempCurrentTimeUpdateMouseThread.Resume();
+                _tempCurrentTimeUpdateMouseThreadWake.Set();
             }
             else if (_tempCurrentTimeUpdateMouseThread.ThreadState == ThreadState.Unstarted)
             {
@@ -394,6 +391,15 @@ namespace TorriTro.TimeAxis
                 return;
             }
             _tickAreaBorder1.Arrange(new Rect(InformationAreaWidth, 0, validTickAreaWidth, ThumbAxisOffset));
+            // The marker shows only while CurrentTime lies in the view: its head stands in the
+            // tick strip, its line runs from there down to the horizontal scroller.
+            Visibility markerVisibility = tickPos >= 0 && tickPos <= validTickAreaWidth ? Visibility.Visible : Visibility.Collapsed;
+            _currentTimeThumb.Visibility = markerVisibility;
+            _currentTimeHandler.Visibility = markerVisibility;
+            double markerX = InformationAreaWidth + tickPos;
+            double lineHeight = Math.Max(0, finalSize.Height - thumbVerticalAxialOffset - ScrollerHorizontalHeight);
+            _currentTimeThumb.Arrange(new Rect(markerX - _currentTimeThumb.Width / 2, 0, _currentTimeThumb.Width, thumbVerticalAxialOffset));
+            _currentTimeHandler.Arrange(new Rect(markerX - _currentTimeHandler.Width / 2, thumbVerticalAxialOffset, _currentTimeHandler.Width, lineHeight));
         }
 
         #endregion

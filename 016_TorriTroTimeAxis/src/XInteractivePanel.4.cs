@@ -9,7 +9,6 @@
  * OnOrderChanged. LoadHorizontalScroller and LoadInteractivePanel must run before the Arrange
  * methods, because those arrange the children the loaders create.
  */
-using TorriTro.TimeAxis.Helpers;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -304,7 +303,7 @@ namespace TorriTro.TimeAxis
         /// </summary>
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {
-            if (_currentMouseState != MouseState.Normal)
+            if (_currentMouseState != MouseDownStateEnum.Normal)
                 return;
             if (e.Delta == 0)
                 return;
@@ -321,7 +320,7 @@ namespace TorriTro.TimeAxis
                 // unlike the other two.
                 int plus_minus = e.Delta / Math.Abs(e.Delta);
 
-                double new_duration = Math.Max(this.MinInterval, ViewRangeData.GetDuration() - plus_minus * 0.1);
+                double new_duration = Math.Max(MinInterval, ViewRangeData.GetDuration() - plus_minus * 0.1);
 
                 this.ViewRangeData = TimeRangeData.FromDelayDuration(ViewRangeData.Start,
                     new_duration);
@@ -1034,7 +1033,7 @@ namespace TorriTro.TimeAxis
         /// </summary>
         private void Control_XDragDelta(object sender, EventArgs e)
         {
-            if (_tempEffectRangeUnityValue == EffectRangeUnityEnum.Undefined)
+            if (_tempEffectRangeUnityValue == EffectRangeUnityEnum.Unknown)
                 return;
 
             if (_tempEffectRangeUnityValue == EffectRangeUnityEnum.Mixed)

@@ -7,10 +7,6 @@
  * UI dispatcher; drag completion parks it again. Arrange picks a thumb layout by how the selection
  * overflows the view. The file also restyles item labels and tag markers.
  */
-using TorriTro.Basis.Common;
-using TorriTro.Basis.Contracts;
-using TorriTro.Basis.Log;
-using TorriTro.TimeAxis.Entities;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,8 +144,8 @@ namespace TorriTro.TimeAxis
 
             switch (_tempSelectionRangeUpdateMouseThread.ThreadState)
             {
-                case System.Threading.ThreadState.Suspended:
-                    _tempSelectionRangeUpdateMouseThread.Resume();
+                case System.Threading.ThreadState.WaitSleepJoin:
+                    _tempSelectionRangeUpdateMouseThreadWake.Set();
                     break;
                 case System.Threading.ThreadState.Unstarted:
                     _tempSelectionRangeUpdateMouseThread.Start();
@@ -186,7 +182,7 @@ namespace TorriTro.TimeAxis
                 {
                     // Parks the thread until a drag start or the release method resumes it. The
                     // continue then re-checks the abort flag before anything else.
-                    Thread.CurrentThread.Suspend();
+                    _tempSelectionRangeUpdateMouseThreadWake.WaitOne();
                     continue;
                 }
                 // Each DragDelta handler sets the drag kind and drag completion resets it to None,
@@ -460,8 +456,8 @@ namespace TorriTro.TimeAxis
 
             switch (_tempSelectionRangeUpdateMouseThread.ThreadState)
             {
-                case ThreadState.Suspended:
-                    _tempSelectionRangeUpdateMouseThread.Resume();
+                case ThreadState.WaitSleepJoin:
+                    _tempSelectionRangeUpdateMouseThreadWake.Set();
                     break;
                 case ThreadState.Unstarted:
                     _tempSelectionRangeUpdateMouseThread.Start();

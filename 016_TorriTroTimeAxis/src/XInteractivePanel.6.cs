@@ -17,7 +17,6 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
-using TorriTro.Core;
 using System.Threading;
 using System.Xml.Linq;
 

@@ -101,6 +101,11 @@ namespace TorriTro.TimeAxis
         private System.Threading.Thread _tempCurrentTimeUpdateMouseThread;
 
         /// <summary>
+        /// Wakes the parked current-time thread (Thread.Suspend/Resume are not supported on .NET).
+        /// </summary>
+        private readonly System.Threading.AutoResetEvent _tempCurrentTimeUpdateMouseThreadWake = new System.Threading.AutoResetEvent(false);
+
+        /// <summary>
         /// 配合鼠标移动调整当前时间的临时线程取消控制线程
         /// </summary>
         private System.Threading.CancellationTokenSource _tempCurrentTimeUpdateMouseThreadCancellationTokenSource;
@@ -234,6 +239,11 @@ namespace TorriTro.TimeAxis
         /// 鼠标拖动调整边框区域范围的移动线程
         /// </summary>
         private System.Threading.Thread _tempSelectionRangeUpdateMouseThread;
+
+        /// <summary>
+        /// Wakes the parked selection-range thread (Thread.Suspend/Resume are not supported on .NET).
+        /// </summary>
+        private readonly System.Threading.AutoResetEvent _tempSelectionRangeUpdateMouseThreadWake = new System.Threading.AutoResetEvent(false);
 
         /// <summary>
         /// 鼠标拖动调整边框区域范围的移动线程的取消控制线程

@@ -8,6 +8,7 @@
  * shared start or duration, merge click states, or move and stretch several nodes together.
  */
 using System;
+using RGBValue = IxtaVan.Core.Color;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -1,6 +1,6 @@
 /*
  * Maps a WeixinLoginState to a Visibility for one-way bindings, hiding the bound element only
- * while the state is Waiting.
+ * while the state is BeforeScan (waiting for a scan).
  */
 using IxtaVan.AccountCenter.Enums;
 using System;
@@ -23,7 +23,7 @@ namespace IxtaVan.AccountCenter.Converters
             if (value is WeixinLoginState)
             {
                 var state = (WeixinLoginState)value;
-                if (state == WeixinLoginState.Waiting)
+                if (state == WeixinLoginState.BeforeScan)
                 {
                     // Hidden keeps the element's layout space, unlike Collapsed, so neighbouring
                     // controls don't shift while waiting.

@@ -200,6 +200,20 @@ namespace IxtaVan.AccountCenter.ViewModels
         }
 
         /// <summary>
+        /// For a view opened without a fetched profile: the profile, plans, membership and coin
+        /// balance all load from the API with the stored token.
+        /// </summary>
+        public AccountInfoViewModel()
+        {
+            VIPInfoList = new ObservableCollection<VIPInfoViewModel>();
+            VIPName = "PRO会员";
+            BadgeList = new ObservableCollection<BadgeViewModel>();
+            InitializeCommands();
+            InitializeHelloText();
+            UpdateUserInfo();
+        }
+
+        /// <summary>
         /// Called from Receive. The flag is cleared only after UpdateUserInfo has finished all its
         /// awaits, so several payment notices arriving together produce one reload.
         /// </summary>
@@ -527,7 +541,7 @@ namespace IxtaVan.AccountCenter.ViewModels
         /// </summary>
         private void ShowMoreDetailAboutPro()
         {
-            Process.Start("https://docs.example/wiki/pro-membership");
+            Process.Start(new ProcessStartInfo("https://docs.example/wiki/pro-membership") { UseShellExecute = true });
         }
 
         /// <summary>
@@ -537,7 +551,7 @@ namespace IxtaVan.AccountCenter.ViewModels
         {
             // Opens the pay window on the coin charge page. The final argument 1 is passed through
             // to that window as given.
-            Pay.Helpers.WindowHelper.OpenProPayWindow(PayViewEnum.PelremexCoinChargePage, 1);
+            Pay.Helpers.WindowHelper.OpenProPayWindow(PayViewEnum.CoinPay, 1);
         }
 
         /// <summary>

@@ -9,7 +9,6 @@ using System;
 using System.Windows.Input;
 using IxtaVan.AccountCenter.Events;
 using IxtaVan.AccountCenter.Helpers;
-using IxtaVan.AccountCenter.IxlaVan;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Dorlatra.CyteLor.API;

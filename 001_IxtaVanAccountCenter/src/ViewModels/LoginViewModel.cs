@@ -7,6 +7,7 @@ using IxtaVan.Storage.Models;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Dorlatra.CyteLor.API;
+using Dorlatra.CyteLor.Common;
 using Dorlatra.CyteLor.Vo.User;
 using Dorlatra.CyteLor.Vo.Wx;
 using System;
@@ -218,7 +219,7 @@ namespace IxtaVan.AccountCenter.ViewModels
             }
 
 
-            if (resultResponse.Code == 2013)
+            if (resultResponse.Code == ResultCode.USER_NOTREGISTER)
             {
                 WeixinOpenId = resultResponse.OpenId;
                 var navArgs = new LoginUserEventArgs()
@@ -330,22 +331,22 @@ namespace IxtaVan.AccountCenter.ViewModels
             var loginInfo = "使用微信扫码二维码，登录账户";
             if (state == WeixinLoginState.BeforeScan)
             {
-                LoginIcon = new Uri($"pack://application:,,,/IxtaVan.AccountCenter;component/Resources/WeixinStateBeforeScan.svg");
+                LoginIcon = new Uri($"pack://application:,,,/IxtaVan.AccountCenter;component/Resources/WeixinStateBeforeScan.png");
                 loginInfo = "使用微信扫码二维码，登录账户";
             }
             else if (state == WeixinLoginState.Ok)
             {
-                LoginIcon = new Uri($"pack://application:,,,/IxtaVan.AccountCenter;component/Resources/WeixinStateOk.svg");
+                LoginIcon = new Uri($"pack://application:,,,/IxtaVan.AccountCenter;component/Resources/WeixinStateOk.png");
                 loginInfo = "扫描成功，请在手机端确认";
             }
             else if (state == WeixinLoginState.Outdate)
             {
-                LoginIcon = new Uri($"pack://application:,,,/IxtaVan.AccountCenter;component/Resources/WeixinStateOutdate.svg");
+                LoginIcon = new Uri($"pack://application:,,,/IxtaVan.AccountCenter;component/Resources/WeixinStateOutdate.png");
                 loginInfo = "二维码已过期，请刷新";
             }
             else if (state == WeixinLoginState.Failed)
             {
-                LoginIcon = new Uri($"pack://application:,,,/IxtaVan.AccountCenter;component/Resources/WeixinStateFailed.svg");
+                LoginIcon = new Uri($"pack://application:,,,/IxtaVan.AccountCenter;component/Resources/WeixinStateFailed.png");
                 loginInfo = "登录失败，请刷新二维码";
             }
             else
@@ -359,14 +360,7 @@ namespace IxtaVan.AccountCenter.ViewModels
 
         private void SetLoginMessage(string message)
         {
-
-            LoginUserEventArgs loginUserEventArgs = new()
-            {
-                Type = LoginUserEventArgs.ArgType.Info,
-                Content = message,
-                Title = "消息",
-            };
-            loginUserEventArgs.Raise("LoginViewqe15yrqw1rf");
+            LoginHelper.SetLoginMessage(message);
         }
 
         /// <summary>
@@ -477,73 +471,17 @@ namespace IxtaVan.AccountCenter.ViewModels
 
         private async void LoginWithPasswordCommand_Implement()
         {
-            if (!PhoneNumberHelper.IsPhoneNumberValid(_phoneNumber))
+            if (await LoginHelper.LoginWithPassword(_phoneNumber, _loginPassword))
             {
-                SetLoginMessage("请输入正确格式的手机号");
-                return;
-            }
-            if (!LoginInputHelper.IsCheckCodeValid(_loginPassword))
-            {
-                SetLoginMessage("请输入密码");
-                return;
-            }
-
-            var componentEnvService = ServiceLocator.GetComponentEnvService();
-            var channel = componentEnvService.GetCurrentChannel();
-            var phoneNumber = PhoneNumber!;
-            var checkCode = _loginPassword!;
-            var resultResponse = await API.Login(new LoginRequestVo(phoneNumber, checkCode, channel));
-            if (resultResponse.Success)
-            {
-                var userInfo = _storageService.Get<UserInfo>();
-                userInfo.Token = resultResponse.Token;
-                userInfo.PhoneNumber= phoneNumber;
-                userInfo.LastLoginChannel = channel;
-                _storageService.Upsert(userInfo);
-
-                SetLoginMessage("登录成功");
                 LoginSuccessEventActivate();
-            }
-            else
-            {
-                var uiresponse = BaseResponseDtoHelper.CreateLoginUserEventArgs(resultResponse);
-                uiresponse.Raise("LoginViewqe15yrqw1rf");
             }
         }
 
         private async void LoginWithCheckCodeCommand_Implement()
         {
-            if (!PhoneNumberHelper.IsPhoneNumberValid(_phoneNumber))
+            if (await LoginHelper.LoginWithCheckCode(_phoneNumber, _loginCheckCode))
             {
-                SetLoginMessage("请输入正确格式的手机号");
-                return;
-            }
-            if (!LoginInputHelper.IsCheckCodeValid(_loginCheckCode))
-            {
-                SetLoginMessage("请输入验证码");
-                return;
-            }
-
-            var componentEnvService = ServiceLocator.GetComponentEnvService();
-            var channel = componentEnvService.GetCurrentChannel();
-            var phoneNumber = PhoneNumber!;
-            var checkCode = _loginCheckCode!;
-            var resultResponse=await API.PhoneNumberLogin(new PhoneNumberLoginRequestVo(phoneNumber, checkCode, channel));
-            if (resultResponse.Success)
-            {
-                var userInfo = _storageService.Get<UserInfo>();
-                userInfo.Token = resultResponse.Token;
-                userInfo.PhoneNumber = phoneNumber;
-                userInfo.LastLoginChannel = channel;
-                _storageService.Upsert(userInfo);
-
-                SetLoginMessage("登录成功");
                 LoginSuccessEventActivate();
-            }
-            else
-            {
-                var uiresponse= BaseResponseDtoHelper.CreateLoginUserEventArgs(resultResponse);
-                uiresponse.Raise("LoginViewqe15yrqw1rf");
             }
         }
 

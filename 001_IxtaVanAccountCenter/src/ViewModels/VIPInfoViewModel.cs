@@ -15,7 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
 using System.Windows.Media;
-using IxtaVan.Theme.Helper;
+using IxtaVan.Desktop.Helper;
 
 namespace IxtaVan.AccountCenter.ViewModels
 {

@@ -71,6 +71,6 @@ public partial class PayProWindow : Window
 
 	private void OnQuestionClick(object sender, RoutedEventArgs e)
 	{
-		Process.Start("https://docs.example/wiki/redeem-code#question");
+		Process.Start(new ProcessStartInfo("https://docs.example/wiki/redeem-code#question") { UseShellExecute = true });
 	}
 }

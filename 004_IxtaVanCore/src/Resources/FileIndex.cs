@@ -19,5 +19,31 @@ namespace IxtaVan.Desktop.Resources
 
         public const string HardwareName = "hardware.db";
         public static string HardwarePath => Path.Combine(PackageDir, HardwareName);
+
+        /// <summary>
+        /// The temporary database, emptied once a day.
+        /// </summary>
+        public const string TempName = "temp.db";
+        public static string TempPath => Path.Combine(PackageDir, TempName);
+
+        /// <summary>
+        /// The VIP marker file: when it exists, the shape-count limits of the selection masks and
+        /// the pack build buttons are lifted.
+        /// </summary>
+        public const string GaldemexVIPName = "galdemex.vip";
+        public static string GaldemexVIPPath => Path.Combine(PackageDir, GaldemexVIPName);
+
+        public const string CacheName = "cache";
+        public static string CacheDir => Path.Combine(PackageDir, CacheName);
+
+        /// <summary>
+        /// The slide picture exported for the blur and crop commands.
+        /// </summary>
+        public static string TempSlideCachePath => Path.Combine(CacheDir, "slide.png");
+
+        /// <summary>
+        /// Where the signed-in user's avatar is cached.
+        /// </summary>
+        public static string TempUserCacheDirPath => Path.Combine(CacheDir, "user");
     }
 }

@@ -17,6 +17,6 @@ public partial class ProView : UserControl
 
     private void OnProInfo(object sender, RoutedEventArgs e)
     {
-        Process.Start("https://docs.example/wiki/pro-member-info?from=from_copylink");
+        Process.Start(new ProcessStartInfo("https://docs.example/wiki/pro-member-info?from=from_copylink") { UseShellExecute = true });
     }
 }

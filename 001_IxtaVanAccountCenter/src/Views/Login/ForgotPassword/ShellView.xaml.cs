@@ -1,6 +1,6 @@
 /*
  * Hosts the forgotten-password pages in a frame and turns LoginUserEventArgs messages into frame
- * navigation, info or error toasts, or closing the window. Messages arrive on the password-login
+ * navigation, info or error toasts, or closing the window. Messages arrive on the shared
  * event bus under a fixed token and through the Received event of a ForgotPasswordViewModel2
  * DataContext. Both subscriptions start on the first Loaded and end when the window closes. Each
  * page the frame loads inherits this control's DataContext.
@@ -14,6 +14,7 @@ using IxtaVan.AccountCenter.ViewModels;
 using IxtaVan.Core.Attributes;
 using IxtaVan.SharedEventBus;
 using CommunityToolkit.Mvvm.Messaging;
+using ServiceLocation;
 
 namespace IxtaVan.AccountCenter.Views.Login.ForgotPassword;
 
@@ -35,7 +36,7 @@ public partial class ShellView : UserControl, IRecipient<LoginUserEventArgs>
         var window = Window.GetWindow(this);
         window.Closed += OnClosed;
 
-        EventBus.InstancePasswordLogin.Register<LoginUserEventArgs>(this, "LoginViewqe15yrqw1rf");
+        ServiceLocator.GetEventBus().Register<LoginUserEventArgs>(this, "LoginViewqe15yrqw1rf");
 
         // The view-model subscription is made only if the DataContext is already a
         // ForgotPasswordViewModel2 when the control loads.
@@ -61,7 +62,7 @@ public partial class ShellView : UserControl, IRecipient<LoginUserEventArgs>
 
         // Uses the same token as the registration in OnLoaded, so it removes exactly that
         // subscription.
-        EventBus.InstancePasswordLogin.Remove<LoginUserEventArgs>(this, "LoginViewqe15yrqw1rf");
+        ServiceLocator.GetEventBus().Remove<LoginUserEventArgs>(this, "LoginViewqe15yrqw1rf");
 
         if (DataContext is ForgotPasswordViewModel2 vm)
         {

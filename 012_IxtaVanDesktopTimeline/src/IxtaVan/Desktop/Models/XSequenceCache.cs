@@ -102,7 +102,7 @@ namespace IxtaVan.Desktop.Models
             }
 
             PowerPoint.Slide slide = null;
-            if (SlideHelper.TryGetSlideByID(pres, slideID, ref slide))
+            if (SlideHelper.TryGetSlideByID(pres, slideID, out slide))
             {
                 return FromSlide(slide);
             }
@@ -169,11 +169,11 @@ namespace IxtaVan.Desktop.Models
             if (Sequences.TryGetValue(slideID, out var oldSeq))
             {
                 // 二者略有不同，所以此处使用复制，而非直接 赋值
-                Sequences[slideID] = new XSequence(sequence);
+                Sequences[slideID] = new XSequence(sequence) { SlideID = slideID };
             }
             else
             {
-                Sequences.Add(slideID, new XSequence(sequence));
+                Sequences.Add(slideID, new XSequence(sequence) { SlideID = slideID });
             }
 
         }
