@@ -56,6 +56,27 @@ namespace IxtaVan.Tests.Timeline
         }
 
         [Fact]
+        public void RebackKeepsNamesAndColoursOfEffectsStillOnTheSlide()
+        {
+            Shape s1 = NewShape(1), s2 = NewShape(2), s3 = NewShape(3);
+            Presentation pres = OfficeFake.Create<Presentation>(new { FullName = "/decks/Deck.pptx" });
+            var cache = new XSequenceCache();
+            var seq = TimelineCore.ForceReback(cache, NewSlide(() => pres, 256, new[] { s1, s2, s3 },
+                new[] { Fly(s1, 0, 1, 1), Fly(s2, 1, 1, 2) }), new XSequence());
+            seq.Nodes[0].DisplayName = "Title in";
+            seq.Nodes[0].Color = new Color(200, 0, 0);
+
+            // The user deleted the second effect and added one on shape 3 in PowerPoint.
+            var rebuilt = TimelineCore.Reback(cache, NewSlide(() => pres, 256, new[] { s1, s2, s3 },
+                new[] { Fly(s1, 0, 2, 1), Fly(s3, 2, 1, 2) }), seq);
+
+            Assert.Equal(new[] { 1, 3 }, rebuilt.Nodes.Cast<XEffect>().Select(e => e.ShapeID));
+            Assert.Equal(("Title in", new Color(200, 0, 0)), (rebuilt.Nodes[0].DisplayName, rebuilt.Nodes[0].Color));
+            Assert.Equal(2, ((XEffect)rebuilt.Nodes[0]).TimeRangeData.End);
+            Assert.Equal("Fly:Shape 3", rebuilt.Nodes[1].DisplayName);
+        }
+
+        [Fact]
         public void CopiedShapesGetBackTheSourceOrderAndGroup()
         {
             var slides = new List<Slide>();
