@@ -9,18 +9,15 @@
  * non-empty groups reach the pack.
  */
 using IxtaVan.Core.PPTNative;
-using IxtaVan.Core.Serilization;
 using IxtaVan.Desktop.Animation.Anyi;
 using IxtaVan.Desktop.Animation.Anyi.Effects;
 using IxtaVan.Desktop.Animation.Anyi.Pack;
-using IxtaVan.Theme.Helper;
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
 using System.Xml.Serialization;
-using file = System.IO.File;
 using app = IxtaVan.Core.Visitor;
 using IxtaVan.Core.Animation;
 using System.Windows.Media;

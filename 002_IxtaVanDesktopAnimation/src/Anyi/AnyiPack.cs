@@ -6,7 +6,6 @@
  */
 using IxtaVan.Core.Animation;
 using IxtaVan.Core.Model;
-using IxtaVan.Core.Serilization;
 using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;

@@ -1,7 +1,6 @@
 /*
  * One binary resource inside a pack, keyed by its URL string.
  */
-using IxtaVan.Theme.Helper;
 using System.Xml.Serialization;
 
 namespace IxtaVan.Desktop.Animation.Anyi

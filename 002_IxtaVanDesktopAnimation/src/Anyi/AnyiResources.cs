@@ -4,7 +4,7 @@
  * bytes held in the resource. Any other type, such as the PresetID used for icons, resolves to
  * null.
  */
-using IxtaVan.Theme.Helper;
+using IxtaVan.Desktop.Helper;
 using System;
 using System.Collections.Generic;
 using System.Linq;

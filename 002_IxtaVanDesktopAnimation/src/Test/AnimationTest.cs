@@ -7,8 +7,6 @@ using Microsoft.Office.Interop.PowerPoint;
 using app = IxtaVan.Core.Visitor;
 using IxtaVan.Core.Animation;
 using IxtaVan.Desktop.Animation.Anyi;
-using file = System.IO.File;
-using IxtaVan.Core.Serilization;
 using IxtaVan.Core.Model;
 
 namespace IxtaVan.Desktop.Animation.Test

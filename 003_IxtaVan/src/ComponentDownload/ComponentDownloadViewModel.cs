@@ -72,7 +72,7 @@ namespace ComponentDownload
             isLoading = true;
 
             GetUserPluginsResponseDto dto = await API.GetUserPlugins(new GetUserPluginsRequestVo(
-                ServiceLocator.IocHelper.mdrimTSaKgl().Get<UserInfo>().Token));
+                ServiceLocator.IocHelper.GetStorageService().Get<UserInfo>().Token));
             await Application.Current.Dispatcher.InvokeAsync(() => InstallComponents(dto));
         }
 
@@ -139,7 +139,15 @@ namespace ComponentDownload
                 return false;
             }
 
-            await FileDownloadHelper.DownloadAsync(url, path);
+            try
+            {
+                await FileDownloadHelper.DownloadAsync(url, path);
+            }
+            catch (Exception e)
+            {
+                Logger.Error($"ComponentDownloadViewModel.DownloadAndInstallThenSetEnabled: 下载失败 {e.Message}");
+                return false;
+            }
             CompHelper.SetHasDownloadUri(id, true);
 
             await Task.Delay(200);

@@ -2,7 +2,7 @@
  * Sends a sign-up request through ApiClient and hands back the reply as a RegisterResult with
  * success flag, code, message and data.
  */
-using IxtaVan.Desktop.Web.Pelremex;
+using Dorlatra.CyteLor.Common;
 using System.Threading.Tasks;
 using Web.Api;
 

@@ -1,5 +1,6 @@
 /*
- * Holds a named definition: its action kind and its XGroup entries.
+ * Holds a named definition: its action kind, its XGroup entries and the shape/effect pairs it is
+ * about.
  */
 namespace Actions
 {
@@ -8,5 +9,6 @@ namespace Actions
 		public string Name;
 		public NotifyKind.ActionKind Type;
 		public System.Collections.Generic.IEnumerable<TorriTro.TimeAxis.XGroup> Groups;
+		public System.Collections.Generic.IEnumerable<IxtaVan.Core.Model.ShapeEffectsPair> ShapeEffectsPairs;
 	}
 }

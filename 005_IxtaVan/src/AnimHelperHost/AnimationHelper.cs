@@ -130,7 +130,7 @@ namespace AnimHelperHost
                 case Enter: return AdvancedNativeAnimTypeEnum.Enter;
                 case Exit: return AdvancedNativeAnimTypeEnum.Exit;
                 case Emphasis: return AdvancedNativeAnimTypeEnum.Emphasis;
-                case Trajectory: return AdvancedNativeAnimTypeEnum.Path;
+                case NativeAnimAbstractType.Path: return AdvancedNativeAnimTypeEnum.Path;
             }
             // Native types whose abstract type is none of the four categories also become Custom.
             return AdvancedNativeAnimTypeEnum.Custom;

@@ -4,7 +4,7 @@
  * then overwrites the first behavior's motion with a path built from shape centres divided by the
  * slide width and height. Path coordinates are therefore fractions of the slide, measured from the
  * shape's starting point. GetPoint, GetVectorList and PointsToPath together build the closed loop
- * used by CicleLine.
+ * used by MakeMotionPathEx.
  */
 using Microsoft.Office.Interop.PowerPoint;
 using System;
@@ -51,7 +51,7 @@ namespace Arranging
         /// <summary>
         /// Moves only shape1 in a straight line to shape2's centre; shape2 gets no effect.
         /// </summary>
-        public static void TriangleLine2(Presentation ppt, Slide ppSlide, Shape shape1, Shape shape2)
+        public static void MakeMotionPath2(Presentation ppt, Slide ppSlide, Shape shape1, Shape shape2)
         {
             if (ppSlide == null || shape1 == null || shape2 == null)
                 return;
@@ -87,7 +87,7 @@ namespace Arranging
             y0 /= slideH;
             x1 /= slideW;
             y1 /= slideH;
-            // Ends at the same point as TriangleLine2, but in two segments that meet at the
+            // Ends at the same point as MakeMotionPath2, but in two segments that meet at the
             // midpoint. For example, an offset of (0.5, 0.5) gives L 0.25 0.25 L 0.5 0.5.
             shape1MEffect.Behaviors[1].MotionEffect.Path = String.Format("M 0 0 L {0} {1} L {2} {3}", (x1-x0)/2,(y1-y0)/2, x1 - x0, y1 - y0);
         }
@@ -97,7 +97,7 @@ namespace Arranging
         /// its own centre. All shapes therefore move around the same loop together, each shifted by
         /// one position.
         /// </summary>
-        public static void CicleLine(Presentation ppt, Slide ppSlide, IList<Shape> shapes)
+        public static void MakeMotionPathEx(Presentation ppt, Slide ppSlide, IList<Shape> shapes)
         {
             var mainSeq = ppSlide.TimeLine.MainSequence;
 

@@ -3,7 +3,7 @@
  * token, then reads the JSON reply into an UploadResult. A fresh client, request and content are
  * built per call and disposed when the method returns.
  */
-using IxtaVan.Desktop.Web.Pelremex;
+using Dorlatra.CyteLor.Common;
 using System.Net.Http;
 using System.Text.Json;
 using System.Threading.Tasks;
@@ -26,7 +26,7 @@ namespace AvatarUpload
         public static async Task<UploadResult> UploadAvatarAsync(string token,string avatarUrl)
         {
             using HttpClient httpClient = new HttpClient();
-            using HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, "https://plugins.avatar-service.example/api/user/modifyAvatar");
+            using HttpRequestMessage httpRequestMessage = new HttpRequestMessage(HttpMethod.Post, Web.Api.ApiClient.ApiBase("https://plugins.avatar-service.example") + "/api/user/modifyAvatar");
             httpRequestMessage.Headers.Add("Authorization", "Bearer " + token);
             using MultipartFormDataContent multipartContent = new MultipartFormDataContent();
             using StringContent stringContent = new StringContent(avatarUrl);

@@ -97,7 +97,7 @@ namespace ConnectorTools
                 foreach (var id in ids)
                 {
                     Shape found = null;
-                    if (Visitor.TryGetShapeById(shapes, id, ref found))
+                    if (Visitor.TryGetShapeById(shapes, id, out found))
                     {
                         hosted.Add(found);
                     }
@@ -148,7 +148,7 @@ namespace ConnectorTools
                         foreach (var id in ids)
                         {
                             Shape found = null;
-                            if (Visitor.TryGetShapeById(shapes, id, ref found))
+                            if (Visitor.TryGetShapeById(shapes, id, out found))
                             {
                                 hosted.Add(found);
                             }
@@ -189,7 +189,7 @@ namespace ConnectorTools
                         foreach (var id in ids)
                         {
                             Shape found = null;
-                            if (Visitor.TryGetShapeById(shapes, id, ref found))
+                            if (Visitor.TryGetShapeById(shapes, id, out found))
                             {
                                 hosted.Add(found);
                             }
@@ -647,7 +647,7 @@ namespace ConnectorTools
             var ids = GetHostedShapeIds(host, false).Where(id => id > 0).ToArray();
             Shape found = null;
             if (ids.Count() != 0)
-                Visitor.TryGetShapeById(shapes, ids.Last(), ref found);
+                Visitor.TryGetShapeById(shapes, ids.Last(), out found);
             return found;
         }
 
@@ -662,7 +662,7 @@ namespace ConnectorTools
             var ids = GetHostedShapeIds(host, false).Where(id => id < 0).Select(id => -id).ToArray();
             Shape found = null;
             if (ids.Count() != 0)
-                Visitor.TryGetShapeById(shapes, ids.Last(), ref found);
+                Visitor.TryGetShapeById(shapes, ids.Last(), out found);
             return found;
         }
 

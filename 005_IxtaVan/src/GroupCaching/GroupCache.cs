@@ -1,6 +1,6 @@
 /*
- * Gathers command items per group ID from merged groups, along with optional names and indexes,
- * and then builds the final list of FinalGroup objects sorted by index. GetItemPool returns a pool
+ * Gathers command items per group ID from merged groups, along with optional names, indexes and
+ * the group's More command, and then builds the final list of FinalGroup objects sorted by index. GetItemPool returns a pool
  * only for a registered group; MergeGroup registers the group itself. The usual order is to merge
  * groups, optionally set names and indexes, and call BuildGroups last. All state lives in four
  * collections, and the setters can replace each one as a whole.
@@ -18,6 +18,7 @@ namespace GroupCaching
         private Dictionary<string, string> groupNames = new Dictionary<string, string>();
         private Dictionary<string, int> groupIndexes = new Dictionary<string, int>();
         private Dictionary<string, ItemPool> itemPools = new Dictionary<string, ItemPool>();
+        private Dictionary<string, ICommandItem> groupMores = new Dictionary<string, ICommandItem>();
 
         public HashSet<string> GetGroupIds() => groupIds;
         public void SetGroupIds(HashSet<string> value) => groupIds = value;
@@ -54,6 +55,9 @@ namespace GroupCaching
         {
             string id = group.ID;
             RegisterGroup(id);
+            // The first merged group that has a More command gives it to the built group.
+            if (group is ICommandGroup commandGroup && commandGroup.More != null && !groupMores.ContainsKey(id))
+                groupMores.Add(id, commandGroup.More);
             ItemPool pool = GetItemPool(id);
             if (pool == null) return;
             if (group.Items == null) return;
@@ -113,6 +117,7 @@ namespace GroupCaching
                 group.Name = name;
                 group.ID = id;
                 group.Items = items;
+                group.More = groupMores.TryGetValue(id, out ICommandItem more) ? more : null;
                 // A group with no index set gets 0 and sorts among the other index-0 groups.
                 group.Index = GetGroupIndex(id);
                 groups.Add(group);

@@ -3,7 +3,7 @@
  * to MonitorLocator.CreateSessionMaskForSlide.
  */
 using IxtaVan.Desktop.Models;
-using IxtaVan.Desktop.OneScreen;
+using TorriTro.OneScreen;
 using IxtaVan.Desktop.SecondCanvas;
 using Microsoft.Office.Interop.PowerPoint;
 using MonitorLayout;

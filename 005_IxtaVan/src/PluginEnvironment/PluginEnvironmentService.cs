@@ -7,7 +7,6 @@
  */
 using IxtaVan.Core.Services;
 using IxtaVan.Desktop;
-using IxtaVan.Desktop.Extensions;
 using IxtaVan.Desktop.Helper;
 using IxtaVan.Desktop.Ribbon.Resolvers;
 using IxtaVan.Desktop.Ribbon.Resolvers.GlobalCommandBarResolverImpls;
@@ -16,7 +15,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using IxtaVan.MEFComponent;
-using IxtaVan.Desktop.Pages.Features;
 using IxtaVan.Core.Plugin.Commands;
 
 namespace PluginEnvironment

@@ -18,10 +18,6 @@ using IxtaVan.Core.Plugin.Attributes;
 using IxtaVan.Desktop.Ribbon;
 using IxtaVan.Desktop.Ribbon.Attributes;
 using IxtaVan.Desktop.Models;
-using IxtaVan.SecondCanvas;
-using Markup;
-using Labels;
-using Markers;
 
 namespace PluginTabs
 {
@@ -57,7 +53,7 @@ namespace PluginTabs
                 Description = "parallel target light",
                 Version = "2.0.0.1",
                 Author = "plugindev",
-                TypeName = typeof(SecondCanvas_MainPlugin).FullName!,
+                TypeName = typeof(MainPlugin).FullName!,
                 IsEnabled = true
             };
         }

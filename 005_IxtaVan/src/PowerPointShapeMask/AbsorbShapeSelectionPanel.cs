@@ -8,13 +8,10 @@
 using IxtaVan.Core;
 using IxtaVan.Core.PPTNative;
 using IxtaVan.Desktop.Service;
-using IxtaVan.Desktop.Service.ServiceEnum;
 using IxtaVan.Desktop.UI.Mask;
-using IxtaVan.Desktop.UI.Messages;
 using CommunityToolkit.Mvvm.Messaging;
 using Microsoft.Office.Interop.PowerPoint;
 using MonitorSupport;
-using PowerPoint.Mask;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -63,7 +60,7 @@ internal class AbsorbShapeSelectionPanel : ShapePointMaskPanel
       foreach (var shape in shapesOfCurrentSlide)
       {
 
-         foreach (var item in HandleCollectedPoints(shape))
+         foreach (var item in GetAnchorPoints(shape))
          {
             var newItem = this.CreatePointItem<AbsortShapePowerPointMaskItem>(item);
             newItem.IsHero = heroShapeIndex == 0;
@@ -73,9 +70,9 @@ internal class AbsorbShapeSelectionPanel : ShapePointMaskPanel
          heroShapeIndex++;
       }
 
-      // Preselects the ninth child as the start point, which needs at least nine children and
-      // needs that child to be a hero item.
-      heroItem = Children[8] as AbsortShapePowerPointMaskItem;
+      // Preselects the ninth point item, the first shape's centre (AnchorType.Center), as the
+      // start point.
+      heroItem = pointItems[8] as AbsortShapePowerPointMaskItem;
       heroItem.StateEnum = BaseSelectShapePointPowerMaskItemEnum.IsStart;
    }
 

@@ -1,20 +1,8 @@
 /*
- * Passes targets to the Windows shell. OpenTarget hands the string to Process.Start, which on .NET
- * Framework uses shell execution, so a file, folder or URL opens in its default handler.
+ * Passes targets to the Windows shell. OpenTarget starts the string with shell execution, so a
+ * file, folder or URL opens in its default handler.
  * RevealInExplorer opens Explorer with the given item selected.
  */
-using IxtaVan.Core.Interfaces;
-using IxtaVan.Core.Service.Storage;
-using IxtaVan.Desktop.Commands;
-using IxtaVan.Desktop.Controls;
-using IxtaVan.Desktop.Controls.Update;
-using IxtaVan.Desktop.Model;
-using IxtaVan.Desktop.Service.Storage;
-using IxtaVan.Desktop.OneClickDeployment;
-using IxtaVan.Desktop.ViewModels;
-using ShapeGroups;
-using TorriTro.OneScreen.DataType;
-using PresentationLib;
 using System.Diagnostics;
 
 namespace Shell
@@ -26,7 +14,7 @@ namespace Shell
     {
         public static void OpenTarget(string target)
         {
-            Process.Start(target);
+            Process.Start(new ProcessStartInfo(target) { UseShellExecute = true });
         }
         public static void RevealInExplorer(string path)
         {

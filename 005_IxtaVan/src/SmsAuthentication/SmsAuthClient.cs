@@ -3,7 +3,7 @@
  * response object. Login, Register and ModifyPassword differ only in the scenario string they fill
  * in, and all go through SendSms, which makes the single ApiClient.PostAsync call.
  */
-using IxtaVan.Desktop.Web.Pelremex;
+using Dorlatra.CyteLor.Common;
 using System.Threading.Tasks;
 using Web.Api;
 

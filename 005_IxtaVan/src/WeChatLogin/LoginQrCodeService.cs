@@ -1,6 +1,6 @@
 /*
  * Asks the service for a login QR code with a GET and returns the reply as a LoginQrResult.
- * Web.Api.ApiClient.RequestAsync builds the URL, sends the request and reads the reply. The uuid
+ * Web.Api.ApiClient.SendRequestAsync builds the URL, sends the request and reads the reply. The uuid
  * in the returned Data is the scan id that WeChatOpenIdLoginAsync later posts.
  */
 using System.Net.Http;
@@ -49,6 +49,6 @@ namespace WeChatLogin
         /// <summary>
         /// 获取登录二维码图片url
         /// </summary>
-        public static async Task<LoginQrResult> GetLoginQrCodeAsync() => await Web.Api.ApiClient.RequestAsync<LoginQrResult>(HttpMethod.Get, "wx/getLoginQrCode");
+        public static async Task<LoginQrResult> GetLoginQrCodeAsync() => await Web.Api.ApiClient.SendRequestAsync<LoginQrResult>(HttpMethod.Get, "wx/getLoginQrCode");
     }
 }

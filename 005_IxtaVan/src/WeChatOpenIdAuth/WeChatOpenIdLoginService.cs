@@ -45,7 +45,7 @@ namespace WeChatOpenIdAuth
         public static async Task<WeChatOpenIdLoginResult> WeChatOpenIdLoginAsync(string uuid)
         {
             using var httpClient = new HttpClient();
-            using var request = new HttpRequestMessage(HttpMethod.Post, Web.Api.ApiClient.GetUrl("wx/wechatOpenIdLogin"));
+            using var request = new HttpRequestMessage(HttpMethod.Post, Web.Api.ApiClient.BuildUrl("wx/wechatOpenIdLogin"));
             using var content = new MultipartFormDataContent();
             // The id is sent as a multipart form field named uuid, not as JSON or in the query
             // string.

@@ -16,6 +16,7 @@ using ComponentEnvironment;
 using Microsoft.Extensions.DependencyInjection;
 using IxtaVan.Desktop.Events;
 using GarroRio.Properties;
+using GarroRio.Services;
 
 namespace GarroRio;
 
@@ -41,6 +42,8 @@ public class App : System.Windows.Application
 		ServiceCollectionServiceExtensions.AddSingleton<IWindowService, WindowServiceWarp>(services);
 		ServiceCollectionServiceExtensions.AddSingleton<IStorageService, StorageServiceWarp>(services);
 		ServiceCollectionServiceExtensions.AddSingleton<IEventBus>(services, EventBus.Instance);
+		ServiceCollectionServiceExtensions.AddSingleton<IDialogService, DialogService>(services);
+		ServiceCollectionServiceExtensions.AddSingleton<INoticeService, NoticeService>(services);
 		CommunityToolkit.Mvvm.DependencyInjection.Ioc.Default.ConfigureServices(services.BuildServiceProvider());
 		base.OnStartup(e);
 		System.Windows.Window window = new System.Windows.Window

@@ -141,7 +141,7 @@ namespace MonitorDpi
                 });
                 if (primaryDpi == 0)
                 {
-                    _primaryDPI = DPIHelper.GetScreenDPI();
+                    _primaryDPI = DPIHelper.ReadPrimaryDPI();
                 }
                 else
                 {

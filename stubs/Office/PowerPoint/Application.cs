@@ -7,5 +7,12 @@ namespace Microsoft.Office.Interop.PowerPoint
         Presentation ActivePresentation { get; }
         DocumentWindow ActiveWindow { get; }
         Presentations Presentations { get; }
+        Microsoft.Office.Core.CommandBars CommandBars { get; }
+        event EApplication_WindowSelectionChangeEventHandler WindowSelectionChange;
+        event EApplication_SlideSelectionChangedEventHandler SlideSelectionChanged;
     }
+
+    public delegate void EApplication_WindowSelectionChangeEventHandler(Selection Sel);
+
+    public delegate void EApplication_SlideSelectionChangedEventHandler(SlideRange SldRange);
 }

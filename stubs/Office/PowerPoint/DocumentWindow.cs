@@ -6,6 +6,11 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         Selection Selection { get; }
         View View { get; }
+        Presentation Presentation { get; }
+        Panes Panes { get; }
+        int HWND { get; }
+        int PointsToScreenPixelsX(float Points);
+        int PointsToScreenPixelsY(float Points);
         void Activate();
     }
 }

@@ -13,6 +13,8 @@ namespace Microsoft.Office.Interop.PowerPoint
         Shape Shape { get; set; }
         Timing Timing { get; }
         void Delete();
+        void MoveAfter(Effect Effect);
+        void MoveTo(int toPos);
     }
 
     public interface EffectInformation

@@ -4,5 +4,6 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     public interface Presentations : IEnumerable
     {
+        Presentation Open(string FileName, Microsoft.Office.Core.MsoTriState ReadOnly = Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState Untitled = Microsoft.Office.Core.MsoTriState.msoFalse, Microsoft.Office.Core.MsoTriState WithWindow = Microsoft.Office.Core.MsoTriState.msoTrue);
     }
 }

@@ -5,6 +5,7 @@ namespace Microsoft.Office.Interop.PowerPoint
     public interface Selection
     {
         ShapeRange ShapeRange { get; }
+        PpSelectionType Type { get; }
         SlideRange SlideRange { get; }
         bool HasChildShapeRange { get; }
         ShapeRange ChildShapeRange { get; }

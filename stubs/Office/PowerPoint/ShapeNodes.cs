@@ -8,6 +8,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         int Count { get; }
         /// <summary>1-based.</summary>
         ShapeNode this[int index] { get; }
+        void SetPosition(int Index, float X1, float Y1);
     }
 
     public interface ShapeNode

@@ -7,6 +7,11 @@ namespace Microsoft.Office.Interop.PowerPoint
     {
         int Count { get; }
         Shape this[object Index] { get; }
+        Application Application { get; }
         FreeformBuilder BuildFreeform(MsoEditingType editingType, float x1, float y1);
+        Shape AddShape(MsoAutoShapeType Type, float Left, float Top, float Width, float Height);
+        Shape AddTextbox(MsoTextOrientation Orientation, float Left, float Top, float Width, float Height);
+        Shape AddLine(float BeginX, float BeginY, float EndX, float EndY);
+        ShapeRange Paste();
     }
 }

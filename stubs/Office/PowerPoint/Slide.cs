@@ -12,6 +12,12 @@ namespace Microsoft.Office.Interop.PowerPoint
         TimeLine TimeLine { get; }
         Tags Tags { get; }
         CustomerData CustomerData { get; }
+        Master Master { get; }
+        CustomLayout CustomLayout { get; set; }
+        SlideShowTransition SlideShowTransition { get; }
+        Microsoft.Office.Core.MsoTriState DisplayMasterShapes { get; set; }
+        SlideRange NotesPage { get; }
+        void Export(string FileName, string FilterName, int ScaleWidth = 0, int ScaleHeight = 0);
         void Select();
     }
 }

@@ -4,6 +4,7 @@ namespace Microsoft.Office.Interop.PowerPoint
 {
     public interface View
     {
+        object Slide { get; set; }
         void GotoSlide(int index);
     }
 }

@@ -7,6 +7,17 @@ namespace Microsoft.Vbe.Interop
     {
         References References { get; }
         VBComponents VBComponents { get; }
+        VBE VBE { get; }
+    }
+
+    public interface VBE
+    {
+        Window MainWindow { get; }
+    }
+
+    public interface Window
+    {
+        bool Visible { get; set; }
     }
 
     public interface References
@@ -23,6 +34,7 @@ namespace Microsoft.Vbe.Interop
         int Count { get; }
         VBComponent Item(object index);
         VBComponent Import(string FileName);
+        VBComponent Add(vbext_ComponentType ComponentType);
     }
 
     public interface VBComponent
@@ -30,12 +42,15 @@ namespace Microsoft.Vbe.Interop
         CodeModule CodeModule { get; }
         string Name { get; set; }
         vbext_ComponentType Type { get; }
+        void Activate();
     }
 
     public interface CodeModule
     {
         int CountOfDeclarationLines { get; }
         int CountOfLines { get; }
+        void DeleteLines(int StartLine, int Count = 1);
+        void AddFromString(string String);
         string get_Lines(int StartLine, int Count);
         int get_ProcCountLines(string ProcName, vbext_ProcKind ProcKind);
         string get_ProcOfLine(int Line, out vbext_ProcKind ProcKind);

@@ -223,7 +223,7 @@ namespace ComponentMarket.Search
         private async Task<GetProPluginsListResponseDto> DoHttpRequest()
         {
             GetProPluginsListRequestVo requestVo = new GetProPluginsListRequestVo(
-                IocHelper.GetContainer().Get<UserInfo>().Token,
+                IocHelper.GetStorageService().Get<UserInfo>().Token,
                 this.GetPageIndex(),
                 30);
             var response = await API.GetProPluginsList(requestVo);

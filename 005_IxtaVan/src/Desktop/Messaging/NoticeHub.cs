@@ -8,9 +8,6 @@
  */
 using IxtaVan.Core.Events;
 using IxtaVan.SharedEventBus;
-using IxtaVan.SharedEventBus.Abstractions;
-using IxtaVan.SharedEventBus.Attributes;
-using IxtaVan.SharedEventBus.Events;
 using Notices;
 using Services2;
 using System;

@@ -24,6 +24,11 @@ namespace Gestures.Drag
         public bool HasMoved => hasMoved;
 
         /// <summary>
+        /// True while the left button is held and the pointer has moved past the threshold (a drag).
+        /// </summary>
+        public bool IsMousePressed() => hasMoved && System.Windows.Input.Mouse.LeftButton == System.Windows.Input.MouseButtonState.Pressed;
+
+        /// <summary>
         /// Minimum distance to move.
         /// </summary>
         public double Threshold = 2;

@@ -1,6 +1,7 @@
 /*
- * Startup builds the shared domain with a page creator and error reporter, then shows the home
- * window and makes it the application's MainWindow. Exit disposes that domain and stops the IPC
+ * Main starts the application. Startup builds the shared domain with a page creator and error
+ * reporter and runs the launcher; unless the launcher handed over to a running copy, it then shows
+ * the home window and makes it the application's MainWindow. Exit disposes that domain and stops the IPC
  * listener when this process owns it. The launcher checks active TCP listeners to decide whether
  * this process starts the listener or forwards its first argument to the running copy and shuts
  * down.
@@ -22,6 +23,12 @@ namespace IxtaVan.Desktop
         public const string AppName = "An'Im IV";
 
         private bool noMultiInstance = true;
+
+        [STAThread]
+        public static void Main()
+        {
+            new App().Run();
+        }
 
         public App()
         {
@@ -56,6 +63,10 @@ namespace IxtaVan.Desktop
             AnImDomain.CreateDomain()
                     .ConfigPageCreator(new DesktopPageCreator())
                     .ConfigErrorReporter(new DesktopErrorReporter());
+
+            await AnImLauncher(e);
+            if (!noMultiInstance)
+                return;
 
             LaunchMainWindow();
         }

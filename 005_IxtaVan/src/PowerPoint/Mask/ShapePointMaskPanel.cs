@@ -12,7 +12,7 @@ using IxtaVan.Core.Events;
 using IxtaVan.Desktop.Model;
 using IxtaVan.Desktop.OneScreen;
 using IxtaVan.Desktop.Service;
-using TorriTro.OneScreen.DataType;
+using TorriTro.OneScreen;
 using MonitorSupport;
 using System;
 using System.Collections.Generic;
@@ -28,7 +28,7 @@ using WpsShape = Microsoft.Office.Interop.PowerPoint.Shape;
 
 
 
-namespace PowerPoint.Mask
+namespace IxtaVan.Desktop.UI.Mask
 {
     /// <summary>
     /// Mask used in PowerPoint mode that shows the anchor points of the given shapes.

@@ -8,9 +8,14 @@ namespace Web.Api
 {
     internal class ApiClient
     {
+        // The server address is a setting, as in Dorlatra.CyteLor.API: IXTAVAN_API_BASE points the client elsewhere (e.g. a local stand-in).
+        internal static string ApiBase(string address)
+        {
+            return Environment.GetEnvironmentVariable("IXTAVAN_API_BASE") is { Length: > 0 } apiBase ? apiBase.TrimEnd('/') : address;
+        }
         public static string BuildUrl(string releativeUrl)
         {
-            return "http://plugins.service-host.example/api/" + (releativeUrl.Trim(new char[] { '/', '\\' }));
+            return ApiBase("http://plugins.service-host.example") + "/api/" + (releativeUrl.Trim(new char[] { '/', '\\' }));
         }
         public static async Task<TDto> GetAsync<TVo, TDto>(string releativeUrl, TVo vo) where TVo : class
         {

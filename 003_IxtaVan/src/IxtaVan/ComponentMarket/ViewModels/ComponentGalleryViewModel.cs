@@ -88,7 +88,7 @@ namespace IxtaVan.ComponentMarket.ViewModels
                 // ComponentsInGallery is read for the event.
                 currentSearchResult = value;
                 OnPropertyChanged(nameof(CurrentSearchResult));
-                ServiceLocator.IocHelper.GetEventBus().Send(new ComponentViewModelEditedEventArgs(value.ComponentsInGallery), eventName: nameof(ComponentViewModelEditedEventArgs));
+                ServiceLocator.IocHelper.GetEventBus().Send(new ComponentViewModelEditedEventArgs(value.ComponentsInGallery), token: nameof(ComponentViewModelEditedEventArgs));
             }
         }
 
@@ -171,7 +171,7 @@ namespace IxtaVan.ComponentMarket.ViewModels
             // reuses the stored response until it expires.
             if (MemoryCache.Default.Contains(key))
                 return MemoryCache.Default.Get(key) as GetPluginGroupResponseDto;
-            var output = await API.GetPluginGroup(new GetPluginGroupRequestVo(ServiceLocator.IocHelper.GetServices().Get<UserInfo>().Token));
+            var output = await API.GetPluginGroup(new GetPluginGroupRequestVo(ServiceLocator.IocHelper.GetStorageService().Get<UserInfo>().Token));
             if (!output.Success)
             {
                 Logger.Error($"ComponentGalleryViewModel.GetGroupTypes: API.GetPluginGroup {output.Message}");

@@ -164,7 +164,7 @@ namespace IxtaVan.ComponentMarket.ViewModels
         {
             if (CoverImageLink != null)
             {
-                Process.Start(CoverImageLink.OriginalString);
+                Process.Start(new ProcessStartInfo(CoverImageLink.OriginalString) { UseShellExecute = true });
             }
             else
             {
@@ -226,7 +226,18 @@ namespace IxtaVan.ComponentMarket.ViewModels
             }
             FileSystemHelper.CreateFolder(CompHelper.GetLocalInstallCompDir(id));
             string file = CompHelper.GetLocalInstallCompName(id);
-            await FileDownloadHelper.DownloadAsync(uri, file);
+            try
+            {
+                await FileDownloadHelper.DownloadAsync(uri, file);
+            }
+            catch (Exception e)
+            {
+                // A failed download leaves the component uninstalled, and no broken package behind
+                // to be installed from the cache later; SetEnableCore then reports it.
+                Logger.Error($"LocalComponentViewModel.DownloadAndInstallThenSetEnabled: 下载失败 {e.Message}");
+                System.IO.File.Delete(file);
+                return;
+            }
             await Task.Delay(200);// 为了 UI 效果，故意等待
             CompHelper.Install(file, id, Name, Description);
             CompHelper.SetHasDownloadUri(id, true);
@@ -240,7 +251,7 @@ namespace IxtaVan.ComponentMarket.ViewModels
                 NoticeHelper.ShowOk("版本不支持", UnsupportInformation);
                 return;
             }
-            string token = ServiceLocator.IocHelper.GetLocalEnvService().Get<UserInfo>().Token;
+            string token = ServiceLocator.IocHelper.GetStorageService().Get<UserInfo>().Token;
             GetComponentsResponseDto response = await Dorlatra.CyteLor.API.API.GetComponents(new GetComponentsRequestVo(token, Id));
             if (!response.Success)
             {

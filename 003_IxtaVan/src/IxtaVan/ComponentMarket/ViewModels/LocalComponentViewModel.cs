@@ -10,7 +10,6 @@ using Dorlatra.CyteLor.Dto.Plugins;
 using Dorlatra.CyteLor.Vo.Plugins;
 using System;
 using System.Windows.Input;
-using static Dorlatra.CyteLor.Dto.Plugins.GetPluginConfigResponseDto;
 using CommunityToolkit.Mvvm.Input;
 using IxtaVan.InstallCore;
 using IxtaVan.Core;

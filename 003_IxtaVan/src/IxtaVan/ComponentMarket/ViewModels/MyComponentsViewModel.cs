@@ -98,7 +98,7 @@ namespace IxtaVan.ComponentMarket.ViewModels
         /// </summary>
         private async void LoadComponents()
         {
-            var response = await API.GetUserPlugins(new GetUserPluginsRequestVo(ServiceLocator.IocHelper.GetStorage().Get<UserInfo>().Token));
+            var response = await API.GetUserPlugins(new GetUserPluginsRequestVo(ServiceLocator.IocHelper.GetStorageService().Get<UserInfo>().Token));
 
             await System.Windows.Application.Current.Dispatcher.InvokeAsync(() =>
             {
@@ -138,7 +138,7 @@ namespace IxtaVan.ComponentMarket.ViewModels
             foreach (LocalComponentViewModel component in Components)
             {
                 PropertyChangedEventManager.RemoveHandler(component, Component_IsEnableChanged, nameof(ComponentViewModel.IsLocalEnable));
-                PropertyChangedEventManager.RemoveHandler(component, Component_IsSelectedChanged, nameof(ComponentViewModel.IsSelected));
+                PropertyChangedEventManager.RemoveHandler(component, Component_IsSelectedChanged, nameof(LocalComponentViewModel.IsSelected));
             }
             Components.Clear();
         }
@@ -191,7 +191,7 @@ namespace IxtaVan.ComponentMarket.ViewModels
                     foreach (LocalComponentViewModel component in e.NewItems.OfType<LocalComponentViewModel>())
                     {
                         PropertyChangedEventManager.AddHandler(component, Component_IsEnableChanged, nameof(ComponentViewModel.IsLocalEnable));
-                        PropertyChangedEventManager.AddHandler(component, Component_IsSelectedChanged, nameof(ComponentViewModel.IsSelected));
+                        PropertyChangedEventManager.AddHandler(component, Component_IsSelectedChanged, nameof(LocalComponentViewModel.IsSelected));
                     }
                     break;
             }

@@ -7,10 +7,8 @@
  * HasMoreComponentsInGallery flags are shared state the view binds to. After a failed request,
  * paging stops until RefreshCommand clears IsError.
  */
-using IxtaVan.Communal;
 using IxtaVan.ComponentMarket.Events;
 using IxtaVan.Core;
-using IxtaVan.Gys;
 using System;
 using System.Collections.ObjectModel;
 using System.Dynamic;

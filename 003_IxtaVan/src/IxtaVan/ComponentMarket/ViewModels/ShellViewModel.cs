@@ -4,10 +4,8 @@
  * IsMember start empty or false and change only if that request succeeds; their change
  * notifications then update the bindings.
  */
-using IxtaVan.Communal;
 using IxtaVan.ComponentMarket.Utils;
 using IxtaVan.Core;
-using IxtaVan.Gys;
 using IxtaVan.SharedEventBus;
 using System;
 using System.Threading.Tasks;

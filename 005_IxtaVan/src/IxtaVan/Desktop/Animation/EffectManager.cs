@@ -213,7 +213,6 @@ public class EffectManager
                 readStream.Seek(0, SeekOrigin.Begin);
                 readStream.WriteByte(80);
                 readStream.Seek(0, SeekOrigin.End);
-                var readStreamLocalFileSystemSecurity = File.GetAccessControl(packPath);
                 anyiPack = AnyiPackerV3.Depack(readStream, secure);
                 anyiPack.IsReadOnly = secure;
             }

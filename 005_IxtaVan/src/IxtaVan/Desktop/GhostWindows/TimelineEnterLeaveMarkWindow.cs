@@ -39,6 +39,9 @@ namespace IxtaVan.Desktop.GhostWindows
 
         private bool _mouseIsInRect;
 
+        /// <summary>The outlined rectangle in window units, set by ShowRect and drawn by OnRender.</summary>
+        private RectInfo _rectInfo;
+
         /// <summary>
         /// Showing the window in the factory lets Loaded run and store the handle that ShowRect
         /// passes to SetWindowPos.

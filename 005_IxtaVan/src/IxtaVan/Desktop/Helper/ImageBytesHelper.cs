@@ -22,7 +22,7 @@ namespace IxtaVan.Desktop.Helper
         /// Lazy, so the embedded resource is read only on the first miss; all later misses share
         /// that one array instance.
         /// </summary>
-        internal static Lazy<byte[]> DefaultImage = new Lazy<byte[]>(() => Resources.otherimage_png);
+        internal static Lazy<byte[]> DefaultImage = new Lazy<byte[]>(() => Properties.Resources.otherimage_png);
         /// <summary>
         /// 虽然也是缓存，但为确保Key的正确性，还是由各方自己确定
         /// </summary>

@@ -6,7 +6,6 @@
  * class makes 55-pixel thumbnails, oval crops and letterboxed resizes.
  */
 using System;
-using System.Config;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.IO;

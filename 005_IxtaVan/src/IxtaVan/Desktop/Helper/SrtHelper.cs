@@ -49,7 +49,7 @@ namespace IxtaVan.Desktop.Helper
         {
             float duration =0;
             // Transition time counts only when an entry effect is set.
-            if(slide.SlideShowTransition.EntryEffect != PpSlideShowTransitionEffect.ppEffectNone)
+            if(slide.SlideShowTransition.EntryEffect != PpEntryEffect.ppEffectNone)
                 duration += slide.SlideShowTransition.Duration;
             var seqc=slide.TimeLine.MainSequence;
             var eCount=seqc.Count;

@@ -2,7 +2,6 @@
  * Holds video export options as public fields; the constructor sets HDRes to 720 and FrameCount to
  * 60, while the four export flags stay false until a caller sets them.
  */
-using IxtaVan.AnyiAnimation;
 
 namespace IxtaVan.Desktop.Model
 {

@@ -1,3 +1,5 @@
+using IxtaVan.Theme.Models;
+
 namespace IxtaVan.Desktop.Models;
 
 /// <summary>

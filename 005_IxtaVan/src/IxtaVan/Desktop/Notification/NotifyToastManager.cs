@@ -26,7 +26,7 @@ namespace IxtaVan.Desktop.Notification
             // The screen index is zero-based and monitor ids are 1-based, matching the lookup in
             // CreateUniScreenFromDB. With no stored info, the toast is logged as an error and not
             // shown.
-            var monitor = MonitorLocator.GetMonitorInfo(idx + 1);
+            var monitor = MonitorLocator.GetMonitor(idx + 1);
             if (monitor == null)
             {
                 Logger.Error("NotifyToastManager.Notice: not find monitor info");

@@ -344,7 +344,7 @@ public partial class ConnectorGeneraterPage : Page
         }, args =>
         {
             var shapes = args.SlideRange.First().Shapes;
-            var nodes = ConnectorHelper.FilterNodeShapes(args.ShapeRange).ToArray();
+            var nodes = ConnectorHelper.ExcludeConnectors(args.ShapeRange).ToArray();
             // This test counts the whole selection, not the filtered nodes, so with two or more
             // shapes selected the call is skipped.
             if (args.ShapeRange.Count() <= 1)
@@ -368,7 +368,7 @@ public partial class ConnectorGeneraterPage : Page
         }, args =>
         {
             var shapes = args.SlideRange.First().Shapes;
-            var nodes = ConnectorHelper.FilterNodeShapes(args.ShapeRange).ToArray();
+            var nodes = ConnectorHelper.ExcludeConnectors(args.ShapeRange).ToArray();
             // Exactly one node inserts a connected shape next to it. Zero nodes falls back to
             // AlignConnectors with an empty array, not null as in the slide callback. Two or more
             // nodes do nothing.

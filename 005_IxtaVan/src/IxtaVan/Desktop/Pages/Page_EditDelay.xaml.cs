@@ -31,6 +31,9 @@ namespace IxtaVan.Desktop.Pages
 {
     public partial class EditDelayDataContext
     {
+        /// <summary>The shapes and effects just applied from the library, one pair per group.</summary>
+        public ShapeEffectsPair[] EffectPairs { get; set; }
+
         public EditDelayDataContext()
         {
             IsStartFromDefault = true;

@@ -128,11 +128,11 @@ public partial class FileOutputPage : Page
 			{
 				text3 = saveFileDialog.FileName;
 				_selectedFilePath = text3;
-				WindowService.CloseDialog(this, isOK: true);
+				WindowService.CloseDialog(this, true);
 			}
 			else
 			{
-				WindowService.CloseDialog(this, isOK: false);
+				WindowService.CloseDialog(this, false);
 			}
 			return;
 		}
@@ -172,7 +172,7 @@ public partial class FileOutputPage : Page
 		{
 			_selectedFilePath = Path.Combine(selectedFolder, text2 + ext);
 		}
-		WindowService.CloseDialog(this, isOK: true);
+		WindowService.CloseDialog(this, true);
 	}
 
 	private void OnTextChanged(object sender, TextChangedEventArgs e)

@@ -35,12 +35,12 @@ public partial class InputTextPage : Page
 
 	private void OnYesClick(object sender, RoutedEventArgs e)
 	{
-		WindowService.CloseDialog(this, isOK: true);
+		WindowService.CloseDialog(this, true);
 	}
 
 	private void OnNoClick(object sender, RoutedEventArgs e)
 	{
-		WindowService.CloseDialog(this, isOK: false);
+		WindowService.CloseDialog(this, false);
 	}
 
 	private void OnTextChanged(object sender, TextChangedEventArgs e)
@@ -53,7 +53,7 @@ public partial class InputTextPage : Page
 		InputTextResult inputTextResult = new InputTextResult();
 		InputTextPage inputTextPage = new InputTextPage(content, defaultValue);
 		InputTextResult inputTextResult2 = inputTextResult;
-		bool? flag = WindowService.CreateDialog(inputTextPage, showTitle: true, title);
+		bool? flag = WindowService.CreateDialog(inputTextPage, true, title);
 		bool flag2 = true;
 		inputTextResult2.IsOK = flag == flag2 && flag.HasValue;
 		// Content is filled even when the dialog was cancelled, so callers should check IsOK
@@ -68,7 +68,7 @@ public partial class InputTextPage : Page
 		InputTextPage inputTextPage = new InputTextPage(content, defaultValue);
 		InputTextResult inputTextResult2 = inputTextResult;
 		// Same as the other overload, but also passes a help link to the dialog.
-		bool? flag = WindowService.CreateDialog(inputTextPage, showTitle: true, title, helpLink);
+		bool? flag = WindowService.CreateDialog(inputTextPage, true, title, helpLink);
 		bool flag2 = true;
 		inputTextResult2.IsOK = flag == flag2 && flag.HasValue;
 		inputTextResult.Content = inputTextPage._text;

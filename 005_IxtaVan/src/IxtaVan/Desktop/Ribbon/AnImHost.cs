@@ -68,6 +68,8 @@ namespace IxtaVan.Desktop.Ribbon
             // Ioc.Default can be configured only once per process, so constructing a second
             // AnImHost makes this call throw InvalidOperationException.
             Ioc.Default.ConfigureServices(serviceCollection.BuildServiceProvider());
+            // Starts the keyboard notice service behind IHotKeyService, so its listeners fire.
+            global::Desktop.Messaging.NoticeHub.ReloadAll();
         }
 
         public IServiceProvider ServiceProvider { get; set; }

@@ -30,7 +30,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
 using IxtaVan.Desktop.Attributes;
-using IxtaVan.Desktop.Pages.Features;
 using TorriTro.OneScreen;
 
 // ReSharper disable once CheckNamespace

@@ -106,7 +106,7 @@ namespace IxtaVan.Desktop.UserControls
 
             // [2] 背景配置
             byte[] defaultBack = ColorHelper.HexToRGB("EEEEEE");
-            Color defaultColor = Color.FromRgb(defaultBack[0], defaultBack[1], defaultBack[2]);
+            System.Windows.Media.Color defaultColor = System.Windows.Media.Color.FromRgb(defaultBack[0], defaultBack[1], defaultBack[2]);
             PART_ShadowBackBorder.Background = new SolidColorBrush(defaultColor);
         }
 
@@ -159,7 +159,7 @@ namespace IxtaVan.Desktop.UserControls
             var colorAnimation = new ColorAnimation();
             colorAnimation.Duration = new Duration(TimeSpan.FromMilliseconds(300));
             byte[] defaultBack = ColorHelper.HexToRGB("F4F4F4");
-            colorAnimation.To = Color.FromRgb(defaultBack[0], defaultBack[1], defaultBack[2]);
+            colorAnimation.To = System.Windows.Media.Color.FromRgb(defaultBack[0], defaultBack[1], defaultBack[2]);
             // This animates the brush created in InitPadding, while the shadow below appears at
             // once without a transition.
             PART_ShadowBackBorder.Background.BeginAnimation(SolidColorBrush.ColorProperty, colorAnimation);
@@ -198,7 +198,7 @@ namespace IxtaVan.Desktop.UserControls
             var colorAnimation = new ColorAnimation();
             colorAnimation.Duration = new Duration(TimeSpan.FromMilliseconds(300));
             byte[] defaultBack = ColorHelper.HexToRGB("EEEEEE");
-            colorAnimation.To = Color.FromRgb(defaultBack[0], defaultBack[1], defaultBack[2]);
+            colorAnimation.To = System.Windows.Media.Color.FromRgb(defaultBack[0], defaultBack[1], defaultBack[2]);
             PART_ShadowBackBorder.Background.BeginAnimation(SolidColorBrush.ColorProperty, colorAnimation);
             PART_ShadowBackBorder.Effect = null;
         }

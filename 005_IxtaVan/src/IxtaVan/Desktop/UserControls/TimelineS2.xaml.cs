@@ -23,6 +23,7 @@ using IxtaVan.Desktop.GhostWindows;
 using IxtaVan.Desktop.Helper;
 using IxtaVan.Desktop.Models;
 using IxtaVan.Desktop.OneScreen;
+using TorriTro.OneScreen;
 using IxtaVan.Desktop.Pages;
 using IxtaVan.Desktop.Service;
 using IxtaVan.Desktop.Timeline;
@@ -945,7 +946,7 @@ public partial class TimelineS2 : UserControl, IOnClosed
             foreach (int id in shapeIds)
             {
                 // Shapes no longer on the slide are skipped.
-                if (Visitor.TryGetShapeById(shapes, id, ref shape))
+                if (Visitor.TryGetShapeById(shapes, id, out shape))
                 {
                     shape.Select(Microsoft.Office.Core.MsoTriState.msoFalse);
                 }
@@ -1126,7 +1127,7 @@ public partial class TimelineS2 : UserControl, IOnClosed
             Microsoft.Office.Interop.PowerPoint.Shape sp = null;
 
             bool b =
-                Visitor.TryGetShapeById(shapes, anim.ShapeID, ref sp);
+                Visitor.TryGetShapeById(shapes, anim.ShapeID, out sp);
 
             if (!b) return;
 
@@ -1175,8 +1176,8 @@ public partial class TimelineS2 : UserControl, IOnClosed
                 // start of 1 and a blank duration.
                 double start = 0;
                 double duration = 0;
-                bool hasStart = XNode.TryGetSameRangeStart(nodes, ref start);
-                bool hasDuration = XNode.TryGetSameRangeDuration(nodes, ref duration);
+                bool hasStart = XNode.TryGetSameRangeStart(nodes, out start);
+                bool hasDuration = XNode.TryGetSameRangeDuration(nodes, out duration);
 
                 this.PART_BlockStartTime.IsNaN = !hasStart;
                 this.PART_BlockDuration.IsNaN = !hasDuration;
@@ -1218,8 +1219,8 @@ public partial class TimelineS2 : UserControl, IOnClosed
 
             double start = 0;
             double duration = 0;
-            bool hasStart = XNode.TryGetSameRangeStart(nodes, ref start);
-            bool hasDuration = XNode.TryGetSameRangeDuration(nodes, ref duration);
+            bool hasStart = XNode.TryGetSameRangeStart(nodes, out start);
+            bool hasDuration = XNode.TryGetSameRangeDuration(nodes, out duration);
 
             this.PART_BlockStartTime.IsNaN = !hasStart;
             this.PART_BlockDuration.IsNaN = !hasDuration;
@@ -1252,8 +1253,8 @@ public partial class TimelineS2 : UserControl, IOnClosed
 
             double start = 0;
             double duration = 0;
-            bool hasStart = XNode.TryGetSameRangeStart(nodes, ref start);
-            bool hasDuration = XNode.TryGetSameRangeDuration(nodes, ref duration);
+            bool hasStart = XNode.TryGetSameRangeStart(nodes, out start);
+            bool hasDuration = XNode.TryGetSameRangeDuration(nodes, out duration);
 
             this.PART_BlockStartTime.IsNaN = !hasStart;
             this.PART_BlockDuration.IsNaN = !hasDuration;
@@ -1324,8 +1325,8 @@ public partial class TimelineS2 : UserControl, IOnClosed
 
                     double start = 0;
                     double duration = 0;
-                    bool hasStart = XNode.TryGetSameRangeStart(nodes, ref start);
-                    bool hasDuration = XNode.TryGetSameRangeDuration(nodes, ref duration);
+                    bool hasStart = XNode.TryGetSameRangeStart(nodes, out start);
+                    bool hasDuration = XNode.TryGetSameRangeDuration(nodes, out duration);
 
                     this.PART_BlockStartTime.Value = start;
 
@@ -2396,7 +2397,7 @@ public partial class TimelineS2 : UserControl, IOnClosed
         IEnumerable<Tag> xs = ts.Select(t => new Tag()
         {
             Tick = t.CurrentTick,
-            Content = t.Content
+            Content = t.Content?.ToString()
         });
 
         Visitor.RunMacroForSlide(delegate (BaseMacroArguments args)
@@ -2870,8 +2871,8 @@ public partial class TimelineS2 : UserControl, IOnClosed
 
                     double start = 0;
                     double duration = 0;
-                    bool hasStart = XNode.TryGetSameRangeStart(nodes, ref start);
-                    bool hasDuration = XNode.TryGetSameRangeDuration(nodes, ref duration);
+                    bool hasStart = XNode.TryGetSameRangeStart(nodes, out start);
+                    bool hasDuration = XNode.TryGetSameRangeDuration(nodes, out duration);
 
                     this.PART_BlockStartTime.Value = start;
 
@@ -2899,6 +2900,16 @@ public partial class TimelineS2 : UserControl, IOnClosed
     }
 
     #endregion 方法
+
+    /// <summary>
+    /// Presentation-level start: PowerPoint's selection events reach the panel (shapes selected on
+    /// the slide select their effects; another slide rebinds the panel).
+    /// </summary>
+    private void TimelineWindow_Extend(BaseMacroArguments args)
+    {
+        args.Application.WindowSelectionChange += this.Slide_OnSelectionChanged_Core;
+        args.Application.SlideSelectionChanged += this.Slide_OnViewChanged;
+    }
 
     private void TimelineWindow_init(BaseMacroArguments args)
     {

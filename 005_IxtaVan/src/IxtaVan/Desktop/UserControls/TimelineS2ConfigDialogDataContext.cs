@@ -7,9 +7,6 @@
  */
 using IxtaVan.Desktop.Helper;
 using IxtaVan.Desktop.Models;
-using IxtaVan.Desktop.Models.Theme;
-using IxtaVan.Desktop.StateMachine;
-using IxtaVan.Theme.UserControls;
 using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Win32;
 using System.Windows;

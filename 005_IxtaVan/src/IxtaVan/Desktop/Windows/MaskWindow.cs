@@ -29,7 +29,7 @@ public class MaskWindow : Window
     {
         _screenId = screenId;
         // The lookup uses screenId + 1, so screen 0 reads monitor 1.
-        MonitorInfo? SecondaryMonitor = MonitorLocator.GetMonitorInfo(screenId + 1);
+        MonitorInfo? SecondaryMonitor = MonitorLocator.GetMonitor(screenId + 1);
         if (SecondaryMonitor != null)
         {
             Load(SecondaryMonitor);

@@ -2,8 +2,6 @@
  * Pairs a display string with an abstract animation type taken from a PowerPoint Effect. The type
  * is worked out once, in the constructor, and then stored.
  */
-using IxtaVan.AboutMe;
-using IxtaVan.Components;
 using IxtaVan.Core.Animation;
 using CommunityToolkit.Mvvm.DependencyInjection;
 using Microsoft.Office.Core;

@@ -32,7 +32,7 @@ namespace IxtaVan.Desktop.Controls
         public AWindow()
         {
             WindowStyle = WindowStyle.None;
-            Resources = new ResourceDictionary() { Source = new Uri("pack://application:,,,/IxtaVan.Desktop;component/Controls/AWindow.xaml") };
+            Resources = new ResourceDictionary() { Source = new Uri("pack://application:,,,/GarroRio;component/Controls/AWindow.xaml") };
             // The style is looked up in the dictionary just loaded, so Resources must be set
             // before Style.
             Style = Resources["AnIm.AWindow.PrimaryStyle"] as Style;
@@ -59,7 +59,7 @@ namespace IxtaVan.Desktop.Controls
             // DialogHelper decides from the control's type whether this dialog stays above other
             // windows.
             Topmost = DialogHelper.IsTopmost(userControl.GetType()); // 解决置顶问题
-            Resources = new ResourceDictionary() { Source = new Uri("pack://application:,,,/IxtaVan.Desktop;component/Controls/AWindow.xaml") };
+            Resources = new ResourceDictionary() { Source = new Uri("pack://application:,,,/GarroRio;component/Controls/AWindow.xaml") };
             Style = Resources["AnIm.AWindow.PrimaryStyle"] as Style;
             SetWindowChrome();
             this.hostedElement = userControl;
@@ -109,7 +109,7 @@ namespace IxtaVan.Desktop.Controls
             frame.Content = page;
             Content = frame;
             Topmost = DialogHelper.IsTopmost(page.GetType()); // 解决置顶问题
-            Resources = new ResourceDictionary() { Source = new Uri("pack://application:,,,/IxtaVan.Desktop;component/Controls/AWindow.xaml") };
+            Resources = new ResourceDictionary() { Source = new Uri("pack://application:,,,/GarroRio;component/Controls/AWindow.xaml") };
             Style = Resources["AnIm.AWindow.PrimaryStyle"] as Style;
             SetWindowChrome();
         }
@@ -120,8 +120,6 @@ namespace IxtaVan.Desktop.Controls
             WindowStyle = WindowStyle.None;
             Content = userControl;
             Topmost = DialogHelper.IsTopmost(userControl.GetType()); // 解决置顶问题
-            // This overload loads the dictionary from the GarroRio assembly rather than
-            // IxtaVan.Desktop.
             Resources = new ResourceDictionary() { Source = new Uri("pack://application:,,,/GarroRio;component/Controls/AWindow.xaml") };
             Style = Resources["AnIm.AWindow.PrimaryStyle"] as Style;
             SetWindowChrome();

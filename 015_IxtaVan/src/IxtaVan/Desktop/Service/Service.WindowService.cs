@@ -21,7 +21,6 @@ using IxtaVan.Desktop.Helper;
 using IxtaVan.Desktop.Models;
 using IxtaVan.Desktop.OneScreen;
 using TorriTro.OneScreen;
-using TorriTro.OneScreen.Win32;
 using LiteDB;
 
 namespace IxtaVan.Desktop.Service;
@@ -80,6 +79,14 @@ public static class WindowService
 		}
 		aWindow.Show();
 		return true;
+	}
+
+	/// <summary>
+	/// GarroRio has no docked panes: a page opens as a modeless dialog.
+	/// </summary>
+	public static void CreatePage(FrameworkElement frameworkElement)
+	{
+		CreateDialog(frameworkElement, false);
 	}
 
 	/// <summary>

@@ -5,15 +5,10 @@
  */
 using IxtaVan.Core;
 using IxtaVan.Core.Model;
-using IxtaVan.Desktop.Base;
 using IxtaVan.Desktop.Database;
-using IxtaVan.Desktop.Database.Services;
 using IxtaVan.Desktop.Pages;
 using IxtaVan.Desktop.Ribbon.Attributes;
-using IxtaVan.Desktop.Ribbon.Core;
 using IxtaVan.Desktop.Service;
-using Labels;
-using Markup;
 
 namespace IxtaVan.Desktop.Ribbon.CommandInstances
 {

@@ -5,8 +5,6 @@
 using IxtaVan.Desktop.Ribbon;
 using IxtaVan.Desktop.Ribbon.Attributes;
 using IxtaVan.Desktop.Windows;
-using Labels;
-using Markup;
 
 namespace IxtaVan.Desktop.Ribbon.CommandInstances;
 

@@ -1,11 +1,9 @@
 /*
  * Defines the top ribbon tab as an empty class whose attributes give its ID, label and order and
- * list, through Group, the eight group classes it contains.
+ * list, through Group, the seven group classes it contains.
  */
 using IxtaVan.Desktop.Ribbon;
 using IxtaVan.Desktop.Ribbon.Attributes;
-using Labels;
-using Markup;
 
 namespace IxtaVan.Desktop.Ribbon.CommandInstances;
 
@@ -13,7 +11,7 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances;
 [Group(typeof(LibraryGroup)), Group(typeof(ToolGroup))]
 [Group(typeof(EffectGroup)), Group(typeof(PowerVGroup))]
 [Group(typeof(QuickGroup)), Group(typeof(DebugGroup))]
-[Group(typeof(ReferenceGroup)), Group(typeof(AboutGroup))]
+[Group(typeof(ReferenceGroup))]
 public class MainTab
 {
 }

@@ -9,7 +9,6 @@
  * The blur and crop commands export the slide to a temporary PNG and fill a new rectangle with it,
  * cropped so that it lines up with the slide beneath.
  */
-using TorriTro.OneScreen.WindowsMessageExtension;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -27,8 +26,6 @@ using IxtaVan.Core;
 using IxtaVan.Core.Model;
 using IxtaVan.Core.PPTNative;
 using IxtaVan.Core.Utils;
-using IxtaVan.Desktop.ELSServices.StructServices;
-using IxtaVan.Desktop.Export;
 using IxtaVan.Desktop.GhostWindows;
 using IxtaVan.Desktop.Helper;
 using IxtaVan.Desktop.Models;
@@ -38,13 +35,8 @@ using IxtaVan.Desktop.Ribbon.Attributes;
 using IxtaVan.Desktop.Service;
 using IxtaVan.Desktop.UI.Mask;
 using IxtaVan.Desktop.Win32API;
-using IxtaVan.Desktop.Windows.SlideVisibleLocationWindow;
-using IxtaVan.Desktop.WindwosSate;
 using IxtaVan.Desktop.Windows.OneScreen;
 
-using Labels;
-using Markers;
-using Markup;
 using MonitorLayout;
 using MonitorSupport;
 using PowerPointShapeMask;
@@ -679,7 +671,7 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
         public void OpenDebugMask()
         {
             // Takes the first selected shape and builds a session mask for the MonitorInfo
-            // returned by MonitorLocator.sCKq4ITNNT(2). TimelineEnterLeaveMarkWindow then shows
+            // returned by MonitorLocator.GetMonitor(2). TimelineEnterLeaveMarkWindow then shows
             // the shape's rectangle through that mask, with the active window's handle.
             Visitor.RunMacroForShape((args) =>
             {
@@ -689,7 +681,7 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
 
                 RectInfo shapeRect = new RectInfo(sshape);
 
-                MonitorInfo monitorInfo = MonitorLocator.sCKq4ITNNT(2);
+                MonitorInfo monitorInfo = MonitorLocator.GetMonitor(2);
 
                 SessionMaskConnector mask = MonitorExtensionMethods.ToSessionMask(monitorInfo, args.Application);
 

@@ -3,8 +3,6 @@
  * 1 and the six group classes it hosts. The class body is empty.
  */
 using IxtaVan.Desktop.Ribbon.Attributes;
-using Labels;
-using Markup;
 
 namespace IxtaVan.Desktop.Ribbon.IdeaInstances
 {

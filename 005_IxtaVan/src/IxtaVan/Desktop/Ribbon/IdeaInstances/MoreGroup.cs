@@ -6,8 +6,6 @@
 using IxtaVan.Desktop.Pages;
 using IxtaVan.Desktop.Ribbon.Attributes;
 using IxtaVan.Desktop.Service;
-using Labels;
-using Markup;
 
 namespace IxtaVan.Desktop.Ribbon.IdeaInstances
 {

@@ -10,15 +10,9 @@
 using IxtaVan.Core;
 using IxtaVan.Core.Model;
 using IxtaVan.Core.PPTNative;
-using IxtaVan.Core.PPTNative.DShape;
-using IxtaVan.Core.PPTNative.DShapes;
-using IxtaVan.Desktop.Base;
-using IxtaVan.Desktop.Database.Services;
 using IxtaVan.Desktop.Pages;
 using IxtaVan.Desktop.Ribbon.Attributes;
 using IxtaVan.Desktop.Service;
-using Labels;
-using Markup;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
 using System;

@@ -13,9 +13,6 @@ using IxtaVan.Desktop.Ribbon.Attributes;
 using IxtaVan.Desktop.Pages;
 using IxtaVan.Desktop.Service;
 using IxtaVan.Core.Utils;
-using Labels;
-using Markers;
-using Markup;
 
 namespace IxtaVan.Desktop.Ribbon.IdeaInstances
 {

@@ -13,8 +13,6 @@ using IxtaVan.Core;
 using IxtaVan.Desktop.Ribbon.Attributes;
 using IxtaVan.Desktop.Helper;
 using IxtaVan.Desktop.Events;
-using Labels;
-using Markup;
 using OtherFeatures;
 using Path = System.IO.Path;
 

@@ -4,8 +4,6 @@
  */
 using IxtaVan.AccountCenter.Helpers;
 using IxtaVan.Desktop.Ribbon.Attributes;
-using Labels;
-using Markup;
 
 namespace IxtaVan.Desktop.Ribbon.IdeaInstances
 {

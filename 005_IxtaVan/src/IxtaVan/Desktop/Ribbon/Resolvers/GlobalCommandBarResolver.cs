@@ -173,13 +173,14 @@ public class GlobalCommandBarResolver
 
     /// <summary>
     /// Collects entry-point and dependency paths, keyed by file name, for each folder that exists
-    /// and skips the rest. A null list gives null, not an empty context.
+    /// and skips the rest. A null list (the provider could not read the add-in list) gives an empty
+    /// context.
     /// </summary>
     public AssemblyLoadContext GetAssembies(IEnumerable<string> pathList)
     {
         var loadContext = new AssemblyLoadContext();
         if (pathList == null)
-            return null;
+            return loadContext;
 
         foreach (var path in pathList)
         {

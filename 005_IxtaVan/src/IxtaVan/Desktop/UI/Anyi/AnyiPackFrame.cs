@@ -5,9 +5,6 @@
  * read these properties from the control.
  */
 using IxtaVan.Desktop.Model;
-using IxtaVan.Desktop.Service.Storage;
-using IxtaVan.Desktop.UI.Details;
-using TorriTro.TimeAxis.DataType;
 using System;
 using System.Drawing;
 using System.Windows;

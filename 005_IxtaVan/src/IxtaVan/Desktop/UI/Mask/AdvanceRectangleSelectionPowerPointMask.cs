@@ -26,7 +26,7 @@ using IxtaVan.Core.PPTNative;
 using IxtaVan.Core.Utils;
 using IxtaVan.Desktop.Extensions;
 using IxtaVan.Desktop.Helper;
-using IxtaVan.Desktop.OneScreen;
+using TorriTro.OneScreen;
 using IxtaVan.Desktop.Service;
 using IxtaVan.Desktop.Timeline;
 using IxtaVan.Desktop.UserControls.Mask;
@@ -152,6 +152,10 @@ public class AdvanceRectangleSelectionPowerPointMask : RectangleSelectionPowerPo
     /// converts each rectangle to physical pixels.
     /// </summary>
     private SessionMaskConnector _varSession;
+
+    /// <summary>The selectable shapes' rectangles (physical after OnSIDLoaded) and their bounds.</summary>
+    private RectInfo[] _rectInfos;
+    private RectInfo[] _currentRect;
 
     /// <summary>
     /// Brush circle radius, kept in shared temporary data so it carries over to the next mask.
@@ -502,7 +506,7 @@ public class AdvanceRectangleSelectionPowerPointMask : RectangleSelectionPowerPo
             _currentRect[i] = bounds;
 
             var cur2 = CreateRectangle(rectInfo);
-            cur2.Fill = new SolidColorBrush(Color.FromArgb(100, 255, 255, 255));
+            cur2.Fill = new SolidColorBrush(System.Windows.Media.Color.FromArgb(100, 255, 255, 255));
             Children.Add(cur2);
             _visualElements2.Add(cur2);
 

@@ -10,7 +10,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using IxtaVan.Core;
 using IxtaVan.Desktop.Extensions;
-using IxtaVan.Desktop.OneScreen;
+using TorriTro.OneScreen;
 using Microsoft.Office.Interop.PowerPoint;
 using MonitorSupport;
 using Rect=System.Windows.Rect;

@@ -6,7 +6,7 @@
  * while Cancel closes it with false. The upgrade button replaces the button in its parent's list
  * with a grid variant holding the old effect, then closes the dialog with false.
  */
-using IxtaVan.Core.Animation.NativeAnimEffects;
+using static IxtaVan.Core.Animation.NativeAnimEffects;
 using IxtaVan.Desktop.Animation.Anyi.Effects;
 using IxtaVan.Desktop.UI.Providers;
 using IxtaVan.Desktop.ViewModels.Anyi;

@@ -636,7 +636,7 @@ namespace IxtaVan.Desktop.UserControls.Anyi
             // recording is dropped.
             Sequence sequence = marged.SlideRange.First().TimeLine.MainSequence!;
             var shape = marged.ShapeRange.First();
-            EffectInformation effectInfo = EffectInformation.Record(Visitor.GetEffectsOnShape(sequence, shape));
+            IxtaVan.Core.Animation.EffectInformation effectInfo = IxtaVan.Core.Animation.EffectInformation.Record(Visitor.GetEffectsOnShape(sequence, shape));
 
             var vm = PART_GridContainerListBox.PART_GridContainerListBox.SelectedItem as DragableAnyiEffectGridContainerItemViewModel;
             if (vm == null) return;

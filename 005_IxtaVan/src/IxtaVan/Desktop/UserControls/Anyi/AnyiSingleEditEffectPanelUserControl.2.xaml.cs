@@ -322,9 +322,9 @@ namespace IxtaVan.Desktop.UserControls.Anyi
             Point relativePoint = Mouse.GetPosition(this.PART_Canvas);
 
             this.mouseMoveChecker.Move(relativePoint);
-            // Until mouseMoveChecker.AllOzHNAFU() returns true, the preview is not moved and no
+            // Until mouseMoveChecker.HasMoved is true, the preview is not moved and no
             // reorder is scheduled.
-            if (!this.mouseMoveChecker.AllOzHNAFU()) return;
+            if (!this.mouseMoveChecker.HasMoved) return;
 
             Canvas.SetLeft(this.PART_BorderContainer, relativePoint.X);
             Canvas.SetTop(this.PART_BorderContainer, relativePoint.Y);

@@ -4,9 +4,7 @@
  * the owning pack view model when one is set.
  */
 using IxtaVan.Desktop.Animation.Anyi;
-using IxtaVan.Desktop.Helpers;
 using IxtaVan.Desktop.Service;
-using IxtaVan.Desktop.UI.Controls;
 using Newtonsoft.Json;
 
 using System.Collections.ObjectModel;

@@ -88,6 +88,7 @@ public class AnyiEffectBaseViewModel : BaseViewModel
         }
     }
 
+    protected NativeAnimType _nativeAnimType;
     public virtual NativeAnimType NativeAnimType
     {
         get => _nativeAnimType;
@@ -268,7 +269,7 @@ public class AnyiEffectBaseViewModel : BaseViewModel
     /// when several slides are selected. Each shape is handled in turn, and its applied effects are
     /// kept with it for the summary request and the delay dialog.
     /// </summary>
-    protected void ApplyEffect(BaseMacroArguments args, EffectInformation effectInfo, NativeAnimType nativeType)
+    protected void ApplyEffect(BaseMacroArguments args, IxtaVan.Core.Animation.EffectInformation effectInfo, NativeAnimType nativeType)
     {
         Slide slide = args.SlideRange.First();
         Sequence sequence = slide.TimeLine.MainSequence;
@@ -302,7 +303,7 @@ public class AnyiEffectBaseViewModel : BaseViewModel
             {
                 // Paragraph mode converts every applied effect to by-paragraph text units; every
                 // other word mode converts it to by-character.
-                bool wordMode = AnImDomain.Instance.TempData.EffectSetting.WordMode == EffectTriggerWordMode.Paragraph;
+                bool wordMode = AnImDomain.Instance.TempData.EffectSetting.WordMode == EffectTriggerWordMode.ByParagraph;
                 if (wordMode)
                 {
                     sequence.ConvertToTextUnitEffect(effect, MsoAnimTextUnitEffect.msoAnimTextUnitEffectByParagraph);
@@ -394,7 +395,7 @@ public class AnyiEffectBaseViewModel : BaseViewModel
         var psfvg = new GroupDefinition
         {
             Type = NotifyKind.ActionKind.GetEffectedSFSummary,
-            Effects = effects
+            ShapeEffectsPairs = effects
         };
         eventArgs.Value = psfvg;
         LazyWeakEventSource<GroupDefinition>.GetInstance().Raise(this, eventArgs);

@@ -8,7 +8,6 @@
  */
 using IxtaVan.Core;
 using IxtaVan.Core.Animation;
-using IxtaVan.Core.EffectInfoBase;
 using IxtaVan.Core.PPTNative;
 using IxtaVan.Desktop.Animation.Anyi;
 using IxtaVan.Theme.Controls;

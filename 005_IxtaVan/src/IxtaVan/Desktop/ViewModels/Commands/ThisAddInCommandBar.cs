@@ -389,5 +389,26 @@ namespace IxtaVan.Desktop.ViewModels.Commands
             if(command is null) return false;
             return true;
         }
+
+        /// <summary>
+        /// Names of every command, each item followed by its direct children.
+        /// </summary>
+        public IEnumerable<string> GetAllFunctionName()
+        {
+            foreach (var tab in Tabs)
+            {
+                foreach (var group in tab.Groups)
+                {
+                    if (group.Items is null) continue;
+                    foreach (var item in group.Items)
+                    {
+                        yield return item.Name;
+                        if (item.Children is null) continue;
+                        foreach (var child in item.Children)
+                            yield return child.Name;
+                    }
+                }
+            }
+        }
     }
 }

@@ -49,7 +49,7 @@ public partial class SingleScreenViewModel : ObservableObject
     public float DPI
     {
         // The UI works in percent, so a scale of 1.25 shows as 125.
-        get => screen.DPI * 100;
+        get => screen.RawDPI * 100;
         set
         {
             // Entering 150 stores 1.5 in RawDPI and raises DPI so that bindings refresh.
@@ -112,7 +112,7 @@ public partial class ScreenSettingDataContext : ObservableObject
             // IndexOf gives the position, and the + 1 turns it into the 1-based monitor index, so
             // the first screen queries monitor 1.
             var index = Array.IndexOf(screen.Screens, singleScreen)+1;
-            var monitorInfo = MonitorLocator.GetMonitorInfo(index);
+            var monitorInfo = MonitorLocator.GetMonitor(index);
             var singleScreenViewModel = new SingleScreenViewModel(singleScreen);
             singleScreenViewModel.Index = index;
             SingleScreens.Add(singleScreenViewModel);

@@ -13,6 +13,7 @@ using System.Windows.Controls;
 using IxtaVan.Core.Attributes;
 using IxtaVan.Core.Interfaces;
 using IxtaVan.Desktop.OneScreen;
+using TorriTro.OneScreen;
 using IxtaVan.Desktop.Service;
 
 namespace IxtaVan.Desktop.Windows.OneScreen;
@@ -85,7 +86,7 @@ public partial class ScreenSettingWindow : UserControl ,IOnClosed
         if (this.ViewModel.documentCanvas == null) return;
         if (this.ViewModel.SelectedScreen == null) return;
 
-        var screenIndex = this.ViewModel.SelectedScreen.ScreenIndex;
+        var screenIndex = this.ViewModel.SelectedScreen.screen;
         if (screenIndex is null) return;
         
         // A fresh connector is built each tick, so edited offsets take effect within about 30 ms.

@@ -1,6 +1,6 @@
 /*
- * Settable ICommandGroup data holder. GroupCache.BuildGroups fills Name, ID, Items and Index but
- * leaves More and TabID at their defaults.
+ * Settable ICommandGroup data holder. GroupCache.BuildGroups fills Name, ID, Items, Index and More;
+ * CommandTabRegistry.GetTabs sets TabID.
  */
 using IxtaVan.Core.Plugin.Commands;
 

@@ -6,9 +6,7 @@
  * wrapper, including its parent group. Read-only status is taken from that parent chain.
  */
 using IxtaVan.Core.Animation;
-using IxtaVan.Core.EffectInfoBase;
 using IxtaVan.Desktop.Animation.Anyi;
-using IxtaVan.Desktop.Animation.Anyi.UI;
 using IxtaVan.Desktop.Pages;
 using IxtaVan.Theme.Models;
 using CommunityToolkit.Mvvm.Input;

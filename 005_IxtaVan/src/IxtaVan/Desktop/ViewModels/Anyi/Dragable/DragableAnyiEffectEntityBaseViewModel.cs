@@ -37,9 +37,9 @@ namespace IxtaVan.Desktop.ViewModels.Anyi.Dragable
         public override bool IsMoving { get => _isMoving; set { _isMoving = value; RaiseEvent(); } }
         bool _isSelected;
         public override bool IsSelected { get => _isSelected; 
-            // Parent is told after the field and the notification are updated, so SelectionChanged
+            // Parent is told after the field and the notification are updated, so RefreshSelectionState
             // sees the new value; the null-conditional call skips this when no Parent is set.
-            set { _isSelected = value; RaiseEvent(); Parent?.SelectionChanged(); } }
+            set { _isSelected = value; RaiseEvent(); Parent?.RefreshSelectionState(); } }
         public ICommand UpdateCommand { get; private set; }
         public DragableAnyiEffectEntityBaseViewModel()
         {
@@ -79,7 +79,7 @@ namespace IxtaVan.Desktop.ViewModels.Anyi.Dragable
         {
             _isSelected = true;
             // This sets the field without going through the IsSelected setter, so
-            // Parent.SelectionChanged is not called; a parent can therefore change selection
+            // Parent.RefreshSelectionState is not called; a parent can therefore change selection
             // without re-entering its own handler.
             RaiseEventOnlyUI(nameof(IsSelected));
         }

@@ -83,7 +83,7 @@ namespace IxtaVan.Desktop.ViewModels.Anyi.Dragable
         public override bool IsMoving { get => _isMoving; set { _isMoving = value; RaiseEvent(); } }
         public override bool IsSelected
         {
-            get => _isSelected; set { _isSelected = value; RaiseEvent(); Parent?.SelectionChanged(); }
+            get => _isSelected; set { _isSelected = value; RaiseEvent(); Parent?.RefreshSelectionState(); }
         }
         public bool IsInLayout { get => _isInLayout; set { _isInLayout = value; RaiseEvent(); } }
         public DragableAnyiEffectGridContainerItemViewModel()
