@@ -9,6 +9,9 @@ namespace IxtaVan.Desktop.Models
     {
         public int Id { get; set; }
 
+        /// <summary>The monitor's index as the desktop's monitor service records it.</summary>
+        public int Index { get; set; }
+
         public string DeviceID { get; set; }
 
         public double DPI { get; set; }

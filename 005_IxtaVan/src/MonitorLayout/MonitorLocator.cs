@@ -151,7 +151,7 @@ namespace MonitorLayout
                     var primary = col.Query().Where(static m => m.IsPrimary).FirstOrDefault();
                     if (primary != null) primaryDPI = primary.DPI;
                 });
-                if (primaryDPI == 0) PrimaryDPI = DPIHelper.GetScalingFactor();
+                if (primaryDPI == 0) PrimaryDPI = DPIHelper.ReadPrimaryDPI();
                 else PrimaryDPI = primaryDPI;
             }
             else

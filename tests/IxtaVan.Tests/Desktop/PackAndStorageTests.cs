@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using Desktop::AnimHelperHost;
+using Desktop::IxtaVan.Desktop.Animation;
 using Desktop::IxtaVan.Desktop.Animation.Anyi;
 using Desktop::IxtaVan.Desktop.Animation.Anyi.Effects;
 using Desktop::IxtaVan.Desktop.ViewModels;
@@ -48,7 +49,7 @@ namespace IxtaVan.Tests.Desktop
         }
 
         [Fact]
-        public async System.Threading.Tasks.Task LockingAPackFileSetsItsSecureFlag()
+        public async System.Threading.Tasks.Task ALockedPackFileReadsBackReadOnly()
         {
             var path = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".anyi");
             try
@@ -60,6 +61,11 @@ namespace IxtaVan.Tests.Desktop
                 AnimationHelper.MarkFileReadOnly(path);
                 Assert.True(AnimationHelper.NeedsFlagUpdate(path));
                 Assert.Equal((byte)'Q', File.ReadAllBytes(path)[0]);
+                // The library still reads a locked pack, as a read-only one named after its file.
+                var locked = EffectManager.GetAnyiPack(path);
+                Assert.True(locked.IsReadOnly);
+                Assert.Equal((Path.GetFileNameWithoutExtension(path), path), (locked.Property.Name, locked.Path));
+                Assert.Equal("g1", locked.Data.Groups.Single().Name);
 
                 AnimationHelper.MarkFileWritable(path);
                 Assert.False(AnimationHelper.NeedsFlagUpdate(path));

@@ -1,18 +1,16 @@
 /*
  * Defines the possible results of a user authorization check, from a pass through the
- * unregistered, non-VIP and unpurchased cases to a general error.
+ * unregistered, non-VIP and unpurchased cases to a general error, and trial access.
  */
 using AnImV.Controls;
-using AnImVSTOResources;
 using System.Collections.Concurrent;
 using IxtaVan.Core;
-using DorlatraWF;
 using IxtaVan.AccountCenter;
 
 namespace AnImV.Helpers
 {
     /// <summary>
-    /// Members keep their implicit values in declaration order, from Passed as 0 to Error as 5, so
+    /// Members keep their implicit values in declaration order, from Passed as 0 to AllowTry as 6, so
     /// reordering them changes any value that is stored or compared as a number.
     /// </summary>
     internal enum AuthorizeEnum
@@ -40,6 +38,10 @@ namespace AnImV.Helpers
         /// <summary>
         /// 其他错误
         /// </summary>
-        Error
+        Error,
+        /// <summary>
+        /// 允许试用
+        /// </summary>
+        AllowTry
     }
 }

@@ -8,7 +8,7 @@
 using IxtaVan.Core;
 using IxtaVan.Desktop.Service;
 
-using TorriTro.TimeAxis;
+using TorriTro.OneScreen;
 
 using System;
 using System.Windows;

@@ -35,16 +35,16 @@ namespace IxtaVan.Desktop.Notification
                 case NotifyLevelEnum.Unknown:
                     break;
                 case NotifyLevelEnum.Normal:
-                    this.PART_Image.Source = new BitmapImage(new Uri("pack://application:,,,/IxtaVan.Desktop;component/Resources/Assets/Notify/tip.png", UriKind.Relative));
+                    this.PART_Image.Source = new BitmapImage(new Uri("pack://application:,,,/IxtaVan.Desktop;component/Resources/Assets/Notify/tip.png", UriKind.Absolute));
                     break;
                 case NotifyLevelEnum.Warn:
-                    this.PART_Image.Source = new BitmapImage(new Uri("pack://application:,,,/IxtaVan.Desktop;component/Resources/Assets/Notify/warning.png", UriKind.Relative));
+                    this.PART_Image.Source = new BitmapImage(new Uri("pack://application:,,,/IxtaVan.Desktop;component/Resources/Assets/Notify/warning.png", UriKind.Absolute));
                     break;
                 case NotifyLevelEnum.Error:
-                    this.PART_Image.Source = new BitmapImage(new Uri("pack://application:,,,/IxtaVan.Desktop;component/Resources/Assets/Notify/error.png", UriKind.Relative));
+                    this.PART_Image.Source = new BitmapImage(new Uri("pack://application:,,,/IxtaVan.Desktop;component/Resources/Assets/Notify/error.png", UriKind.Absolute));
                     break;
                 case NotifyLevelEnum.Info:
-                    this.PART_Image.Source = new BitmapImage(new Uri("pack://application:,,,/IxtaVan.Desktop;component/Resources/Assets/Notify/info.png", UriKind.Relative));
+                    this.PART_Image.Source = new BitmapImage(new Uri("pack://application:,,,/IxtaVan.Desktop;component/Resources/Assets/Notify/info.png", UriKind.Absolute));
                     break;
             }
             // The text block wraps at a maximum width of 360, and the window sizes itself to its

@@ -34,7 +34,7 @@ public partial class AboutPage : Page
     {
         // A URL string works here because .NET Framework's Process.Start uses shell execution by
         // default.
-        Process.Start("https://profiles.example/creator-a");
+        Process.Start(new ProcessStartInfo("https://profiles.example/creator-a") { UseShellExecute = true });
     }
 
     private void PART_galdemex_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -44,17 +44,17 @@ public partial class AboutPage : Page
 
     private void PART_Talsania_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
     {
-        Process.Start("https://profiles.example/creator-b");
+        Process.Start(new ProcessStartInfo("https://profiles.example/creator-b") { UseShellExecute = true });
     }
 
     private void PART_OK_Click(object sender, RoutedEventArgs e)
     {
-        Process.Start("http://tools.example/");
+        Process.Start(new ProcessStartInfo("http://tools.example/") { UseShellExecute = true });
     }
 
     private void PART_PPTX_Click(object sender, RoutedEventArgs e)
     {
-        Process.Start("https://www.pptx.cn/");
+        Process.Start(new ProcessStartInfo("https://www.pptx.cn/") { UseShellExecute = true });
     }
 }
 

@@ -31,10 +31,10 @@ public static class MonitorService
             // count keeps the old records.
             if (monitorInfoCol.Count() == screens.Length) return;
             monitorInfoCol.DeleteAll();
-            var dpi = DPIHelper.GetDPI();
+            var dpi = DPIHelper.ReadPrimaryDPI();
             for (var i = 0; i < screens.Length; i++)
             {
-                monitorInfoCol.Upsert(new()
+                monitorInfoCol.Upsert(new MonitorInfo()
                 {
                     Id = 1 + i,
                     DPI = dpi,

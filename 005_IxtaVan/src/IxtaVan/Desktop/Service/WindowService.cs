@@ -464,7 +464,8 @@ public static class WindowService
         // MaskWindow is added without an IsDialogOpen check, and the Closed handler below removes
         // it again.
         UniqueDialogs.Add(typeof(MaskWindow));
-        MaskWindow win = new();
+        // The mask covers the monitor under the cursor (MaskWindow takes a 0-based screen id).
+        MaskWindow win = new((MonitorLayout.MonitorLocator.GetMonitorUnderCursor()?.Id ?? 1) - 1);
         // The grid places a 75%-opaque white Border under the mask, the layout that the OnClosed
         // helper expects, with the mask at index 1.
         Grid grid = new Grid();

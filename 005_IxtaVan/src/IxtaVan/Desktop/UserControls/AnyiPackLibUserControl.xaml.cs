@@ -82,6 +82,7 @@ namespace IxtaVan.Desktop.UserControls
                 // This is assigned last, after every subscription, so it is set only when all
                 // earlier steps succeeded.
                 _viewModel = AnImDomain.Instance.EffectManager.PackLibViewModel;
+                DataContext = _viewModel;
             }
             catch (Exception e)
             {
@@ -550,7 +551,7 @@ namespace IxtaVan.Desktop.UserControls
         private void Help_Click(object sender, RoutedEventArgs e)
         {
             // Opens the help page through the shell's default handler.
-            Process.Start("https://docs.example/wiki/anim-pack-library");
+            Process.Start(new ProcessStartInfo("https://docs.example/wiki/anim-pack-library") { UseShellExecute = true });
         }
 
         private void PART_BuildStackPanel_Loaded(object sender, RoutedEventArgs e)

@@ -1,5 +1,6 @@
 /*
- * The batch-timing dialog of the timeline editor. The selected tab sets the data context's Mode;
+ * The batch-timing dialog of the timeline editor, opened on the last used mode. The selected tab
+ * sets the data context's Mode;
  * Preview re-applies it from the snapshot (Rebase, Apply) and records it as LastMode; OK closes
  * with true (the caller's ApplyBeforeSync applies the mode if it differs from LastMode); Cancel
  * closes with false (the caller calls Rebase).
@@ -23,6 +24,10 @@ namespace IxtaVan.Desktop.UserControls
             InitializeComponent();
             _context = context;
             DataContext = context;
+            // Opens on the mode used last time (kept in TempData by ApplyBeforeSync).
+            var last = AnImDomain.Instance.TempData.TempTimelineApplyDelayMode.ToString();
+            foreach (TabItem tab in PART_TabControl.Items)
+                if ((string)tab.Tag == last) PART_TabControl.SelectedItem = tab;
         }
 
         /// <summary>Shows or hides the delay tabs (hidden when only one effect is selected).</summary>

@@ -126,6 +126,11 @@ public partial class TimelineS2 : UserControl, IOnClosed
         // event, and its handler performs the first slide load and all panel subscriptions.
         this.Initialized += TimelineWindow_Initialized;
         InitializeComponent();
+        // The spin boxes' edit events are joined here rather than in XAML (their OnEditCompleted
+        // hides the base control's event of the same name).
+        this.PART_CurrentTime.OnValueChanged += this.PART_CurrentTime_OnValueChanged;
+        this.PART_BlockDuration.OnEditCompleted += this.PART_BlockDuration_OnEditCompleted;
+        this.PART_BlockStartTime.OnEditCompleted += this.PART_BlockStartTime_OnEditCompleted;
         CustomBinding_Page = PresURL.CreatePresURL();
     }
 
@@ -2427,7 +2432,7 @@ public partial class TimelineS2 : UserControl, IOnClosed
     {
         var item = TimelineMenuContext.SelectedItem;
 
-        TagEditDataContext context = new TagEditDataContext(item.CurrentTick, item.Content);
+        TagEditDataContext context = new TagEditDataContext(item.CurrentTick, item.Content?.ToString());
 
         TagEditUserControl control = new TagEditUserControl(context);
 
@@ -2515,7 +2520,7 @@ public partial class TimelineS2 : UserControl, IOnClosed
     /// </summary>
     private void PART_TimelineInstructional_Manual_Click(object sender, RoutedEventArgs e)
     {
-        Process.Start("https://docs.example/wiki/timeline-manual");
+        Process.Start(new ProcessStartInfo("https://docs.example/wiki/timeline-manual") { UseShellExecute = true });
     }
     #endregion
     #endregion 菜单点击

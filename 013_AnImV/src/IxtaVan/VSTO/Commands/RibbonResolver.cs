@@ -5,6 +5,7 @@
  * Shared static click handlers read that Tag back to invoke the command, so they need no
  * per-control state.
  */
+using IxtaVan.Core.Plugin;
 using IxtaVan.Core.Plugin.Commands;
 using IxtaVan.Desktop;
 using IxtaVan.Desktop.Helper;

@@ -14,6 +14,7 @@ using IxtaVan.Core.Model;
 using IxtaVan.Core.PPTNative;
 using IxtaVan.Desktop.Models;
 using IxtaVan.Desktop.OneScreen;
+using TorriTro.OneScreen;
 using IxtaVan.Desktop.Resources;
 using IxtaVan.Desktop.Ribbon.Attributes;
 using IxtaVan.Desktop.Service;
@@ -629,7 +630,7 @@ namespace IxtaVan.Desktop.Ribbon.IdeaInstances
         [HasParent("OpenRectSelection")]
         public void RefMore()
         {
-            Window page = new IxtaVan.Desktop.Windows.OneScreen.ScreenSettingWindow();
+            FrameworkElement page = new IxtaVan.Desktop.Windows.OneScreen.ScreenSettingWindow();
             WindowService.CreateDialog(page,false);
         }
     }

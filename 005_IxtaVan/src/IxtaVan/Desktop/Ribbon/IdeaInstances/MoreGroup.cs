@@ -32,7 +32,7 @@ namespace IxtaVan.Desktop.Ribbon.IdeaInstances
         [Label("关于", "感谢所有使用本插件的PPT爱好者。")]
         public void OpenAbout()
         {
-            IxtaVan.AboutMe.AboutMeUserControl control = new AboutMe.AboutMeUserControl();
+            IxtaVan.Desktop.Pages.AboutPage control = new IxtaVan.Desktop.Pages.AboutPage();
             // The control is created fresh on every click.
             WindowService.CreateDialog(control, false, null, null);
         }

@@ -28,7 +28,7 @@ public partial class AnyiPackLibaManagerUserControl : UserControl
         if (vm is null)
             return;
 
-        var newGroup = new DragableAnyiGroupViewModel();
+        var newGroup = new DragableAnyiGroupViewModel(new IxtaVan.Desktop.ViewModels.Anyi.AnyiGroupViewModel());
         newGroup.Parent = vm;
         vm.Groups.Add(newGroup);
         vm.UpdateSelectedCount();

@@ -179,7 +179,7 @@ public partial class ScreenSettingDataContext : ObservableObject
     public void HelpMethod()
     {
         // Process.Start with a web address lets the shell open it in the default browser.
-        Process.Start("https://help.example/docx/169754.html");
+        Process.Start(new ProcessStartInfo("https://help.example/docx/169754.html") { UseShellExecute = true });
     }
 
     public void SaveMethod()

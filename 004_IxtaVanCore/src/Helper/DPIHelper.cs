@@ -1,6 +1,7 @@
 /*
  * Converts WPF logical units to device pixels using the device transform of a visual's
- * presentation source. It also reads the primary scale factor the same way.
+ * presentation source. It also reads the primary scale factor the same way. Built in Core:
+ * IxtaVan.Desktop and GarroRio both use it.
  */
 using System;
 using System.Windows;
@@ -61,13 +62,19 @@ namespace IxtaVan.Desktop.Helper
         }
 
         /// <inheritdoc cref="GetPrimaryDPI"/>
-        internal static double ReadPrimaryDPI()
+        public static double ReadPrimaryDPI()
         {
             using var g = new HwndSource(new System.Windows.Interop.HwndSourceParameters());
             // Returns the scale factor, which is 1.0 at 96 DPI, not a dots-per-inch value.
             return g.CompositionTarget.TransformToDevice.M11;
         }
 
+        /// <summary>
+        /// The primary screen's scale factor (1.0 at 96 DPI), as the monitor records keep it.
+        /// </summary>
+        public static double GetScalingFactor() => ReadPrimaryDPI();
 
+        /// <inheritdoc cref="GetScalingFactor"/>
+        public static double GetDPI() => ReadPrimaryDPI();
     }
 }
