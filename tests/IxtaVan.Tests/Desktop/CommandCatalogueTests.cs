@@ -5,7 +5,9 @@ using System.Text;
 using System.Xml.Linq;
 using System.Runtime.CompilerServices;
 using Desktop::IxtaVan.Desktop;
+using System.IO;
 using Desktop::IxtaVan.Desktop.Ribbon;
+using Desktop::IxtaVan.Desktop.Ribbon.Resolvers;
 using Desktop::IxtaVan.Desktop.ViewModels.Commands;
 using IxtaVan.Core;
 using IxtaVan.Core.Plugin;
@@ -19,6 +21,7 @@ namespace IxtaVan.Tests.Desktop
     /// The command catalogue as the add-in builds it: the built-in tab from the ribbon classes
     /// (no component is registered here, and the registry can't be read on Linux).
     /// </summary>
+    [Collection(DesktopDatabases.Name)]
     public class CommandCatalogueTests
     {
         class Host : IHost
@@ -102,10 +105,45 @@ namespace IxtaVan.Tests.Desktop
         public void ExecuteCodeRunsTheAddInCommandItNames()
         {
             var bar = Catalogue.Value;
-            var before = new CommandItem("AnimationPaste").UseCount;
+            var paste = (CommandItem)bar.GetItemById("AnimationPaste");
+            var before = paste.UseCount;
             bar.ExecuteCode("DORLATRA_Tab.AnimationGroup.AnimationPaste");
             bar.ExecuteCode("DORLATRA_Tab.AnimationGroup");
-            Assert.Equal(before + 1, new CommandItem("AnimationPaste").UseCount);
+            bar.ExecuteCode("DORLATRA_Tab.AnimationGroup.NoSuchCommand");
+            Assert.Equal(before + 1, paste.UseCount);
+        }
+
+        [Fact]
+        public void ComponentFoldersNameTheirEntryAssemblies()
+        {
+            var root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
+            string Folder(string name, params string[] files)
+            {
+                var dir = Path.Combine(root, name);
+                Directory.CreateDirectory(dir);
+                foreach (var f in files) File.WriteAllText(Path.Combine(dir, f), f.EndsWith(".json") ? "{\"component\":{\"entry_point\":\"Fx.dll\"}}" : "");
+                return dir;
+            }
+            try
+            {
+                var configured = Folder("a", "component.json", "Fx.dll", "FxLib.dll", "AnImCore.dll");
+                var single = Folder("b", "Solo.dll");
+                var unclear = Folder("c", "One.dll", "Two.dll");
+                var resolver = new GlobalCommandBarResolver();
+
+                var context = resolver.GetAssembies(new[] { configured, single, unclear, Path.Combine(root, "missing") });
+                Assert.Equal(new[] { "Fx.dll", "Solo.dll" }, context.EntryPoints.Keys.OrderBy(k => k));
+                Assert.Equal(new[] { "Fx.dll", "FxLib.dll" }, context.AllAssemblies.Keys.OrderBy(k => k));
+
+                // The add-in list could not be read (as on a machine without the registry).
+                var none = resolver.GetAssembies(null);
+                Assert.Empty(none.EntryPoints);
+                Assert.Empty(none.AllAssemblies);
+            }
+            finally
+            {
+                Directory.Delete(root, true);
+            }
         }
 
         [Fact]

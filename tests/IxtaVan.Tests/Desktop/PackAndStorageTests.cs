@@ -12,6 +12,7 @@ using Xunit;
 
 namespace IxtaVan.Tests.Desktop
 {
+    [Collection(DesktopDatabases.Name)]
     public class PackAndStorageTests
     {
         static AnyiPack SamplePack()

@@ -10,6 +10,7 @@ using Xunit;
 
 namespace IxtaVan.Tests.Desktop
 {
+    [Collection(DesktopDatabases.Name)]
     public class RibbonCatalogueTests
     {
         public class CountingGroup

@@ -12,6 +12,7 @@ using TypeCache = Desktop::TypeCaching.TypeCache;
 
 namespace IxtaVan.Tests.Loose
 {
+    [Collection(IxtaVan.Tests.Desktop.DesktopDatabases.Name)]
     public class LooseFolderTests
     {
         [Fact]

@@ -25,11 +25,9 @@ namespace IxtaVan.Tests.Market
     [Collection("Ioc.Default")]
     public class MarketTests
     {
-        // %AppData% (XDG_CONFIG_HOME on Linux) points at a fresh folder: comps/ and compconfig.xml live there.
-        static readonly string AppData = Directory.CreateTempSubdirectory("ixtavan-market").FullName;
+        // The run's own %AppData% (TestAppData): comps/ and compconfig.xml live there.
+        static readonly string AppData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
         static string ConfigPath => Path.Combine(AppData, "DORLATRA", "compconfig.xml");
-
-        static MarketTests() => Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", AppData);
 
         static async Task Until(Func<bool> done)
         {

@@ -7,6 +7,7 @@
  * ResetMouse returns the cursor to the start point.
  */
 using IxtaVan.Theme.Utils;
+using Win32 = TorriTro.TimeAxis.Win32;
 using System.Windows;
 using System.Windows.Forms;
 using Point = System.Drawing.Point;

@@ -17,6 +17,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
 using IxtaVan.Theme.Utils;
+using Win32 = TorriTro.TimeAxis.Win32;
 using Thumb = System.Windows.Controls.Primitives.Thumb;
 
 namespace IxtaVan.Theme.Controls.SpinControl

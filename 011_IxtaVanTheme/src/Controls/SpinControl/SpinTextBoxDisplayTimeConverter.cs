@@ -3,6 +3,7 @@
  * typed text back into seconds. A string that is not a valid TimeSpan displays as a zero span.
  */
 using IxtaVan.Theme.Helper;
+using TimeSpanHelper = TorriTro.TimeAxis.TimeSpanHelper;
 using System;
 
 namespace IxtaVan.Theme.Controls.SpinControl
