@@ -37,6 +37,8 @@ namespace IxtaVan.Stubs.ApiServer
             public DateTime CreateTime = DateTime.Now;
             public decimal Coins;
             public HashSet<int> Plugins = new HashSet<int>();
+            // Never set here: orders stay unpaid and redeem codes are refused, so nobody becomes a member.
+            public DateTime? MemberExpiredDate;
         }
         class Order { public string PayOrderId, MchOrderId, Phone, Item; public decimal Price; }
 
@@ -172,7 +174,10 @@ namespace IxtaVan.Stubs.ApiServer
                     return Ok();
                 case "api/vip/getVipList": return Ok(_catalog["vipPlans"].DeepClone());
                 case "api/vip/getCoinPackageList": return Ok(_catalog["coinPackages"].DeepClone());
-                case "api/vip/getMemberInfo": return Reply(Failure, "未开通会员");
+                case "api/vip/getMemberInfo":
+                    return user.MemberExpiredDate is DateTime expired
+                        ? Ok(new JsonObject { ["userId"] = user.Id, ["expiredDate"] = expired.ToString("s") })
+                        : Reply(Failure, "未开通会员");
                 case "api/vip/redeemVip": return Reply(ParamNotValid, "兑换码无效");
                 case "api/account/getAccountCoin": return Ok(user.Coins);
                 case "api/pay/createMemberPayOrder":

@@ -1,4 +1,7 @@
+using System;
+using System.Collections;
 using System.Linq;
+using System.Reflection;
 using System.Threading.Tasks;
 using Dorlatra.CyteLor.API;
 using Dorlatra.CyteLor.Vo.User;
@@ -8,6 +11,7 @@ using IxtaVan.Core.Services;
 using IxtaVan.SharedEventBus;
 using IxtaVan.Storage;
 using IxtaVan.Storage.Models;
+using IxtaVan.Stubs.ApiServer;
 using IxtaVan.Tests.Pay;
 using Xunit;
 
@@ -82,6 +86,27 @@ namespace IxtaVan.Tests.AccountCenter
             Assert.True(await LoginHelper.LoginWithCheckCode(phone, StandInHost.SmsCode(phone, SendSmsTypes.Login)));
             Assert.Equal(phone, storage.Get<UserInfo>().PhoneNumber);
             Assert.True((await API.GetUserInfo(new GetUserInfoRequestVo(storage.Get<UserInfo>().Token))).Success);
+        }
+
+        // The stand-in never makes anyone a member; only this test sets a user's expiry, in its memory.
+        static void SetMemberExpiry(string phone, DateTime expiry)
+        {
+            var users = (IDictionary)typeof(ApiStandIn).GetField("_users", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(StandInHost.Server);
+            var user = users[phone];
+            user.GetType().GetField("MemberExpiredDate").SetValue(user, (DateTime?)expiry);
+        }
+
+        [Fact]
+        public async Task MembershipHoldsUntilItsExpiry()
+        {
+            var (storage, _) = Services();
+            foreach (var (days, member) in new[] { (30, true), (-1, false) })
+            {
+                var (phone, token) = await StandInHost.SignedInUser();
+                SetMemberExpiry(phone, DateTime.Now.AddDays(days));
+                storage.Upsert(new UserInfo { Token = token, PhoneNumber = phone });
+                Assert.Equal(member, await UserHelper.IsMember());
+            }
         }
 
         // The host's channel: sign-in records it as the user's last login channel.
