@@ -7,7 +7,8 @@ using Microsoft.Office.Core;
 namespace Microsoft.Office.Tools
 {
     /// <summary>The base of an add-in's ThisAddIn. A host (PowerPoint, or a program playing its part)
-    /// makes the add-in, then calls Load, RequestService for the ribbon and, at the end, Unload.</summary>
+    /// makes the add-in, then calls Load, which takes the runtime's steps in its order (Initialize,
+    /// the ribbon request, Startup), RequestService for that ribbon and, at the end, Unload.</summary>
     public abstract class AddInBase
     {
         private readonly IServiceProvider _hostItems;
@@ -38,16 +39,19 @@ namespace Microsoft.Office.Tools
             return null;
         }
 
+        private IRibbonExtensibility _ribbon;
+
         public void Load()
         {
             Initialize();
+            _ribbon = CreateRibbonExtensibilityObject();
             Startup?.Invoke(this, EventArgs.Empty);
         }
 
         /// <summary>The host asks for a service by interface id; the ribbon (IRibbonExtensibility) is the one an add-in gives.</summary>
         public object RequestService(Guid serviceGuid)
         {
-            return serviceGuid == typeof(IRibbonExtensibility).GUID ? CreateRibbonExtensibilityObject() : null;
+            return serviceGuid == typeof(IRibbonExtensibility).GUID ? _ribbon : null;
         }
 
         public void Unload()

@@ -139,7 +139,7 @@ namespace AnImV
             if (IsOutdate())
             {
                 WindowService.SendInfo("功能已过期");
-                Process.Start("https://www.community.example/circle/community");
+                Process.Start(new ProcessStartInfo("https://www.community.example/circle/community") { UseShellExecute = true });
                 return;
             }
 

@@ -1,10 +1,11 @@
 /*
- * The add-in's start. PowerPoint's VSTO runtime makes ThisAddIn, hands it the Application and runs
- * Startup, then asks it for its ribbon: the RibbonX ribbon (DorlatraXmlRibbon), whose callbacks
- * serve the command catalogue. Startup tells Core that it runs inside PowerPoint and how to reach
+ * The add-in's start. PowerPoint's VSTO runtime makes ThisAddIn, hands it the Application, asks it
+ * for its ribbon: the RibbonX ribbon (DorlatraXmlRibbon), whose callbacks serve the command
+ * catalogue and which PowerPoint asks for its markup at once, and then runs Startup. So the ribbon
+ * request runs the start first: it tells Core that it runs inside PowerPoint and how to reach
  * PowerPoint, makes the WPF application object the add-in's windows and dispatcher calls need
- * (PowerPoint has none), and builds the domain. Globals is what VSTO generates for the add-in's
- * code to reach the add-in and its factory.
+ * (PowerPoint has none), and builds the domain (Startup finds it built). Globals is what VSTO
+ * generates for the add-in's code to reach the add-in and its factory.
  */
 using System;
 using IxtaVan.Core;
@@ -50,6 +51,7 @@ namespace AnImV
 
         protected override IRibbonExtensibility CreateRibbonExtensibilityObject()
         {
+            ThisAddIn_Startup(this, EventArgs.Empty);
             return new DorlatraXmlRibbon();
         }
     }

@@ -4,7 +4,8 @@
  * the home window and makes it the application's MainWindow. Exit disposes that domain and stops the IPC
  * listener when this process owns it. The launcher checks active TCP listeners to decide whether
  * this process starts the listener or forwards its first argument to the running copy and shuts
- * down.
+ * down. The listener's messages (this start's first argument, or a later start's) are pack files,
+ * which the animation library adds on the UI thread.
  */
 using IxtaVan.AccountCenter.Helpers;
 using IxtaVan.Desktop.ErrorReport;
@@ -95,6 +96,11 @@ namespace IxtaVan.Desktop
             }
         }
 
+        private void Listener_OnMessageReceived(object sender, IPC.DesktopListenerArgument e)
+        {
+            Dispatcher.Invoke(() => AnImDomain.Instance.EffectManager.AddPack(e.Message));
+        }
+
         private async Task AnImLauncher(StartupEventArgs e)
         {
             if (!Core.Initializer.IsVSTOProject)
@@ -103,6 +109,7 @@ namespace IxtaVan.Desktop
                 noMultiInstance = !PortInUse(12479);
                 if (noMultiInstance)
                 {
+                    IPC.Listener.OnMessageReceived += Listener_OnMessageReceived;
                     IPC.Listener.Launch();
 
                     if (e.Args.Length != 0)

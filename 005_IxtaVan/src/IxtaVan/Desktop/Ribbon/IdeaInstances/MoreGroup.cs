@@ -25,7 +25,7 @@ namespace IxtaVan.Desktop.Ribbon.IdeaInstances
         [Label("帮助", "前往插件帮助中心。")]
         public void ReportBug()
         {
-            System.Diagnostics.Process.Start("https://help.example/wiki/help-center");
+            System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("https://help.example/wiki/help-center") { UseShellExecute = true });
         }
 
         [IsLargeIcon, Order(0), ID("AboutMe")]
