@@ -3,7 +3,8 @@
  * it once (later calls return the same instance): the working values (TempData), the command
  * catalogue (CommandBar, filled through the plugin host, whose constructor registers the shared
  * services) and the version facts that the expiry check answers from. The animation pack library
- * (EffectManager) loads its packs when it is first used and saves them on Dispose.
+ * (EffectManager) loads its packs when it is first used and saves them on Dispose. It also records
+ * the attached monitors (MonitorService), which the masks and notices look up.
  */
 using System;
 using IxtaVan.Core;
@@ -80,6 +81,7 @@ namespace IxtaVan.Desktop
                 domain.CommandBar = new GlobalCommandBar();
                 domain._host = new AnImHost(domain.CommandBar, new Setting());
                 domain.CommandBar.LoadPlugin(domain._host);
+                MonitorService.Start();
                 return domain;
             }
         }

@@ -1,6 +1,7 @@
 /*
  * The base of every mask shown full-screen over PowerPoint by WindowService.ShowMaskWindow: a
- * transparent panel that learns its monitor (OnSIDLoaded(MonitorInfo), then the virtual
+ * transparent canvas (children placed by Canvas.Left/Top and their render transforms, at their own
+ * size) that learns its monitor (OnSIDLoaded(MonitorInfo), then the virtual
  * OnSIDLoaded the masks override) and gets the mask window's key presses. BasePowerPointMaskItem is
  * the styled control of a mask's point items. The enums are the masks' selection modes.
  */
@@ -11,7 +12,7 @@ using IxtaVan.Desktop.Models;
 
 namespace IxtaVan.Desktop.UI.Mask;
 
-public class BasePowerPointMask : Panel
+public class BasePowerPointMask : Canvas
 {
     protected MonitorInfo _monitorInfo;
 
