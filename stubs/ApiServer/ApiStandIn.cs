@@ -266,7 +266,7 @@ namespace IxtaVan.Stubs.ApiServer
         JsonObject UserInfo(User u) => new JsonObject
         {
             ["birthday"] = null, ["introduce"] = u.Introduce, ["sex"] = 0, ["avatar"] = u.Avatar, ["passwordIsNull"] = u.Password == null,
-            ["isMember"] = false, ["userName"] = u.Name, ["userId"] = u.Id, ["uId"] = u.UID, ["phoneNumber"] = u.Phone,
+            ["isMember"] = u.MemberExpiredDate > DateTime.Now, ["userName"] = u.Name, ["userId"] = u.Id, ["uId"] = u.UID, ["phoneNumber"] = u.Phone,
             ["createTime"] = u.CreateTime.ToString("s"), ["userRole"] = "USER", ["wechatName"] = null, ["badges"] = new JsonArray(),
         };
 
@@ -291,7 +291,7 @@ namespace IxtaVan.Stubs.ApiServer
             if (c == null) return Reply(FileNotExist, "组件不存在");
             var id = (int)c["pluginId"];
             if (user.Plugins.Contains(id)) return Ok();
-            if ((string)c["pluginType"] == "PRO_FUNCTION") return Reply(NoPermission, "该组件仅PRO会员可获取");
+            if ((string)c["pluginType"] == "PRO_FUNCTION" && !(user.MemberExpiredDate > DateTime.Now)) return Reply(NoPermission, "该组件仅PRO会员可获取");
             if ((double)c["starsStone"] > 0) return Reply(NoPermission, "星石不足");
             var coins = (decimal)(double)c["starsCoin"];
             if (coins > user.Coins) return Reply(NoPermission, "星辰币余额不足");

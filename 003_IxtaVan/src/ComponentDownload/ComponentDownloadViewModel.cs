@@ -146,6 +146,7 @@ namespace ComponentDownload
             catch (Exception e)
             {
                 Logger.Error($"ComponentDownloadViewModel.DownloadAndInstallThenSetEnabled: 下载失败 {e.Message}");
+                System.IO.File.Delete(path);
                 return false;
             }
             CompHelper.SetHasDownloadUri(id, true);

@@ -2,8 +2,9 @@
  * The pay window's content: a header (title, back, close), a frame that shows the console, waiting
  * and completed pages, and a toast area. It owns the PayViewModel, hands it to every page the frame
  * shows, and follows the view model's PayEventArgs messages (Nav, Info, Error, CloseWindow) on the
- * event bus under ViewDefines.PayViewKey while its window is open. Closing the window unsubscribes
- * and disposes the view model, which stops the order polling.
+ * event bus under ViewDefines.PayViewKey from its construction, before the view model starts
+ * loading, until its window closes. Closing the window unsubscribes and disposes the view model,
+ * which stops the order polling.
  */
 using System;
 using System.Windows;
@@ -28,6 +29,7 @@ namespace IxtaVan.Pay.Views
         public ShellView(PayViewEnum payViewType, long id)
         {
             InitializeComponent();
+            IocHelper.GetEventBus().Register<PayEventArgs>(this, ViewDefines.PayViewKey);
             DataContext = payViewModel = new PayViewModel(payViewType, id);
             var page = payViewType == PayViewEnum.CoinPay ? "CoinPayConsoleView.xaml" : "ProPayConsoleView.xaml";
             PART_Frame.Navigate(new Uri("pack://application:,,,/IxtaVan.Pay;component/Views/" + page));
@@ -38,7 +40,6 @@ namespace IxtaVan.Pay.Views
         {
             Loaded -= OnLoaded;
             Window.GetWindow(this).Closed += OnWindowClosed;
-            IocHelper.GetEventBus().Register<PayEventArgs>(this, ViewDefines.PayViewKey);
         }
 
         private void OnWindowClosed(object sender, EventArgs e)

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using Dorlatra.CyteLor.API;
+using Dorlatra.CyteLor.Vo.Plugins;
 using Dorlatra.CyteLor.Vo.User;
 using IxtaVan.AccountCenter.Events;
 using IxtaVan.AccountCenter.Helpers;
@@ -106,6 +107,8 @@ namespace IxtaVan.Tests.AccountCenter
                 SetMemberExpiry(phone, DateTime.Now.AddDays(days));
                 storage.Upsert(new UserInfo { Token = token, PhoneNumber = phone });
                 Assert.Equal(member, await UserHelper.IsMember());
+                Assert.Equal(member, (await API.GetUserInfo(new GetUserInfoRequestVo(token))).IsMember);
+                Assert.Equal(member, (await API.GetComponents(new GetComponentsRequestVo(token, 103))).Success); // the PRO component
             }
         }
 
