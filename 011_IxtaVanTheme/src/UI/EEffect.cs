@@ -15,6 +15,11 @@ namespace IxtaVan.Theme.UI;
 
 public class EEffect : Button
 {
+    static EEffect()
+    {
+        DefaultStyleKeyProperty.OverrideMetadata(typeof(EEffect), new FrameworkPropertyMetadata(typeof(EEffect)));
+    }
+
 	/// <summary>
 	/// Defaults to SVGMode, so a template that switches on IconType takes the vector branch unless
 	/// this is set.

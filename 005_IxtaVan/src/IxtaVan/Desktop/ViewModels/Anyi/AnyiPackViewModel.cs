@@ -23,7 +23,7 @@ namespace IxtaVan.Desktop.ViewModels.Anyi
         /// Assigned once by the public constructor; ExportPack mutates and returns this same
         /// instance.
         /// </summary>
-        public readonly AnyiPack AnyiPack;
+        public AnyiPack AnyiPack { get; }
         public string Path { get; private set; }
         PackResource iconResource;
         /// <summary>

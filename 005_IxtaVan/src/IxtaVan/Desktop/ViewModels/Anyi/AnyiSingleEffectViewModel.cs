@@ -1,6 +1,6 @@
 /*
  * Wraps one classic animation effect for the library UI. The constructor stores the effect and,
- * when it has a URL icon, fills the inherited icon path, anim type and brush from the animation
+ * when it has a named icon, fills the inherited icon path, anim type and brush from the animation
  * helper. Delete asks for confirmation before removing the item from its owning group and saving.
  * Invoke hands a callback to Visitor.RunMacroForShape, which applies the effect information with
  * the current NativeAnimType. ExportEffectBase writes the edited name, description, icon and
@@ -46,9 +46,10 @@ public class AnyiSingleEffectViewModel : AnyiEffectBaseViewModel
         {
             return;
         }
-        // Any PackResource type other than URL throws NotImplementedException, and because this
-        // runs from the constructor, building the view model throws too.
-        if (packResource.Type != PackUrlEnum.URL)
+        // A preset (PresetID) holds an icon name just as URL does. Any other PackResource type
+        // throws NotImplementedException, and because this runs from the constructor, building
+        // the view model throws too.
+        if (packResource.Type != PackUrlEnum.URL && packResource.Type != PackUrlEnum.PresetID)
             throw new NotImplementedException($"AnyiSingleEffectViewModel.SetIconClassicEffect: packResource.Type {packResource.Type} 无法实现");
         PackIconShortName = ClassicEffect.PackResource.URL;
         // This must be computed before Brush, because the brush is looked up from this anim type.
