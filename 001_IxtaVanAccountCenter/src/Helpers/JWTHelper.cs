@@ -23,14 +23,21 @@ namespace IxtaVan.AccountCenter.Helpers
                 return string.Empty;
             }
 
-            // The middle segment is decoded as standard Base64 and read as UTF-8.
-            byte[] boutput = Convert.FromBase64String(header_payload_sign[1]);
+            // The middle segment is decoded as Base64 (URL-safe alphabet and missing padding accepted) and read as UTF-8.
+            var payload = header_payload_sign[1].Replace('-', '+').Replace('_', '/');
+            payload = payload.PadRight(payload.Length + (4 - payload.Length % 4) % 4, '=');
+            byte[] boutput = Convert.FromBase64String(payload);
             string temp = Encoding.UTF8.GetString(boutput);
 
             // For {"channel":"abc"}, the channel match plus 7 lands on its closing quote and plus
             // 3 skips the quote, colon and quote to reach 'a'; the next quote then ends "abc". No
             // spaces around the colon are assumed.
-            var startPosition = temp.IndexOf("channel") + "channel".Length + 3;
+            var channelIndex = temp.IndexOf("channel");
+            if (channelIndex < 0)
+            {
+                return string.Empty;
+            }
+            var startPosition = channelIndex + "channel".Length + 3;
             var endPosition = temp.IndexOf('\"', startPosition + 1);
 
             return temp.Substring(startPosition, endPosition - startPosition);
