@@ -153,7 +153,12 @@ namespace IxtaVan.AccountCenter.ViewModels
                 _nowWeixinLoginQrCodeUUId = qrCodeDto.UUID;
                 Logger.Trace($"LoginViewModel.Init: qrCodeDto {qrCodeDto}");
 
+                var loopSource = _cancelWaitWeixinLoginSource;
                 var loginResult = await StartLoopWechatOpenIdLoginSuccessTask();
+                if (loopSource != _cancelWaitWeixinLoginSource)
+                {
+                    return;
+                }
 
                 if (loginResult == null)
                 {
@@ -447,6 +452,12 @@ namespace IxtaVan.AccountCenter.ViewModels
             }
             _loginLastSendSmsDate=DateTime.Now;
             var smsResult = await API.SendSms(new SendSmsRequestVo(PhoneNumber!, "login"));
+            if (!smsResult.Success)
+            {
+                _loginLastSendSmsDate = default;
+                BaseResponseDtoHelper.CreateLoginUserEventArgs(smsResult).Raise("LoginViewqe15yrqw1rf");
+                return;
+            }
 
             SetLoginMessage("已发送登录验证码");
         }
@@ -465,6 +476,12 @@ namespace IxtaVan.AccountCenter.ViewModels
             }
             _registerLastSendSmsDate = DateTime.Now;
             var smsResult = await API.SendSms(new SendSmsRequestVo(PhoneNumber!, "register"));
+            if (!smsResult.Success)
+            {
+                _registerLastSendSmsDate = default;
+                BaseResponseDtoHelper.CreateLoginUserEventArgs(smsResult).Raise("LoginViewqe15yrqw1rf");
+                return;
+            }
 
             SetLoginMessage("已发送验证码");
         }
@@ -489,13 +506,6 @@ namespace IxtaVan.AccountCenter.ViewModels
         {
             LoginState = WeixinLoginState.BeforeScan;
 
-            if (_cancelWaitWeixinLoginSource != null)
-            {
-                _cancelWaitWeixinLoginSource.Cancel();
-                _cancelWaitWeixinLoginSource.Dispose();
-                _cancelWaitWeixinLoginSource = new(_cancelWeixinLoginWaitingTime);
-            }
-
             // 连续刷新验证码约10秒
             if (IsCheckCodeOutdate(_refreshQrCodeLastDate,10.0d))
             {
@@ -503,6 +513,13 @@ namespace IxtaVan.AccountCenter.ViewModels
                 return;
             }
             _refreshQrCodeLastDate=DateTime.Now;
+
+            if (_cancelWaitWeixinLoginSource != null)
+            {
+                _cancelWaitWeixinLoginSource.Cancel();
+                _cancelWaitWeixinLoginSource.Dispose();
+                _cancelWaitWeixinLoginSource = new(_cancelWeixinLoginWaitingTime);
+            }
 
             var qrCodeResult = await API.GetLoginQrCode(null);
             if (!qrCodeResult.Success)
@@ -515,7 +532,12 @@ namespace IxtaVan.AccountCenter.ViewModels
             WeixinLoginQrCodeUri = new Uri(qrCodeResult.CodeUrl!);
 
             SetLoginMessage("验证码刷新成功");
+            var loopSource = _cancelWaitWeixinLoginSource;
             var loginCode = await StartLoopWechatOpenIdLoginSuccessTask();
+            if (loopSource != _cancelWaitWeixinLoginSource)
+            {
+                return;
+            }
             if (loginCode == null)
             {
                 SetLoginState(WeixinLoginState.Outdate);
@@ -618,7 +640,8 @@ namespace IxtaVan.AccountCenter.ViewModels
             }
 
             _cancelWaitWeixinLoginSource!.Cancel();
-            _cancelWaitWeixinLoginSource = new CancellationTokenSource();
+            _cancelWaitWeixinLoginSource.Dispose();
+            _cancelWaitWeixinLoginSource = new CancellationTokenSource(_cancelWeixinLoginWaitingTime);
             SetLoginMessage("注册登录信息发送中");
 
             var result = await TaskLoopWechatOpenIdLoginSuccess();
