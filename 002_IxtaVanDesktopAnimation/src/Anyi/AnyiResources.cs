@@ -41,7 +41,9 @@ namespace IxtaVan.Desktop.Animation.Anyi
                     return GetData(packResource.URL);
                 case PackUrlEnum.LocalPath:
                     // The whole file is read again on every call.
-                    return File.ReadAllBytes(packResource.URL);
+                    try { return File.ReadAllBytes(packResource.URL); }
+                    catch (IOException) { return null; }
+                    catch (UnauthorizedAccessException) { return null; }
                 case PackUrlEnum.RawData:
                     return packResource.Raw;
             }
