@@ -140,9 +140,13 @@ namespace IxtaVan.Desktop.Animation
             // The layout type comes from the slide's layout name, not from how many cells were
             // found.
             container.LayoutType = layoutType;
-            // PosID 13 is taken as the primary cell, and the container's PrimaryPosID and Name are
-            // copied from that cell's effect.
-            var mn = container.Items.FirstOrDefault(i => i.PosID == 13);
+            // PosID 13 is taken as the primary cell, or else the first cell, and the container's
+            // PrimaryPosID and Name are copied from that cell's effect. No cells gives null.
+            var mn = container.Items.FirstOrDefault(i => i.PosID == 13) ?? container.Items.FirstOrDefault();
+            if (mn == null)
+            {
+                return null;
+            }
             container.PrimaryPosID = mn.PosID;
             container.Name = mn.AnyiEffect.Name;
             return container;
