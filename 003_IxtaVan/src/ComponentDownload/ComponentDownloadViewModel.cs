@@ -81,6 +81,7 @@ namespace ComponentDownload
             if(!c.Success)
             {
                 Logger.Error($"ComponentDownloadViewModel.LoadComponents: API.GetUserPlugins {c.Message}");
+                isLoading = false;
                 return;
             }
 
@@ -94,6 +95,7 @@ namespace ComponentDownload
 
                 if (cancellationTokenSource.IsCancellationRequested)
                 {
+                    isLoading = false;
                     return;
                 }
 
