@@ -231,8 +231,8 @@ namespace ComponentMarket.Search
         }
 
         /// <summary>
-        /// The check passes while page index × 30 is below the total; for example, page 2 with a
-        /// total of 100 gives 60 &lt; 100, which is true.
+        /// The check passes while (page index - 1) × 30 is below the total; for example, page 2 with a
+        /// total of 100 gives 30 &lt; 100, which is true.
         /// </summary>
         public bool HasMorePages()
         {
@@ -240,7 +240,7 @@ namespace ComponentMarket.Search
             {
                 return true;
             }
-            if (this.GetPageIndex() * 30 < this.GetTotal())
+            if ((this.GetPageIndex() - 1) * 30 < this.GetTotal())
             {
                 return true;
             }
