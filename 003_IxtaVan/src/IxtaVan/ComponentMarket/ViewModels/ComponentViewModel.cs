@@ -276,7 +276,11 @@ namespace IxtaVan.ComponentMarket.ViewModels
             }
             int id = Id;
             CompHelper.UninstallKey(id.ToString());
-            await SetEnableCore();
+            if (!await SetEnableCore())
+            {
+                ComponentMarketEventArgs.SendNotice("组件重新获取失败", $"组件 {Name} 未能设置为可用");
+                return;
+            }
             ServiceLocator.IocHelper.GetEventBus().Send(ComponentViewModelEditedEventArgs.CreatePayed(this), "ComponentViewModelEditedEventArgs");
             NoticeHelper.ShowOk("消息", $"组件 {Name} 获取成功");
         }
