@@ -44,7 +44,7 @@ namespace IxtaVan.ComponentMarket.ViewModels
             get => _hasDownloadUri;
             private set
             {
-                _hasDownloadUri = value;
+                SetProperty(ref _hasDownloadUri, value);
             }
         }
 
