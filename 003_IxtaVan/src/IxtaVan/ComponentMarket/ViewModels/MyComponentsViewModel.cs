@@ -198,14 +198,15 @@ namespace IxtaVan.ComponentMarket.ViewModels
         }
 
         /// <summary>
-        /// Looks at the items visible in the enabled view when IsAvailableMode is set, and
-        /// otherwise at the disabled view. All returns true on an empty sequence, so an empty list
+        /// Looks at the items visible in the enabled view when IsAvailableMode is set, at the
+        /// outdated view in outdated mode, and otherwise at the disabled view. All returns true on an empty sequence, so an empty list
         /// reports Ture.
         /// </summary>
         private MyComponentsViewModel.TriBool CheckIsAllSelected()
         {
             CollectionViewSource viewSource = null;
             if (IsAvailableMode) { viewSource = EnabledComponentsViewSource; }
+            else if (!IsUnavailableMode && IsOutdateMode) { viewSource = OutdateComponentsViewSource; }
             else { viewSource = DisabledComponentsViewSource; }
 
             if (viewSource.View.OfType<LocalComponentViewModel>().All(i => i.IsSelected))
