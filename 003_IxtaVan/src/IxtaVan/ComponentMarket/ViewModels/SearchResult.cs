@@ -37,8 +37,8 @@ namespace IxtaVan.ComponentMarket.ViewModels
         public int Total { get; private set; } = -1;
 
         /// <summary>
-        /// 1-based number of the page the next request asks for; it advances only after a page with
-        /// at least one usable row has been appended.
+        /// 1-based number of the page the next request asks for; it advances after each page that
+        /// returned rows, even when none of them was usable.
         /// </summary>
         public int PageIndex { get; private set; }  = 1;
 
@@ -167,15 +167,16 @@ namespace IxtaVan.ComponentMarket.ViewModels
 
             result.Rows = result.Rows.Where(i => !string.IsNullOrWhiteSpace(i.Url)).ToArray();
 
-            // A page whose rows all lack a Url counts as an empty search even when Total is
-            // positive, and PageIndex stays where it was.
+            // A page whose rows all lack a Url counts as an empty search only while the gallery
+            // holds no items, and PageIndex moves on past that page.
             if (result.Rows.Length == 0)
             {
                 Logger.Warn($"SearchResult.AppendNextPage: {this} dto.rows length is 0");
 
                 ComponentMarketEventArgs.SendNotice("消息", "无法搜索到相应内容……");
-                IsEmpty = true;
-                HasMoreComponentsInGallery = false;
+                IsEmpty = ComponentsInGallery.Count == 0;
+                PageIndex++;
+                HasMoreComponentsInGallery = UpdateHasMoreComponentsInGallery();
                 isRunning = false;
                 return;
             }
