@@ -40,11 +40,18 @@ namespace IxtaVan.ComponentMarket.Views.ComponentGallery
             // Each Loaded builds a fresh view model and replaces DataContext, so bindings point at
             // the instance held in _viewModel.
             DataContext = _viewModel = new ComponentGalleryViewModel();
+            Unloaded -= UserControl_Unloaded;
+            Unloaded += UserControl_Unloaded;
+            PART_ScrollViewer.ScrollChanged -= PART_ScrollViewer_ScrollChanged;
+            PART_ScrollViewer.ScrollChanged += PART_ScrollViewer_ScrollChanged;
+            PART_ScrollViewer.PreviewMouseWheel -= PART_ScrollViewer_PreviewMouseWheel;
+            PART_ScrollViewer.PreviewMouseWheel += PART_ScrollViewer_PreviewMouseWheel;
+            delayToLoad.OnTime -= DelayToLoad_OnTime;
+            delayToLoad.OnTime += DelayToLoad_OnTime;
         }
 
         private void UserControl_Unloaded(object sender, RoutedEventArgs e)
         {
-            Loaded -= ComponentGalleryView_Loaded;
             Unloaded -= UserControl_Unloaded;
             _viewModel = null;
             DataContext = null;
