@@ -60,12 +60,25 @@ namespace IxtaVan.Core.Animation
         /// </summary>
         static AnimEffectData()
         {
-            // The two Init methods fill separate tables, so neither depends on the other running
+            // The Init methods fill separate tables, so none depends on another running
             // first. A duplicate key makes Dictionary.Add throw here, and the runtime turns that
             // into a TypeInitializationException on the first use of the class and on every later
             // use.
             InitAllNativeEffectType();
             InitAllNativeBehaviorCode();
+            InitAllPropertyNames();
+        }
+
+        /// <summary>
+        /// 初始化动画属性名称
+        /// </summary>
+        private static void InitAllPropertyNames()
+        {
+            foreach (MsoAnimProperty prop in new[] { MsoAnimProperty.msoAnimVisibility, MsoAnimProperty.msoAnimX, MsoAnimProperty.msoAnimY, MsoAnimProperty.msoAnimWidth, MsoAnimProperty.msoAnimHeight, MsoAnimProperty.msoAnimRotation, MsoAnimProperty.msoAnimOpacity })
+            {
+                _propdic1.Add(prop, prop.ToString());
+                _propdic2.Add(prop.ToString(), prop);
+            }
         }
         /// <summary>
         /// 初始化效果类型
