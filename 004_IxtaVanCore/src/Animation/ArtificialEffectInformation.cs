@@ -109,9 +109,9 @@ namespace IxtaVan.Core.Animation
                 // negative time.
                 objectState.Visibility = (NativeType.GetAbstactType() != NativeAnimAbstractType.Enter);
             }
-            // Only times inside the effect are eased; at or past the end, the raw time is passed
-            // on.
-            if (second < Timing.Duration)
+            // Only times inside the effect are eased; before the start or at or past the end, the
+            // raw time is passed on.
+            if (second >= 0 && second < Timing.Duration)
             {
                 var progress = second / Timing.Duration;
                 // Any nonzero acceleration or deceleration picks a quartic curve, and the amounts
