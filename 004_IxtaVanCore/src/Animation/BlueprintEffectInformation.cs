@@ -98,7 +98,7 @@ namespace IxtaVan.Core.Animation
 
         public override object Clone()
         {
-            var result = new ScaleModifiedEffectInformation();
+            var result = new BlueprintEffectInformation();
             CopyTo(result);
             return result;
         }
