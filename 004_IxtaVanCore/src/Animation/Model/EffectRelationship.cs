@@ -17,7 +17,7 @@ namespace IxtaVan.Core.Animation.Model
 		EffectInformation _effectInformation;
 
 		[XmlIgnore]
-		public EffectInformation EffectInformation { get; private set; }
+		public EffectInformation EffectInformation { get { return _effectInformation; } private set { _effectInformation = value; } }
 
 		/// <summary>
 		/// Assigns the given effect to the private field of the given relationship.
