@@ -1,8 +1,8 @@
 /*
  * Describes a motion animation either as straight start and end positions or as an SVG path in
  * slide-relative coordinates, and computes preview positions from whichever is set. In preview a
- * non-blank Path always takes precedence over FromX, ToX, FromY and ToY. Reversing passes the path
- * to SVGPathAnalyzer and leaves the position values as they are. Copies go through the protected
+ * non-blank Path always takes precedence over FromX, ToX, FromY and ToY. Reversing passes a non-blank
+ * path to SVGPathAnalyzer and otherwise swaps the start and end positions. Copies go through the protected
  * CopyTo chain used by the copy constructor and by Clone.
  */
 using IxtaVan.Core.SVG;
@@ -98,7 +98,13 @@ namespace IxtaVan.Core.Animation
         public override void Reverse(float totalDuration)
         {
             base.Reverse(totalDuration);
-            Path = SVGPathAnalyzer.Reverse(Path);
+            if (string.IsNullOrWhiteSpace(Path))
+            {
+                var fromX = FromX; FromX = ToX; ToX = fromX;
+                var fromY = FromY; FromY = ToY; ToY = fromY;
+            }
+            else
+                Path = SVGPathAnalyzer.Reverse(Path);
         }
 
         public override object Clone()
@@ -115,13 +121,13 @@ namespace IxtaVan.Core.Animation
             // example FromX 0, ToX 0.5, Delay 0, Duration 1 and second 0.5 give X 0.25.
             if(string.IsNullOrWhiteSpace(Path))
             {
-                var second2 = (second - Timing.Delay) / Timing.Duration;
+                var second2 = System.Math.Min(1, (second - Timing.Delay) / Timing.Duration);
                 objectState.X = ((ToX.Value - FromX.Value) * second2) + FromX.Value;
                 objectState.Y = ((ToY.Value - FromY.Value) * second2) + FromY.Value;
             }
             else
             {
-                var second2 = (second - Timing.Delay) / Timing.Duration;
+                var second2 = System.Math.Min(1, (second - Timing.Delay) / Timing.Duration);
                 // The path string is parsed again on every preview call, and
                 // SVGPathAnalyzer.GetPoint receives the same progress fraction that the linear
                 // branch uses.
