@@ -284,8 +284,8 @@ namespace IxtaVan.Core.Animation
 
 		/// <summary>
 		/// Builds a ScaleModifiedEffectInformation through the same steps as
-		/// RecordArtificialEffect. The one difference in the shown code is the set branch, which
-		/// reads SetEffect.To for every set behaviour, including one whose property is msoAnimNone.
+		/// RecordArtificialEffect. The set branch likewise reads SetEffect.To only when the
+		/// property is not msoAnimNone.
 		/// </summary>
 		public static ScaleModifiedEffectInformation RecordScaleModifiedEffect(P.Effect eff)
 		{
@@ -377,11 +377,15 @@ namespace IxtaVan.Core.Animation
 
 						break;
 					case P.MsoAnimType.msoAnimTypeSet:
-						bInfo = new SetBehaviorInformation()
+						var setInfo = new SetBehaviorInformation()
 						{
-							Property = (int)behavior.SetEffect.Property,
-							Value = behavior.SetEffect.To
+							Property = (int)behavior.SetEffect.Property
 						};
+						if (setInfo.Property != (int)P.MsoAnimProperty.msoAnimNone)
+						{
+							setInfo.Value = behavior.SetEffect.To;
+						}
+						bInfo = setInfo;
 						break;
 					default:
 						throw new Exception("Command 和 None 型行为暂时无法处理。");
