@@ -81,6 +81,8 @@ namespace IxtaVan.Core.Animation
             // Rotation moves linearly from From to To over the duration that follows the delay:
             // From 0, To 90, Delay 0, Duration 2 and second 1 give 45.
             var second2 = (second - Timing.Delay) / Timing.Duration;
+            if (second2 > 1)
+                second2 = 1;
             objectState.Rotation = ((To.Value - From.Value) * second2) + From.Value;
         }
     }
