@@ -119,9 +119,11 @@ namespace IxtaVan.Core.Animation
         {
             if (second < Timing.Delay)
                 return;
-            // Progress is the time since the delay as a fraction of the duration: Delay 1,
+            // Progress is the time since the delay as a fraction of the duration, capped at 1: Delay 1,
             // Duration 2 and second 2 give 0.5, so FromX 1 and ToX 3 give ScaleX 2.
             var second2 = (second - Timing.Delay) / Timing.Duration;
+            if (second2 > 1)
+                second2 = 1;
             objectState.ScaleX = ((ToX.Value - FromX.Value) * second2) + FromX.Value;
             objectState.ScaleY = ((ToY.Value - FromY.Value) * second2) + FromY.Value;
         }
