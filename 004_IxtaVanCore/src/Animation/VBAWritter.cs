@@ -7,6 +7,7 @@
  * where needed. Everything is appended to one TextWriter in call order, and all writers rely on
  * the VBA variable names declared once in the function header.
  */
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using C = Microsoft.Office.Core.MsoTriState;
@@ -56,8 +57,17 @@ namespace IxtaVan.Core.Animation
     
 End Sub");
             // The Sub calls Create{name}Core by name, so the function must be written with the
-            // same name argument.
-            WriteEntry(writter, effectInformation, name);
+            // same name argument. Numbers are written as VBA reads them, with a dot.
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            try
+            {
+                WriteEntry(writter, effectInformation, name);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         private static void WriteEntry(TextWriter writter, EffectInformation effectInformation, string name)

@@ -1,6 +1,7 @@
 using IxtaVan.Core.Animation;
 using Microsoft.Office.Core;
 using Microsoft.Office.Interop.PowerPoint;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Xunit;
@@ -62,6 +63,24 @@ namespace IxtaVan.Tests.Core
             Assert.Contains("    seqc.ConvertToTextUnitEffect eff, msoAnimTextUnitEffectByCharacter", lines);
             Assert.Contains("    eff.Timing.RewindAtEnd = msoTrue", lines);
             Assert.Equal("End Function", lines.Last(l => l.Length > 0));
+        }
+
+        [Fact]
+        public void WritesVbaNumbersWithADotUnderACommaCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var writer = new StringWriter();
+                VBAWritter.WriteWrapper(writer, IxtaVan.Core.Animation.EffectInformation.Record(new[] { RecordedEffect() }), "Fly");
+
+                Assert.Contains("    bhv.Timing.TriggerDelayTime = 0.25", writer.ToString().Split('\n').Select(l => l.TrimEnd()));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
