@@ -114,12 +114,12 @@ namespace IxtaVan.Core.Helper
         /// <returns>-1表示合法;否则为出错位置, formula为空或者null返回表达式缺失, 位置为1</returns>
         public static bool CheckExpressionValidation(this string formula, out int errorPosition)
         {
-            // Blank or null input returns true with errorPosition 1. A valid formula returns true
-            // with -1, so callers must read errorPosition as well as the result.
+            // Blank or null input returns false with errorPosition 1. A valid formula returns true
+            // with -1.
             if (string.IsNullOrWhiteSpace(formula))
             {
                 errorPosition = 1;
-                return true;
+                return false;
             }
 
             float fvalue = 0;
