@@ -10,16 +10,33 @@ namespace IxtaVan.Core.SVG
 
         public double YOfIntersectionWithYAxis { get; private set; }
 
+        // X of every point when the line is vertical; null otherwise.
+        private double? verticalX;
+
         public Line(Point goesThrough1, Point goesThrough2)
         {
             // Through (0,1) and (2,5): Slope = (1-5)/(0-2) = 2, and the intercept is 1 - 2·0 = 1.
             Slope = (goesThrough1.Y - goesThrough2.Y) / (goesThrough1.X - goesThrough2.X);
             YOfIntersectionWithYAxis = goesThrough1.Y - Slope * goesThrough1.X;
+            verticalX = goesThrough1.X == goesThrough2.X ? goesThrough1.X : (double?)null;
         }
 
 
         public Point IntersectionWithOtherLine(Line other)
         {
+            // vertical lines have no finite slope, so intersect them by their X
+            if (this.verticalX.HasValue && other.verticalX.HasValue)
+            {
+                return null;
+            }
+            if (this.verticalX.HasValue)
+            {
+                return new Point(this.verticalX.Value, other.Slope * this.verticalX.Value + other.YOfIntersectionWithYAxis);
+            }
+            if (other.verticalX.HasValue)
+            {
+                return new Point(other.verticalX.Value, this.Slope * other.verticalX.Value + this.YOfIntersectionWithYAxis);
+            }
             // slopes are the same
             if (this.Slope == other.Slope)
             {
