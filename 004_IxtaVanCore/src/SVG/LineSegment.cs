@@ -56,9 +56,16 @@ namespace IxtaVan.Core.SVG
             double maxy = Math.Max(Point1.Y, Point2.Y);
             // This is an inclusive bounding-box test. The intersection already lies on the
             // segment's infinite line, so being inside the box means lying between the endpoints.
-            // An intersection exactly at a shared vertex is counted by both edges that meet there.
-            bool intersectionPointOnLineSegment = (pointOfIntersection.X >= minx) && (pointOfIntersection.X <= maxx) &&
-                                                  (pointOfIntersection.Y >= miny) && (pointOfIntersection.Y <= maxy);
+            // When an endpoint lies on the ray's line, the edge counts only if its other endpoint
+            // lies strictly on the positive side, so a shared vertex is counted once at most.
+            double dx = ray.AlsoGoesThrough.X - ray.Origin.X;
+            double dy = ray.AlsoGoesThrough.Y - ray.Origin.Y;
+            double side1 = dx * (Point1.Y - ray.Origin.Y) - dy * (Point1.X - ray.Origin.X);
+            double side2 = dx * (Point2.Y - ray.Origin.Y) - dy * (Point2.X - ray.Origin.X);
+            bool intersectionPointOnLineSegment = (side1 == 0 || side2 == 0)
+                ? (side1 > 0) != (side2 > 0)
+                : (pointOfIntersection.X >= minx) && (pointOfIntersection.X <= maxx) &&
+                  (pointOfIntersection.Y >= miny) && (pointOfIntersection.Y <= maxy);
 
             return intersectionPointOnRay && intersectionPointOnLineSegment;
         }
