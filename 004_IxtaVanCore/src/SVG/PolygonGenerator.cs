@@ -49,7 +49,7 @@ namespace IxtaVan.Core.SVG
                     }
                     else
                     {
-                        var curveNode = (SVGCNode)node;
+                        var curveNode = (SVGcNode)node;
                         var h1x = curveNode.Handles[0];
                         var h1y = curveNode.Handles[1];
                         var h2x = curveNode.Handles[2];
