@@ -115,7 +115,7 @@ namespace IxtaVan.Core.SVG
             var s = nodes[resultSegmentIndex];
             var e = nodes[resultSegmentIndex + 1];
             //该点占本段比例
-            var subProgress = (pointLength - segmentLengthAcc[resultSegmentIndex]) / segmentLengths[resultSegmentIndex];
+            var subProgress = segmentLengths[resultSegmentIndex] == 0 ? 0f : (pointLength - segmentLengthAcc[resultSegmentIndex]) / segmentLengths[resultSegmentIndex];
             
             // The end node's type decides the interpolation: C uses its flat Handles array, c uses
             // its four H fields, and every other type, including M and L, uses a straight line.

@@ -32,6 +32,9 @@ namespace IxtaVan.Tests.Core
             var c = SVGPathAnalyzer.GetPoint(curve, 0.5f);
             Assert.Equal(0.5, c.X, 4);
             Assert.Equal(0.75, c.Y, 4);
+
+            var end = SVGPathAnalyzer.GetPoint(SVGPathAnalyzer.PrasePath("M 0 0 L 0.5 0 E"), 1);
+            Assert.Equal(0.5, end.X, 4);
         }
 
         [Fact]
