@@ -58,6 +58,17 @@ namespace IxtaVan.Core.SVG
                 Y = this.Nodes[0].Y,
             });
 
+            // An implicit closing segment from the last drawn point back to the start is replayed
+            // first, as a line to that last drawn point.
+            if (Nodes[l - 2].X != Nodes[0].X || Nodes[l - 2].Y != Nodes[0].Y)
+            {
+                nodes.Add(new SVGLNode()
+                {
+                    X = Nodes[l - 2].X,
+                    Y = Nodes[l - 2].Y,
+                });
+            }
+
             //从倒数第二个开始，到第一个，把坐标拿下来
             for (int i = l - 2; i >= 1; i--)
             {

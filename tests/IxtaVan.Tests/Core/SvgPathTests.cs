@@ -42,6 +42,7 @@ namespace IxtaVan.Tests.Core
         {
             Assert.Equal("M 2 0 C 2 1 1 1 1 0 L 0 0", SVGPathAnalyzer.Reverse("M 0 0 L 1 0 C 1 1 2 1 2 0"));
             Assert.Equal("M 0 0 L 2 2 L 1 0 L 0 0 Z", SVGPathAnalyzer.Reverse("M 0 0 L 1 0 L 2 2 L 0 0 Z"));
+            Assert.Equal("M 0 0 L 2 2 L 1 0 L 0 0 Z", SVGPathAnalyzer.Reverse("M 0 0 L 1 0 L 2 2 Z"));
         }
     }
 }
