@@ -178,10 +178,20 @@ namespace IxtaVan.Core.SVG
                 }
                 else
                 {
-                    // A number with no letter before it repeats the current command. After a move,
-                    // line, close or E it is read as an absolute line node. It consumes two
+                    // A number with no letter before it repeats the current command. After a relative
+                    // move or line it is read as a relative line node, and after an absolute move,
+                    // line, close or E as an absolute line node. It consumes two
                     // numbers with post-increment, since i already sits on the first one.
-                    if (current == 'M' || current == 'm' || current == 'L' || current == 'l' || current == 'Z' || current == 'E')
+                    if (current == 'm' || current == 'l')
+                    {
+                        nodes.Add(new SVGlNode()
+                        {
+                            X = float.Parse(parts[i++]),
+                            Y = float.Parse(parts[i++]),
+                        });
+                        continue;
+                    }
+                    if (current == 'M' || current == 'L' || current == 'Z' || current == 'E')
                     {
                         nodes.Add(new SVGLNode()
                         {
@@ -202,6 +212,9 @@ namespace IxtaVan.Core.SVG
                     {
                         nodes.Add(LoadSVGCNode(parts, ref i));
                     }
+                    // Numbers under any other command are skipped so the walk always moves on.
+                    if (current != 'c' && current != 'C')
+                        i++;
                     i++;
 
                 }
