@@ -32,7 +32,7 @@ namespace IxtaVan.Core.Utils
                     }
                     else
                     {
-                        return EasingFunctionCore(value, type);
+                        return 0.5f * (1 - EasingFunctionCore(2 - value, type)) + 0.5f;
                     }
                 default:
                     return 0.5f * (1 - EasingFunctionCore(2 - value, type)) + 0.5f;
