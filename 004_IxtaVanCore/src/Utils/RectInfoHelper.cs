@@ -107,8 +107,8 @@ namespace IxtaVan.Core.Utils
             double diffX = circleCenter.X - rectCenter.X;
             double diffY = circleCenter.Y - rectCenter.Y;
             double len = Math.Sqrt(diffX * diffX + diffY * diffY);
-            double dirNormalizedX = diffX / len;
-            double dirNormalizedY = diffY / len;
+            double dirNormalizedX = len == 0 ? 0 : diffX / len;
+            double dirNormalizedY = len == 0 ? 0 : diffY / len;
             // Rotation is in degrees, and the offset is turned by -Rotation into the rectangle's
             // unrotated frame. Example: Rotation 90 turns direction (0, 1) into (1, 0).
             double angle = rectInfo.Rotation * Math.PI / 180;
