@@ -98,8 +98,8 @@ namespace IxtaVan.Core.VBA
             var endProc = codeModule.CountOfLines;
             while (startProc < endProc)
             {
-                string procName = codeModule.get_ProcOfLine(startProc, out _);
-                var countOfLines = codeModule.get_ProcCountLines(procName, vbext_ProcKind.vbext_pk_Proc);
+                string procName = codeModule.get_ProcOfLine(startProc, out vbext_ProcKind procKind);
+                var countOfLines = codeModule.get_ProcCountLines(procName, procKind);
                 string mainProc = GetMainProc(codeModule, startProc, countOfLines, procName);
                 if (mainProc != null)
                 {
@@ -124,8 +124,8 @@ namespace IxtaVan.Core.VBA
             var endProc = codeModule.CountOfLines;
             while (startProc < endProc)
             {
-                string procName = codeModule.get_ProcOfLine(startProc, out _);
-                var countOfLines = codeModule.get_ProcCountLines(procName, vbext_ProcKind.vbext_pk_Proc);
+                string procName = codeModule.get_ProcOfLine(startProc, out vbext_ProcKind procKind);
+                var countOfLines = codeModule.get_ProcCountLines(procName, procKind);
                 string mainProc = GetOneParaProc(codeModule, startProc, countOfLines, procName);
                 if (mainProc != null)
                 {
@@ -218,7 +218,7 @@ namespace IxtaVan.Core.VBA
                             return VBACodeLineType.PrivateSub;
                         }
                     }
-                    else if ((str[i] == 'S' || str[i] == 's') && IsNextString(str, i, "ub"))
+                    else if ((str[i] == 'S' || str[i] == 's') && IsNextString(str, i, "ub "))
                     {
                         return VBACodeLineType.PublicSub;
                     }
@@ -234,7 +234,7 @@ namespace IxtaVan.Core.VBA
         //返回函数参数数量
         private static int GetParamterCount(string str)
         {
-            // Finds the first '(' and then walks to the next ')'. It counts commas and notes
+            // Finds the first '(' and then walks to its matching ')'. It counts commas and notes
             // whether any other non-space character appears. If there is no '(', the second loop
             // never runs and the result is 0.
             int start = 0;
@@ -255,6 +255,7 @@ namespace IxtaVan.Core.VBA
             }
             int breakStart = start;
             int commaCount = 0;
+            int depth = 0;
             bool hasPara = false;
 
             //从括号开始
@@ -263,7 +264,7 @@ namespace IxtaVan.Core.VBA
                 //直到遇到括号结束
                 if (str[start] != ' ')
                 {
-                    if (str[start] == ')')
+                    if (str[start] == ')' && depth == 0)
                     {
                         break;
                     }
@@ -275,6 +276,8 @@ namespace IxtaVan.Core.VBA
                         }
                         else
                         {
+                            if (str[start] == '(') depth++;
+                            else if (str[start] == ')') depth--;
                             hasPara = true;
                         }
                         continue;
@@ -305,9 +308,9 @@ namespace IxtaVan.Core.VBA
         /// </summary>
         private static bool IsNextString(string str, int start, string pattern)
         {
-            for (int i = start + 1; i <= start + pattern.Length && i <= str.Length; i++)
+            for (int i = start + 1; i <= start + pattern.Length; i++)
             {
-                if (char.ToLower(str[i]) != char.ToLower(pattern[i - start - 1]))
+                if (i >= str.Length || char.ToLower(str[i]) != char.ToLower(pattern[i - start - 1]))
                 {
                     return false;
                 }
