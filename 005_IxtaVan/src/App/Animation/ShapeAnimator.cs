@@ -101,7 +101,7 @@ namespace App.Animation {
                         t = 2 * para;
                         return EasingFunction(t, type, EasingMode2.In) * 0.5f;
                     } else {
-                        t = 2 - 2 * para;
+                        t = 2 * para - 1;
                         return EasingFunction(t, type, EasingMode2.Out) * 0.5f + 0.5f;
                     }
                 default:
@@ -168,8 +168,8 @@ namespace App.Animation {
                     if (Math.Abs(root - to) < 0.0001f) continue;
                     if (par.Type == ShapeProperties.ShapeAttribute.Rotation) {
                         if (Math.Abs(root - to) > 180) {
-                            if (root < to) to += 360f;
-                            else root += 360f;
+                            if (root < to) root += 360f;
+                            else to += 360f;
                         }
                     }
                     dynamic cv = root + (to - root) * val;
