@@ -27,7 +27,7 @@ internal class BrushOpacityConverter : IValueConverter
         // Cloning leaves the bound brush untouched, which matters when it is shared or frozen. The
         // value must be a SolidColorBrush and the parameter a number string.
         var dTemp = (value as SolidColorBrush).Clone();
-        dTemp.Opacity = double.Parse(parameter as string);
+        dTemp.Opacity = double.Parse(parameter as string, CultureInfo.InvariantCulture);
         return dTemp;
     }
 
