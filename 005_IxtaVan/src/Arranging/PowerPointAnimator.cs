@@ -9,6 +9,7 @@
 using Microsoft.Office.Interop.PowerPoint;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -44,8 +45,8 @@ namespace Arranging
             x1 /= slideW;
             y1 /= slideH;
             // Behaviors is a 1-based COM collection, so index 1 is the effect's first behavior.
-            shape1MEffect.Behaviors[1].MotionEffect.Path = String.Format("M 0 0 L {0} {1}", x1 - x0, y1 - y0);
-            shape2MEffect.Behaviors[1].MotionEffect.Path = String.Format("M 0 0 L {0} {1}", x0 - x1, y0 - y1);
+            shape1MEffect.Behaviors[1].MotionEffect.Path = String.Format(CultureInfo.InvariantCulture, "M 0 0 L {0} {1}", x1 - x0, y1 - y0);
+            shape2MEffect.Behaviors[1].MotionEffect.Path = String.Format(CultureInfo.InvariantCulture, "M 0 0 L {0} {1}", x0 - x1, y0 - y1);
         }
 
         /// <summary>
@@ -68,7 +69,7 @@ namespace Arranging
             y0 /= slideH;
             x1 /= slideW;
             y1 /= slideH;
-            shape1MEffect.Behaviors[1].MotionEffect.Path = String.Format("M 0 0 L {0} {1}", x1 - x0, y1 - y0);
+            shape1MEffect.Behaviors[1].MotionEffect.Path = String.Format(CultureInfo.InvariantCulture, "M 0 0 L {0} {1}", x1 - x0, y1 - y0);
         }
         public static void TriangleLine1(Presentation ppt, Slide ppSlide, Shape shape1, Shape shape2)
         {
@@ -89,7 +90,7 @@ namespace Arranging
             y1 /= slideH;
             // Ends at the same point as MakeMotionPath2, but in two segments that meet at the
             // midpoint. For example, an offset of (0.5, 0.5) gives L 0.25 0.25 L 0.5 0.5.
-            shape1MEffect.Behaviors[1].MotionEffect.Path = String.Format("M 0 0 L {0} {1} L {2} {3}", (x1-x0)/2,(y1-y0)/2, x1 - x0, y1 - y0);
+            shape1MEffect.Behaviors[1].MotionEffect.Path = String.Format(CultureInfo.InvariantCulture, "M 0 0 L {0} {1} L {2} {3}", (x1-x0)/2,(y1-y0)/2, x1 - x0, y1 - y0);
         }
 
         /// <summary>
@@ -157,7 +158,7 @@ namespace Arranging
             {
                 var point1 = points[i];
                 var point2 = points[i + 1];
-                sb.Append(string.Format("l {0} {1} ", point2.X - point1.X, point2.Y - point1.Y));
+                sb.Append(string.Format(CultureInfo.InvariantCulture, "l {0} {1} ", point2.X - point1.X, point2.Y - point1.Y));
             }
             sb.Append("Z");
             return sb.ToString();
