@@ -56,8 +56,20 @@ namespace BlockAnimation
             m_previewer = 0;
             m_previewDuration = 1.0;
             m_previewOffset = 1.0;
-            _renderCalculator = new Thread(RenderCalculator);
-            _renderCalculator.Start();
+            // The worker and the per-frame redraw run while the control is loaded and stop when
+            // it is unloaded; a background thread never keeps the process alive.
+            Loaded += (s, e) =>
+            {
+                cancellation = new CancellationTokenSource();
+                _renderCalculator = new Thread(RenderCalculator) { IsBackground = true };
+                _renderCalculator.Start();
+                CompositionTarget.Rendering += CompositionTarget_Rendering;
+            };
+            Unloaded += (s, e) =>
+            {
+                cancellation.Cancel();
+                CompositionTarget.Rendering -= CompositionTarget_Rendering;
+            };
         }
         void RenderCalculator()
         {
@@ -82,12 +94,13 @@ namespace BlockAnimation
             m_previewEffectInformation = target;
             m_previewObjectStates = GetPreviewObjectStates(target);
             // This fallback runs after sampling, so it only changes m_previewDuration; the frames
-            // were built from the raw Timing.Duration.
+            // apply the same fallback while sampling.
             if (m_previewDuration < 0) m_previewDuration = 1.0;
         }
         ObjectState[] GetPreviewObjectStates(EffectInformation target)
         {
             var length = target.Timing.Duration;
+            if (length < 0) length = 1;
             // One frame per 16 ms of duration, integer-divided: a 0.5 second effect gives 500 / 16
             // = 31 steps and 32 frames.
             var step = (int)(length * 1000) / 16;
@@ -100,7 +113,7 @@ namespace BlockAnimation
                     ActualWidth / 2, ActualHeight / 2, ActualWidth, ActualHeight);
                 // Sample time is i / step of the duration, so with 31 steps frame 0 is at time 0
                 // and frame 31 at exactly the duration.
-                target.ToPreview(objectstate, 1.0f * i / step * length);
+                target.ToPreview(objectstate, 1.0f * i / Math.Max(step, 1) * length);
                 result[i] = objectstate;
             }
             return result;
