@@ -173,10 +173,10 @@ namespace Connectors {
                     builder.AddNodes(MsoSegmentType.msoSegmentCurve, MsoEditingType.msoEditingCorner,
                             startX + spanX * nodeObj.CX1,
                             startY + spanY * nodeObj.CY1,
-                            firstCenterX + spanX * nodeObj.EX + spanX * nodeObj.CX2,
-                            firstCenterY + spanY * nodeObj.EY + spanY * nodeObj.CY2,
-                            firstCenterX + spanX * nodeObj.EX,
-                            firstCenterY + spanY * nodeObj.EY);
+                            startX + spanX * nodeObj.EX + spanX * nodeObj.CX2,
+                            startY + spanY * nodeObj.EY + spanY * nodeObj.CY2,
+                            startX + spanX * nodeObj.EX,
+                            startY + spanY * nodeObj.EY);
                 }
                 else if (node is DynamicCurveSVGNode)
                 {
@@ -394,9 +394,9 @@ namespace Connectors {
                     connector.Nodes.SetPosition(id, startX + nodeObj.CX1 * spanX,
                         startY + nodeObj.CY1 * spanY);
                     connector.Nodes.SetPosition(id + 1, startX + nodeObj.EX * spanX + nodeObj.CX2 * spanX,
-                        startX + startY + nodeObj.EY * spanY + nodeObj.CY2 * spanY);
+                        startY + nodeObj.EY * spanY + nodeObj.CY2 * spanY);
                     connector.Nodes.SetPosition(id + 2, startX + nodeObj.EX * spanX,
-                        startX + startY + nodeObj.EY * spanY);
+                        startY + nodeObj.EY * spanY);
                     id += 3;
                 }
                 else if (node is LineSVGNode)
