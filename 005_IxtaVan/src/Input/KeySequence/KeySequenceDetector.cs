@@ -1,8 +1,8 @@
 /*
  * Fires the matched handlers when the last keys pressed equal the configured sequence in order and
  * each gap between them is within 500 ms. Press adds a timestamped key, trims the queue to the
- * sequence length and then checks it. A full queue is always drained by the check, so after any
- * full-length attempt, match or not, counting starts over from the next press.
+ * sequence length and then checks it. A match empties the queue, so counting starts over from the
+ * next press; after a failed check the latest keys stay queued and the window slides on.
  */
 using System;
 using System.Collections.Generic;
@@ -93,13 +93,8 @@ namespace Input.KeySequence
 
             // Convert into an array.
             var a = new (Key, DateTime)[sequence.Length];
-            while (inputQueue.Count != 0)
-            {
-                // Drains the queue oldest first. For a three-key sequence the first dequeue has
-                // count 3 and goes to index 0.
-                var l = sequence.Length - inputQueue.Count;
-                a[l] = inputQueue.Dequeue();
-            }
+            // Copies the queue oldest first without removing entries; the oldest goes to index 0.
+            inputQueue.CopyTo(a, 0);
 
 
             // Each gap between adjacent keys must stay within the activation interval.
@@ -116,6 +111,7 @@ namespace Input.KeySequence
                 if (a[o].Item1 != sequence[o]) return;
             }
 
+            inputQueue.Clear();
             matched?.Invoke(this, EventArgs.Empty);
 
             #endregion
