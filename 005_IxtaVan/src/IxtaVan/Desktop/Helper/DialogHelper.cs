@@ -33,7 +33,7 @@ namespace IxtaVan.Desktop.Helper
 
             DialogIDAttribute customValue = type.GetCustomAttribute<DialogIDAttribute>();
             if (customValue != null && !string.IsNullOrWhiteSpace(customValue.ID))
-                return string.Format("{0:00}-{1}", screenCount, type.Name);
+                return string.Format("{0:00}-{1}", screenCount, customValue.ID);
             else return string.Format("{0:00}-{1}", screenCount, type.Name);
         }
 
