@@ -11,6 +11,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
@@ -20,6 +21,10 @@ namespace IxtaVan.Desktop.Helper
 {
     public static class IconsPackHelper
     {
+        [DllImport("gdi32.dll")]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        private static extern bool DeleteObject(IntPtr hObject);
+
         /// <summary>
         /// Takes the icon Windows associates with the file at path, turns it into a GDI+ bitmap,
         /// and then builds a WPF BitmapSource from that bitmap's HBITMAP handle; Int32Rect.Empty
@@ -27,15 +32,25 @@ namespace IxtaVan.Desktop.Helper
         /// </summary>
         public static BitmapSource GetBitmapSourceFromIcon(string path)
         {
-            System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(path);
-            System.Drawing.Bitmap bmp = icon.ToBitmap();
-            BitmapSource bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(
-                                         bmp.GetHbitmap(),
-                                         IntPtr.Zero,
-                                         Int32Rect.Empty,
-                                         BitmapSizeOptions.FromEmptyOptions()
-                                         );
-            return bitmapSource;
+            using (System.Drawing.Icon icon = System.Drawing.Icon.ExtractAssociatedIcon(path))
+            using (System.Drawing.Bitmap bmp = icon.ToBitmap())
+            {
+                IntPtr hBitmap = bmp.GetHbitmap();
+                try
+                {
+                    BitmapSource bitmapSource = Imaging.CreateBitmapSourceFromHBitmap(
+                                                 hBitmap,
+                                                 IntPtr.Zero,
+                                                 Int32Rect.Empty,
+                                                 BitmapSizeOptions.FromEmptyOptions()
+                                                 );
+                    return bitmapSource;
+                }
+                finally
+                {
+                    DeleteObject(hBitmap);
+                }
+            }
         }
 
         public static BitmapImage GetBitmapImage(Stream stream)
@@ -180,10 +195,12 @@ namespace IxtaVan.Desktop.Helper
 
         public static Image GetImage(Stream stream)
         {
-            Image image = Image.FromStream(stream);
-            // The thumbnail is a fixed 32x32, so a non-square source is stretched. The API
-            // requires an abort callback; this one always returns true.
-            return image.GetThumbnailImage(32, 32, delegate () { return true; }, IntPtr.Zero);
+            using (Image image = Image.FromStream(stream))
+            {
+                // The thumbnail is a fixed 32x32, so a non-square source is stretched. The API
+                // requires an abort callback; this one always returns true.
+                return image.GetThumbnailImage(32, 32, delegate () { return true; }, IntPtr.Zero);
+            }
         }
     }
 }
