@@ -89,6 +89,7 @@ namespace IxtaVan.Desktop.Helper
 
 
             string imageDirPath = Path.Combine(actualPath, "icons", "pptofficial");
+            if (!Directory.Exists(imageDirPath)) return null;
             // Unlike the IconsPackHelper version, there is no button-code check here: any file
             // whose name contains the text matches.
             var files = Directory.GetFiles(imageDirPath);
@@ -130,9 +131,6 @@ namespace IxtaVan.Desktop.Helper
         {
             var ms = new MemoryStream(bytes);
             Bitmap image = new Bitmap(ms);
-            ms.Close();
-            ms.Dispose();
-            ms = null;
 
             int diameter = Math.Min(image.Width, image.Height);
             //先创建画布
@@ -148,6 +146,9 @@ namespace IxtaVan.Desktop.Helper
                 g.DrawImage(image, x, y, image.Width, image.Height);
             }
             image.Dispose();
+            ms.Close();
+            ms.Dispose();
+            ms = null;
 
             ms = new MemoryStream();
             bergimage.Save(ms, ImageFormat.Png);
