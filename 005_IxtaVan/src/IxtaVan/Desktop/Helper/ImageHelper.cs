@@ -137,7 +137,7 @@ namespace IxtaVan.Desktop.Helper
             BitmapImage img = new BitmapImage();
             img.BeginInit();
             img.CacheOption = BitmapCacheOption.OnLoad;
-            img.UriSource = new Uri(uri);
+            img.UriSource = new Uri(Path.GetFullPath(uri));
             int decodePixelWidth = 160;
             switch (quality)
             {
@@ -190,6 +190,10 @@ namespace IxtaVan.Desktop.Helper
             try
             {
                 Stream stream = bmp.StreamSource;
+                if (stream is MemoryStream && !stream.CanRead)
+                {
+                    return ((MemoryStream)stream).ToArray();
+                }
                 if (stream != null && stream.Length > 0)
                 {
                     stream.Position = 0;
