@@ -80,6 +80,7 @@ namespace IxtaVan.Desktop.Helper
             string path = @"Software\Microsoft\Windows\CurrentVersion\Uninstall";
             using (RegistryKey software = Registry.CurrentUser.OpenSubKey(path, true))
             {
+                if (software == null) return DateTime.Now;
                 using (RegistryKey key = software.CreateSubKey(AddInName, true))
                 {
                     string installTimeString = key.GetValue("LastUpdateCheckDate", DateTime.Now.ToString("yyyyMMdd")) as string;
