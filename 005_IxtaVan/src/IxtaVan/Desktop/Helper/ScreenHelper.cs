@@ -35,11 +35,11 @@ namespace IxtaVan.Desktop.Helper
                 }
             }
             // No monitor contains the point, including when it lies in a gap between monitors or
-            // on an edge.
+            // on a right or bottom edge.
             return -1;
 
-            // The comparisons are strict, so a point exactly on a monitor's left or top edge
-            // matches none: (0,0) on a primary screen at the origin returns -1.
+            // The left and top edges are inclusive and the right and bottom edges exclusive, so
+            // (0,0) on a primary screen at the origin matches that screen.
             bool IsPointInScreenRect(Point point, Screen screen)
             {
                 var rect = screen.Bounds;
@@ -48,7 +48,7 @@ namespace IxtaVan.Desktop.Helper
                 int width = rect.Width;
                 int height = rect.Height;
 
-                return point.X > left && point.Y > top
+                return point.X >= left && point.Y >= top
                     && point.X < left + width && point.Y < top + height;
             }
         }
