@@ -383,7 +383,10 @@ namespace IxtaVan.Desktop.Helper
                             continue;
                         }
                         Effect effect = sequence2[childNode.OriginIndex];
-                        list.Add(childNode.OriginIndex);
+                        if (!list.Contains(childNode.OriginIndex))
+                        {
+                            list.Add(childNode.OriginIndex);
+                        }
                     }
                 }
             }
