@@ -115,7 +115,7 @@ namespace IxtaVan.Desktop.Model
             if (this.Parent == null)
                 return;
             int sIndex = this.Parent.Children.IndexOf(this);
-            if (sIndex == 0) return;
+            if (sIndex <= 0) return;
             this.Parent.Children.Remove(this);
             this.Parent.Children.Insert(sIndex - 1, this);
         }
