@@ -187,7 +187,7 @@ namespace IxtaVan.Desktop.Model
                             motion.Path = $"M 0 0 L {x} {y}";
                             break;
                         case MotionDirection.AsEnd:
-                            motion.Path = $"M {-x} {-y} L {x} {y}";
+                            motion.Path = $"M {-x} {-y} L 0 0";
                             break;
                     }
                 });
