@@ -32,11 +32,13 @@ namespace IxtaVan.Desktop.Model
         {
             try
             {
-                FileStream fs = new FileStream(path, FileMode.Open);
-                XmlSerializer xs = new XmlSerializer(typeof(LikeCommandList));
-                LikeCommandList data = xs.Deserialize(fs) as LikeCommandList;
-                fs.Close();
-                return data;
+                using (FileStream fs = new FileStream(path, FileMode.Open))
+                {
+                    XmlSerializer xs = new XmlSerializer(typeof(LikeCommandList));
+                    LikeCommandList data = xs.Deserialize(fs) as LikeCommandList;
+                    fs.Close();
+                    return data;
+                }
             }
             catch (Exception)
             {
