@@ -62,10 +62,12 @@ namespace IxtaVan.Desktop.Model
             // FileMode.Create overwrites any existing file, so each export replaces the whole
             // saved list. XmlSerializer writes the public read/write properties, which here are
             // Items and ExtensionMapper with its pairs.
-            FileStream xsfs = new FileStream(filepath, FileMode.Create);
-            XmlSerializer xs = new XmlSerializer(typeof(URLManager));
-            xs.Serialize(xsfs, this);
-            xsfs.Close();
+            using (FileStream xsfs = new FileStream(filepath, FileMode.Create))
+            {
+                XmlSerializer xs = new XmlSerializer(typeof(URLManager));
+                xs.Serialize(xsfs, this);
+                xsfs.Close();
+            }
         }
 
         public static URLManager Load(string filepath)
@@ -546,6 +548,8 @@ namespace IxtaVan.Desktop.Model
                                Microsoft.Office.Core.MsoTriState.msoFalse);
                         }
 
+                        try
+                        {
                         List<Microsoft.Office.Interop.PowerPoint.Shape> list = new List<Microsoft.Office.Interop.PowerPoint.Shape>();
                         // Only the slide with the saved SlideID is searched, and the loop ends
                         // after it. Shapes are pasted in the source slide's order, not in the
@@ -587,7 +591,11 @@ namespace IxtaVan.Desktop.Model
                             item.Select(Microsoft.Office.Core.MsoTriState.msoFalse);
                         }
 
-                        if (!open) pres.Close();
+                        }
+                        finally
+                        {
+                            if (!open) pres.Close();
+                        }
                     }
                );
         }
