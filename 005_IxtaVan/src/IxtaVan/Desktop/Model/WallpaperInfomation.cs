@@ -48,10 +48,17 @@ namespace IxtaVan.Desktop.Model
 			// FileMode.Open throws FileNotFoundException when the file is absent, and malformed
 			// XML makes Deserialize throw InvalidOperationException.
 			FileStream stream = new FileStream(path, FileMode.Open);
-			XmlSerializer xml = new XmlSerializer(typeof(WallpaperInfomation));
-			//反序列化对象
-			WallpaperInfomation ct = xml.Deserialize(stream) as WallpaperInfomation;
-			stream.Close();
+			WallpaperInfomation ct;
+			try
+			{
+				XmlSerializer xml = new XmlSerializer(typeof(WallpaperInfomation));
+				//反序列化对象
+				ct = xml.Deserialize(stream) as WallpaperInfomation;
+			}
+			finally
+			{
+				stream.Close();
+			}
 			return ct;
 		}
 
