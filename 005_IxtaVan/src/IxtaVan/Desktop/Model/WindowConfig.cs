@@ -48,10 +48,16 @@ namespace IxtaVan.Desktop.Model
 			var save = new XmlSerializer(typeof(WindowConfig));
 			WindowConfig config = null;
 			FileStream stream = new FileStream(path, FileMode.Open);
-			// The serializer runs the constructor first and then sets only the elements present in
-			// the file, so a file without Width keeps 400.0.
-			config = save.Deserialize(stream) as WindowConfig;
-			stream.Close();
+			try
+			{
+				// The serializer runs the constructor first and then sets only the elements present in
+				// the file, so a file without Width keeps 400.0.
+				config = save.Deserialize(stream) as WindowConfig;
+			}
+			finally
+			{
+				stream.Close();
+			}
 			return config;
 		}
 
