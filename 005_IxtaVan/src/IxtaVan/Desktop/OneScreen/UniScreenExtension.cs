@@ -40,9 +40,9 @@ namespace IxtaVan.Desktop.OneScreen
                     PrimaryDPI = (float)uniScreen.PrimaryDPI
                 });
             }
-            // The predicate sets IsPrimary and returns true, so enumeration stops after the first
-            // element and only Screens[0] is marked primary. With no screens, nothing is marked.
-            screens.FirstOrDefault(sc => { sc.IsPrimary = true; return true; });
+            // Each screen takes its IsPrimary flag from the primary flag that Windows Forms reports
+            // for it. With no screens, nothing is marked.
+            for (int i = 0; i < screens.Count; i++) { screens[i].IsPrimary = windowsScreens[i].Primary; }
             uniScreen.Screens = screens.ToArray();
             return uniScreen;
         }
