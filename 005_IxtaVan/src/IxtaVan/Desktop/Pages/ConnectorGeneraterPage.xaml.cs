@@ -265,13 +265,13 @@ public partial class ConnectorGeneraterPage : Page
     }
 
     /// <summary>
-    /// Both margins are parsed with int.Parse before the macro starts, so each text box must hold
-    /// an integer such as the default 20 or 35.
+    /// Both margins are parsed before the macro starts; if either text box does not hold an
+    /// integer such as the default 20 or 35, nothing is moved.
     /// </summary>
     private void OnMoveFront(object sender, RoutedEventArgs e)
     {
-        var innerMargin = int.Parse(PART_InnerMarginTextBox.Text);
-        var layerMargin = int.Parse(PART_LayerMarginTextBox.Text);
+        if (!int.TryParse(PART_InnerMarginTextBox.Text, out var innerMargin) || !int.TryParse(PART_LayerMarginTextBox.Text, out var layerMargin))
+            return;
         var alignment = AdjustAlignment.Start;
         Visitor.RunMacroForShape(args =>
         {
@@ -291,8 +291,8 @@ public partial class ConnectorGeneraterPage : Page
     /// </summary>
     private void OnMoveBack(object sender, RoutedEventArgs e)
     {
-        var innerMargin = int.Parse(PART_InnerMarginTextBox.Text);
-        var layerMargin = int.Parse(PART_LayerMarginTextBox.Text);
+        if (!int.TryParse(PART_InnerMarginTextBox.Text, out var innerMargin) || !int.TryParse(PART_LayerMarginTextBox.Text, out var layerMargin))
+            return;
         var alignment = AdjustAlignment.Start;
         Visitor.RunMacroForShape(args =>
         {
@@ -310,8 +310,8 @@ public partial class ConnectorGeneraterPage : Page
     /// </summary>
     private void OnMoveOpposite(object sender, RoutedEventArgs e)
     {
-        var innerMargin = int.Parse(PART_InnerMarginTextBox.Text);
-        var layerMargin = int.Parse(PART_LayerMarginTextBox.Text);
+        if (!int.TryParse(PART_InnerMarginTextBox.Text, out var innerMargin) || !int.TryParse(PART_LayerMarginTextBox.Text, out var layerMargin))
+            return;
         var alignment = AdjustAlignment.Start;
         Visitor.RunMacroForShape(args =>
         {
