@@ -134,5 +134,17 @@ namespace IxtaVan.Tests.DesktopViews
             context.RebackInTimeline();
             Assert.Equal(new[] { 0d, 0, 4 }, groups.Select(g => g.GetTimeRangeData().Start));
         }
+
+        [Fact]
+        public void Delay_page_applies_the_random_layout_it_previewed()
+        {
+            var groups = new[] { Group(1, 0, 1), Group(2, 0, 2), Group(3, 4, 5) };
+            var context = new EditDelayDataContext { Mode = EffectLibraryApplyDelayMode.Rnd, Para1 = 0, Para2 = 10 }.SetVGroups(groups);
+
+            context.ApplyInTimeline();
+            var previewed = groups.Select(g => g.GetTimeRangeData().Start).ToArray();
+            context.ApplyFinal();
+            Assert.Equal(previewed, groups.Select(g => g.GetTimeRangeData().Start));
+        }
     }
 }

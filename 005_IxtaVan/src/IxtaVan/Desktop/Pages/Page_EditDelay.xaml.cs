@@ -128,13 +128,14 @@ namespace IxtaVan.Desktop.Pages
             else
             {
                 // Rnd with a zero counter lays out random delays directly, without an
-                // UpdateTimeRange notification or a counter change; every other case goes through
-                // ApplyInTimeline, which also notifies.
+                // UpdateTimeRange notification or a counter change; Rnd with a positive counter
+                // keeps the previewed layout; every other mode goes through ApplyInTimeline,
+                // which also notifies.
                 if (Mode == EffectLibraryApplyDelayMode.Rnd && RndCounter == 0)
                 {
                     ApplyInTimelineRnd();
                 }
-                else
+                else if (Mode != EffectLibraryApplyDelayMode.Rnd)
                     ApplyInTimeline();
                 // Runs after the layout, so the child timings it copies already hold the new
                 // delays.
