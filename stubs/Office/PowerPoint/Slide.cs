@@ -8,6 +8,7 @@ namespace Microsoft.Office.Interop.PowerPoint
         object Parent { get; }
         Shapes Shapes { get; }
         int SlideID { get; }
+        int SlideIndex { get; }
         int SlideNumber { get; }
         TimeLine TimeLine { get; }
         Tags Tags { get; }

@@ -167,18 +167,24 @@ namespace IxtaVan.Desktop.Pages
                     var presentation = args.ActivePresentation;
                     var slideRange = GetSlideEntries(presentation, args.SlideRange, isExportEveryPart, isExportSelected);
                     // If the user confirms the notice, the view jumps to the reported slide and
-                    // selects the shape of the reported effect in that slide's main sequence, then
-                    // returns without exporting. An index of -1 (nothing to export) skips the
-                    // jump. Any other answer falls through to the export.
+                    // selects the shape of the reported effect in the main sequence of that slide
+                    // or of its layout, then returns without exporting. An index of -1 (nothing to export) shows a notice
+                    // and returns. Any other answer falls through to the export.
                     if (slideRange.CanExport == false)
                     {
+                        if (slideRange.ErrorSlideIndex < 0)
+                        {
+                            NoticeHelper.Show("没有任何可选幻灯片，无法进行视频导出。", "导出视频");
+                            return;
+                        }
                         bool? dialog_result = NoticeHelper.Show($"当前视频时长过长，请检查第{slideRange.ErrorSlideIndex}页中当前选中的对象动画是否正确。", "视频过长");
                         if (dialog_result == true)
                         {
                             if (slideRange.ErrorSlideIndex > 0)
                             {
                                 args.Application.ActiveWindow.View.GotoSlide(slideRange.ErrorSlideIndex);
-                                presentation.Slides[slideRange.ErrorSlideIndex].TimeLine.MainSequence[slideRange.ErrorEffectIndex].Shape.Select(MsoTriState.msoTrue);
+                                var errorSequence = slideRange.FromLayout ? presentation.Slides[slideRange.ErrorSlideIndex].CustomLayout.TimeLine.MainSequence : presentation.Slides[slideRange.ErrorSlideIndex].TimeLine.MainSequence;
+                                errorSequence[slideRange.ErrorEffectIndex].Shape.Select(MsoTriState.msoTrue);
                             }
                             return;
                         }
@@ -248,7 +254,7 @@ namespace IxtaVan.Desktop.Pages
             {
                 var sequence = slide.TimeLine.MainSequence;
                 // Scans the slide's own main sequence first; the first offending effect ends the
-                // whole scan and reports its effect index and slide number.
+                // whole scan and reports its effect index and slide index.
                 foreach (Effect timeEffect in sequence)
                 {
                     // An effect whose shape or timing cannot be read throws here and is skipped,
@@ -269,7 +275,7 @@ namespace IxtaVan.Desktop.Pages
                         // example, 10 repeats of a 100-second effect gives 1000 and stops the
                         // scan, while 50 repeats of 10 seconds gives 500 and passes.
                         if (RepeatCount > 99 || RepeatCount * Duration > 900f)
-                            return new CanExportEntryResult { CanExport = false, ErrorEffectIndex = timeEffect.Index, ErrorSlideIndex = slide.SlideNumber };
+                            return new CanExportEntryResult { CanExport = false, ErrorEffectIndex = timeEffect.Index, ErrorSlideIndex = slide.SlideIndex };
                     }
                     catch (Exception)
                     {
@@ -299,7 +305,7 @@ namespace IxtaVan.Desktop.Pages
                         float Duration = timeEffect.Timing.Duration;
 
                         if (RepeatCount > 99 || RepeatCount * Duration > 900f)
-                            return new CanExportEntryResult { CanExport = false, ErrorEffectIndex = timeEffect.Index, ErrorSlideIndex = slide.SlideNumber, FromLayout = true };
+                            return new CanExportEntryResult { CanExport = false, ErrorEffectIndex = timeEffect.Index, ErrorSlideIndex = slide.SlideIndex, FromLayout = true };
                     }
                     catch (Exception)
                     {
@@ -344,7 +350,7 @@ namespace IxtaVan.Desktop.Pages
                     if (firstVideoPath == null)
                         firstVideoPath = outputFilePath;
 
-                    ExportPPTXToVideo(presentation, slideNumber, outputFilePath, fps, height, isSample);
+                    ExportPPTXToVideo(presentation, slide.SlideIndex, outputFilePath, fps, height, isSample);
                 }
 
                 // Only the first slide's video is opened in the file browser.
@@ -378,24 +384,31 @@ namespace IxtaVan.Desktop.Pages
             {
                 hiddenSlideIndexes.Add(slide.SlideShowTransition.Hidden);
             }
-            for (int i = 1; i <= hiddenSlideIndexes.Count; i++)
+            try
             {
-                // Hiding every slide and then unhiding only slideNumber makes CreateVideo render
-                // that single slide.
-                presentation.Slides[i].SlideShowTransition.Hidden = MsoTriState.msoTrue;
+                for (int i = 1; i <= hiddenSlideIndexes.Count; i++)
+                {
+                    // Hiding every slide and then unhiding only slideNumber makes CreateVideo render
+                    // that single slide.
+                    presentation.Slides[i].SlideShowTransition.Hidden = MsoTriState.msoTrue;
+                }
+                presentation.Slides[slideNumber].SlideShowTransition.Hidden = MsoTriState.msoFalse;
+
+
+                int quality = isSample ? 1 : 100;
+                // Recorded timings and narrations are used, and slides without timings get a
+                // DefaultSlideDuration of 5. Quality is 1 for samples and 100 otherwise.
+                presentation.CreateVideo(outputFilePath, UseTimingsAndNarrations: true, DefaultSlideDuration: 5, VertResolution: height, FramesPerSecond: fps, Quality: quality);
+                WaitForVideo(presentation);
             }
-            presentation.Slides[slideNumber].SlideShowTransition.Hidden = MsoTriState.msoFalse;
-
-
-            int quality = isSample ? 1 : 100;
-            // Recorded timings and narrations are used, and slides without timings get a
-            // DefaultSlideDuration of 5. Quality is 1 for samples and 100 otherwise.
-            presentation.CreateVideo(outputFilePath, UseTimingsAndNarrations: true, DefaultSlideDuration: 5, VertResolution: height, FramesPerSecond: fps, Quality: quality);
-            // Puts back the recorded flags, so the slides that were hidden in the presentation are
-            // hidden again and the rest are visible.
-            for (int i = 1; i <= hiddenSlideIndexes.Count; i++)
+            finally
             {
-                presentation.Slides[i].SlideShowTransition.Hidden = hiddenSlideIndexes[i - 1];
+                // Puts back the recorded flags, so the slides that were hidden in the presentation are
+                // hidden again and the rest are visible.
+                for (int i = 1; i <= hiddenSlideIndexes.Count; i++)
+                {
+                    presentation.Slides[i].SlideShowTransition.Hidden = hiddenSlideIndexes[i - 1];
+                }
             }
         }
 
@@ -403,32 +416,46 @@ namespace IxtaVan.Desktop.Pages
         void ExportPPTXToVideo(Presentation presentation, IEnumerable<Slide> slides, string outputFilePath, int fps, int height, bool isSample)
         {
             List<MsoTriState> hiddenSlideIndexes = new List<MsoTriState>();
-            // The slide numbers are taken into an array before any slide is hidden. The slides
+            // The slide indexes are taken into an array before any slide is hidden. The slides
             // query filters on Hidden, so enumerating it after the hiding loop below would yield
             // nothing.
-            var includeSlides = slides.Select(s => s.SlideNumber).ToArray();
+            var includeSlides = slides.Select(s => s.SlideIndex).ToArray();
 
             foreach (Slide slide in presentation.Slides)
             {
                 hiddenSlideIndexes.Add(slide.SlideShowTransition.Hidden);
             }
-            for (int i = 1; i <= hiddenSlideIndexes.Count; i++)
+            try
             {
-                presentation.Slides[i].SlideShowTransition.Hidden = MsoTriState.msoTrue;
-            }
-            // Unhides only the requested slides, so the video contains exactly the set chosen by
-            // the caller, in presentation order.
-            foreach (var item in includeSlides)
-            {
-                presentation.Slides[item].SlideShowTransition.Hidden = MsoTriState.msoFalse;
-            }
+                for (int i = 1; i <= hiddenSlideIndexes.Count; i++)
+                {
+                    presentation.Slides[i].SlideShowTransition.Hidden = MsoTriState.msoTrue;
+                }
+                // Unhides only the requested slides, so the video contains exactly the set chosen by
+                // the caller, in presentation order.
+                foreach (var item in includeSlides)
+                {
+                    presentation.Slides[item].SlideShowTransition.Hidden = MsoTriState.msoFalse;
+                }
 
 
-            int quality = isSample ? 1 : 100;
-            presentation.CreateVideo(outputFilePath, UseTimingsAndNarrations: true, DefaultSlideDuration: 5, VertResolution: height, FramesPerSecond: fps, Quality: quality);
-            for (int i = 1; i <= hiddenSlideIndexes.Count; i++)
+                int quality = isSample ? 1 : 100;
+                presentation.CreateVideo(outputFilePath, UseTimingsAndNarrations: true, DefaultSlideDuration: 5, VertResolution: height, FramesPerSecond: fps, Quality: quality);
+                WaitForVideo(presentation);
+            }
+            finally
             {
-                presentation.Slides[i].SlideShowTransition.Hidden = hiddenSlideIndexes[i - 1];
+                for (int i = 1; i <= hiddenSlideIndexes.Count; i++)
+                {
+                    presentation.Slides[i].SlideShowTransition.Hidden = hiddenSlideIndexes[i - 1];
+                }
+            }
+        }
+        private static void WaitForVideo(Presentation presentation)
+        {
+            while (presentation.CreateVideoStatus == PpMediaTaskStatus.ppMediaTaskStatusQueued || presentation.CreateVideoStatus == PpMediaTaskStatus.ppMediaTaskStatusInProgress)
+            {
+                System.Threading.Thread.Sleep(200);
             }
         }
         int GetSelectedFrameCount()
