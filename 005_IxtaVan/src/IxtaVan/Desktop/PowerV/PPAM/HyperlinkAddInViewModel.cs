@@ -86,11 +86,19 @@ namespace IxtaVan.Desktop.PowerV.PPAM
 
             // Export reads the source from the field that this setter updates, so the copy must be
             // set before the call.
+            var previousPPTMPath = PPTMPath;
             PPTMPath = saveCopy;
-            this.Export();
-            // 导出之后将副本删除
-            if (File.Exists(saveCopy))
-                File.Delete(saveCopy);
+            try
+            {
+                this.Export();
+            }
+            finally
+            {
+                PPTMPath = previousPPTMPath;
+                // 导出之后将副本删除
+                if (File.Exists(saveCopy))
+                    File.Delete(saveCopy);
+            }
         }
     }
 }
