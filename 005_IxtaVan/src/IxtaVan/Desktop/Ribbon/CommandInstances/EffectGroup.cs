@@ -260,6 +260,8 @@ public class EffectGroup
     /// </summary>
     private static void SortEffects(IEnumerable<Effect> effects)
     {
+        if (!effects.Any())
+            return;
         Effect prevEffect = effects.First();
         foreach (Effect effect in effects.Skip(1))
         {
