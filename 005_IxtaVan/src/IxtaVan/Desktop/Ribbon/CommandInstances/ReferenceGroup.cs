@@ -474,9 +474,9 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
         /// </summary>
         private void ReverseMode(Rect rect)
         {
-            // Records the current selection, clears it, then selects only visible shapes that were
-            // not selected before and lie fully inside the rectangle. Shapes that were selected
-            // before end up unselected whether or not they are in the rectangle.
+            // Records the current selection, clears it, then re-selects visible shapes so that
+            // previously selected shapes outside the rectangle stay selected and shapes fully
+            // inside the rectangle have their selection toggled.
             Visitor.RunMacroForShape((args) =>
             {
                 var mApp = args.Application;
@@ -500,14 +500,14 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
                 foreach (Microsoft.Office.Interop.PowerPoint.Shape item in mShapes)
                 {
                     if (item.Visible == MsoTriState.msoFalse) continue;
-                    // Previously selected shapes are skipped here, so the Unselect above leaves
-                    // them out of the result.
-                    if (selectShapeIds.Contains(item.Id)) continue;
+                    // Previously selected shapes are kept outside the rectangle and toggled
+                    // inside it.
+                    bool wasSelected = selectShapeIds.Contains(item.Id);
 
 
                     var shapeRect = new RectInfo(item);
 
-                    if (IsInsideRect(rect, shapeRect) == true)
+                    if (IsInsideRect(rect, shapeRect) != wasSelected)
                     {
                         item.Select(MsoTriState.msoFalse);
                     }
@@ -553,7 +553,7 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
         /// </summary>
         private void IntersectMode(Rect rect)
         {
-            // Walks only the current selection, without clearing it first and without a visibility
+            // Walks only the current selection, after clearing it and without a visibility
             // filter. It calls Select(msoFalse) on each selected shape whose bounds lie fully
             // inside the rectangle.
             Visitor.RunMacroForShape((args) =>
@@ -563,6 +563,7 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
                 var shapeRange = args.ShapeRange;
 
                 var nWin = mApp.ActiveWindow;
+                nWin.Selection.Unselect();
 
 
                 foreach (Microsoft.Office.Interop.PowerPoint.Shape item in shapeRange)
