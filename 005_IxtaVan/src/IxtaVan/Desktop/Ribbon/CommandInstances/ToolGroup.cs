@@ -169,7 +169,7 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
                 }
                 // Runs only after the layout pass, because a design's layout count reaches zero
                 // only once its unused layouts are gone.
-                foreach (Design design in args.ActivePresentation.Designs)
+                foreach (Design design in args.ActivePresentation.Designs.Cast<Design>().ToList())
                 {
                     var count = design.SlideMaster.CustomLayouts.Count;
                     if (count == 0) design.Delete();
@@ -422,6 +422,8 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
                 hiddenSlides.Add(slide.SlideShowTransition.Hidden);
             }
 
+            try
+            {
             for (int i = 1; i <= hiddenSlides.Count; i++)
             {
                 args.ActivePresentation.Slides[i].SlideShowTransition.Hidden = Microsoft.Office.Core.MsoTriState.msoTrue;
@@ -433,12 +435,16 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
             }
 
             args.ActivePresentation.SaveAs(result.FilePath, PpSaveAsFileType.ppSaveAsPDF, Microsoft.Office.Core.MsoTriState.msoTriStateMixed);
+            }
+            finally
+            {
 
             // Restores each slide's recorded Hidden state, undoing the temporary changes made for
             // the export.
             for (var i = 1; i <= hiddenSlides.Count; i++)
             {
                 args.ActivePresentation.Slides[i].SlideShowTransition.Hidden = hiddenSlides[i - 1];
+            }
             }
 
             FileSystemHelper.StartProcessAndSelectFile(result.FilePath);
