@@ -150,6 +150,7 @@ namespace IxtaVan.Desktop.Ribbon.IdeaInstances
             Visitor.RunMacroForShape(args =>
             {
                 var shapes = args.ShapeRange;
+                args.Application.ActiveWindow.Selection.Unselect();
 
                 // Only shapes in the current selection are tested, and each one fully inside the
                 // rectangle is selected again with msoFalse.
@@ -203,6 +204,8 @@ namespace IxtaVan.Desktop.Ribbon.IdeaInstances
             {
                 Application application = args.Application;
                 var shapes = args.ShapeRange;
+                List<int> visibleIds = args.SlideRange.First().Shapes.OfType<Shape>()
+                    .Where(u => u.Visible != MsoTriState.msoFalse).Select(u => u.Id).ToList();
 
                 DocumentWindow window = application.ActiveWindow;
                 window.Selection.Unselect();
@@ -212,7 +215,7 @@ namespace IxtaVan.Desktop.Ribbon.IdeaInstances
                 {
                     if (shape.Visible == MsoTriState.msoFalse)
                         continue;
-                    ++index;
+                    index = visibleIds.IndexOf(shape.Id);
                     if(igs.Contains(index))              continue;
                     RectInfo ri = new RectInfo(shape);
                     if (!TestInRect(r, ri))
