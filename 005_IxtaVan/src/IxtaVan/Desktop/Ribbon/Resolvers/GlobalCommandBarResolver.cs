@@ -201,7 +201,7 @@ public class GlobalCommandBarResolver
         if (File.Exists(componentConfigPath))
         {
             var componentConfig = JsonConvert.DeserializeObject<ComponentConfigJson>(File.ReadAllText(componentConfigPath));
-            if (componentConfig == null || componentConfig.Component == null)
+            if (componentConfig == null || componentConfig.Component == null || componentConfig.Component.EntryPoint == null)
             {
                 Logger.Error($"GlobalCommandBarResolver.LoadAssemblyFiles: path {path} componentConfig 解析失败");
                 return;
@@ -221,7 +221,7 @@ public class GlobalCommandBarResolver
 
             // The entry point is skipped when an earlier folder already listed a dependency with
             // the same file name. File names, not full paths, decide duplicates across folders.
-            if (!loadContext.AllAssemblies.ContainsKey(entryPointFileName))
+            if (!loadContext.AllAssemblies.ContainsKey(entryPointFileName) && !loadContext.EntryPoints.ContainsKey(entryPointFileName))
                 loadContext.EntryPoints.Add(entryPointFileName, entryPointPath);
 
 
@@ -251,7 +251,7 @@ public class GlobalCommandBarResolver
                 string entryPointPath = Path.Combine(path, dllfiles[0]);
                 string entryPointFileName = Path.GetFileName(entryPointPath);
 
-                if (!loadContext.AllAssemblies.ContainsKey(entryPointFileName))
+                if (!loadContext.AllAssemblies.ContainsKey(entryPointFileName) && !loadContext.EntryPoints.ContainsKey(entryPointFileName))
                     loadContext.EntryPoints.Add(entryPointFileName, entryPointPath);
             }
             else
