@@ -38,7 +38,7 @@ public static class MonitorService
                 {
                     Id = 1 + i,
                     DPI = dpi,
-                    Index = 0,
+                    Index = i,
                     IsPrimary = i == 0
                 });
             }
