@@ -165,7 +165,7 @@ public static class WindowService
         // Modality comes from DialogHelper.IsMode and the title from the page's
         // DialogTitleAttribute; the rest follows CreateDialog.
         var mode = DialogHelper.IsMode(page.GetType());
-        var title = page.GetType().GetCustomAttribute<DialogTitleAttribute>().Title;
+        var title = page.GetType().GetCustomAttribute<DialogTitleAttribute>()?.Title;
 
         CreateDialog(page, mode,title);
     }
