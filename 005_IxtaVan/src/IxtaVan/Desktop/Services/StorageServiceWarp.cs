@@ -48,6 +48,7 @@ namespace IxtaVan.Desktop.Services
 			if (instance == null)
             {
                 instance = Activator.CreateInstance<T>();
+                SetToCache(key, instance);
             }
             // The Id is always set to the key, so the returned object's Id matches the lookup key.
             instance.Id = key;
