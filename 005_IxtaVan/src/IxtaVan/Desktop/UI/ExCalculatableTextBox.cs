@@ -2,7 +2,7 @@
  * Turns typed text into a number with CalculateHelper.TryCalculate2 and writes it, by reflection,
  * into the double property of the DataContext named by PropertyPath. It also reads that property
  * back into the text. When the DataContext changes, the box moves its PropertyChanged subscription
- * to the new context and redraws whenever the named property changes. Every key press tries to
+ * to the new context and redraws whenever the named property changes, except while it writes. Every key press tries to
  * write the current text, and OnTextKeyDown is raised only when that write happens. Losing focus
  * writes once more and then redraws from the source, so the text always ends up showing the stored
  * value. MinValue and MinToValue decide what happens to results below the minimum.
@@ -13,6 +13,7 @@ using System.Reflection;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using System.Windows.Threading;
 using IxtaVan.Core.Helper;
 using IxtaVan.Theme.UI;
 
@@ -67,6 +68,8 @@ namespace IxtaVan.Desktop.UI
             set => SetValue(MinToValueProperty, value);
         }
 
+        private bool _isWritingSource;
+
         public ExCalculatableTextBox()
         {
             this.DataContextChanged += ExCalculatableTextBox_DataContextChanged;
@@ -88,20 +91,23 @@ namespace IxtaVan.Desktop.UI
         protected override void OnKeyDown(KeyEventArgs e)
         {
             base.OnKeyDown(e);
-            // Runs after the base handling, so whatever Text holds at this point is evaluated and
-            // possibly written on every key.
-            var isUpdated = UpdateToDataContextSource();
-            if (isUpdated)
+            // Deferred until the key's text input has been applied, so whatever Text then holds is
+            // evaluated and possibly written on every key.
+            Dispatcher.BeginInvoke(DispatcherPriority.Background, new Action(() =>
             {
-                OnTextKeyDown?.Invoke(this, EventArgs.Empty);
-            }
+                var isUpdated = UpdateToDataContextSource();
+                if (isUpdated)
+                {
+                    OnTextKeyDown?.Invoke(this, EventArgs.Empty);
+                }
+            }));
         }
 
         private void DataContext_PropertyChanged(object? sender, PropertyChangedEventArgs e)
         {
             // Only notifications for the bound property cause a redraw; other properties of the
             // same context are ignored.
-            if (string.Equals(e.PropertyName, PropertyPath, StringComparison.OrdinalIgnoreCase))
+            if (!_isWritingSource && string.Equals(e.PropertyName, PropertyPath, StringComparison.OrdinalIgnoreCase))
             {
                 DrawValue();
             }
@@ -190,7 +196,15 @@ namespace IxtaVan.Desktop.UI
             {
                 return false;
             }
-            SetDataFromDataContext(result);
+            _isWritingSource = true;
+            try
+            {
+                SetDataFromDataContext(result);
+            }
+            finally
+            {
+                _isWritingSource = false;
+            }
             return true;
         }
 
