@@ -80,13 +80,18 @@ public class AdvanceRectangleSelectionPowerPointMask : RectangleSelectionPowerPo
     private int _primaryItemCount;
 
     /// <summary>
+    /// 上次显示菜单时的候选集合
+    /// </summary>
+    private List<int> _primaryItems = new List<int>();
+
+    /// <summary>
     /// 当前转到的item标志
     /// </summary>
     private int _currentItem;
 
     /// <summary>
     /// Pending picks of the current gesture, replaced on every pointer update. In continual mode it
-    /// holds just the focused candidate (-1 when there is none) or the drag-box hits, and a
+    /// holds just the focused candidate (empty when there is none) or the drag-box hits, and a
     /// left-button release folds it into _selectedIndexsContinual.
     /// </summary>
     private List<int> _selectedIndexsDefault;
@@ -638,7 +643,8 @@ public class AdvanceRectangleSelectionPowerPointMask : RectangleSelectionPowerPo
             {
                 _visualElements2[i].Visibility = Visibility.Hidden;
             }
-            _selectedIndexsContinual = ListMergeXor(_selectedIndexsContinual, _selectedIndexsDefault);
+            if (!_cancelSelectionCTS.IsCancellationRequested)
+                _selectedIndexsContinual = ListMergeXor(_selectedIndexsContinual, _selectedIndexsDefault);
             _selectedIndexsDefault.Clear();
             OnMouseMove(e);
         }
@@ -913,7 +919,7 @@ public class AdvanceRectangleSelectionPowerPointMask : RectangleSelectionPowerPo
         // -1 stands for no candidate, which matches no highlight.
         var inFocus = candidateIndexes.Any() ? candidateIndexes.ElementAtOrDefault(_currentItem) : -1;
         ChangeBrushes((previewIndexes, _hoverBrush), (new[] { inFocus }, _errorBrush));
-        _selectedIndexsDefault = new List<int>(new[] { inFocus });
+        _selectedIndexsDefault = inFocus >= 0 ? new List<int>(new[] { inFocus }) : new List<int>();
         return matchIndexes;
     }
 
@@ -981,7 +987,7 @@ public class AdvanceRectangleSelectionPowerPointMask : RectangleSelectionPowerPo
         ShowContextMenu(position, curSelectedIndex);
         var inFocus = curSelectedIndex.Any() ? curSelectedIndex.ElementAtOrDefault(_currentItem) : -1;
         ChangeBrushes((previewIndexes, _hoverBrush), (new[] { inFocus }, _errorBrush));
-        _selectedIndexsDefault = new List<int>(new[] { inFocus });
+        _selectedIndexsDefault = inFocus >= 0 ? new List<int>(new[] { inFocus }) : new List<int>();
     }
 
     /// <summary>
@@ -993,11 +999,11 @@ public class AdvanceRectangleSelectionPowerPointMask : RectangleSelectionPowerPo
         // Places the list to the right of the pointer by ContextMenuOffset, level with it.
         Canvas.SetLeft(_contextMenu, position.X + ContextMenuOffset);
         Canvas.SetTop(_contextMenu, position.Y);
-        // The list is rebuilt only when the candidate signature changes, which also resets the
+        // The list is rebuilt only when the candidates change, which also resets the
         // focus to the first entry. Moving over the same candidates therefore keeps the wheel
         // position.
         var total = GetTotalItems(indexes);
-        if (total != _primaryItemCount)
+        if (total != _primaryItemCount || !indexes.SequenceEqual(_primaryItems))
         {
             _contextMenu.PART_ItemsControl.Items.Clear();
             var number = 1;
@@ -1013,6 +1019,7 @@ public class AdvanceRectangleSelectionPowerPointMask : RectangleSelectionPowerPo
                 number++;
             }
             _primaryItemCount = total;
+            _primaryItems = indexes.ToList();
         }
     }
 
