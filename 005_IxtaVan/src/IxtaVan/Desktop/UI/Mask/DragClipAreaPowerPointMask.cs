@@ -36,7 +36,7 @@ public class DragClipAreaPowerPointMask : BasePowerPointMask
     private Ellipse       _ellipse;
     private Shape         _shape;
     /// <summary>
-    /// Mouse position minus _offset at the moment of the press, so later moves keep the grab point
+    /// Mouse position in screen pixels minus _offset at the moment of the press, so later moves keep the grab point
     /// under the cursor.
     /// </summary>
     private Vector        _startPoint;
@@ -256,7 +256,7 @@ public class DragClipAreaPowerPointMask : BasePowerPointMask
             {
                 new TranslateTransform( point.X / ration , point.Y / ration ),
                 new RotateTransform( rotation ),
-                new TranslateTransform( localCenter.X / ration , localCenter.Y / ration ),
+                new TranslateTransform( ( localCenter.X - _pptBound.Left ) / ration , ( localCenter.Y - _pptBound.Top ) / ration ),
                 new TranslateTransform( -10 , -10 )
             }
         };
@@ -297,10 +297,10 @@ public class DragClipAreaPowerPointMask : BasePowerPointMask
         {
             var p1 = e.GetPosition( this );
 
-            // Shifts _offset by as much as the mouse has moved since the press. Pressed at
+            // Shifts _offset by as much as the mouse has moved since the press. With ration 1, pressed at
             // (500,300) with _offset (2120,400), _startPoint is (-1620,-100), so a move to
             // (510,300) gives (2130,400).
-            _offset                 = p1 - _startPoint;
+            _offset                 = (Point)( (Vector)p1 * ration - _startPoint );
             // Same conversion as in FillData, so the box follows the mouse while its rotation
             // stays untouched.
             _translateTransform.X =  ( _offset.X - _pptBound.Left ) / ration;
@@ -320,7 +320,7 @@ public class DragClipAreaPowerPointMask : BasePowerPointMask
     private void Border_MouseLeftButtonDown( object sender , MouseButtonEventArgs e )
     {
         // Remembers where the box was grabbed, so the box does not jump to the cursor.
-        _startPoint = Mouse.GetPosition( this ) - _offset;
+        _startPoint = (Vector)Mouse.GetPosition( this ) * ration - (Vector)_offset;
         _background.CaptureMouse();
     }
     public void Dispose() { }
