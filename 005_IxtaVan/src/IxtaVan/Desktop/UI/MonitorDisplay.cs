@@ -132,7 +132,7 @@ namespace IxtaVan.Desktop.UI
                 // The attached values live on the child's first visual child, while Arrange below
                 // is applied to the child itself; children whose first visual child is not a
                 // FrameworkElement are skipped.
-                if (VisualTreeHelper.GetChild(item, 0) is not FrameworkElement screenItem) continue;
+                if (VisualTreeHelper.GetChildrenCount(item) == 0 || VisualTreeHelper.GetChild(item, 0) is not FrameworkElement screenItem) continue;
                 {
                     double x = MonitorDisplay.GetLeft(screenItem);
                     double y = MonitorDisplay.GetTop(screenItem);
@@ -173,7 +173,7 @@ namespace IxtaVan.Desktop.UI
             for (int i = 0; i < this.Children.Count; i++)
             {
                 var item = this.Children[i];
-                if (VisualTreeHelper.GetChild(item, 0) is not FrameworkElement screenItem) continue;
+                if (VisualTreeHelper.GetChildrenCount(item) == 0 || VisualTreeHelper.GetChild(item, 0) is not FrameworkElement screenItem) continue;
                 {
 
 
