@@ -490,12 +490,13 @@ namespace IxtaVan.Desktop.UserControls.Anyi
             var originVm = viewModel.Children.ElementAtOrDefault(idx);
             if (originVm == null) return;
             var newVm = new DragableAnyiEffectGridContainerEmptyItemViewModel();
-            // The selection moves to the new placeholder with the grid handler detached, so
-            // OnEmptyCell does not run and the editors keep the removed cell's values.
+            // The selection moves to the new placeholder with the grid handler detached, and the
+            // editors are then cleared for the empty cell.
+            viewModel.Children[idx] = newVm;
             PART_GridContainerListBox.PART_GridContainerListBox.SelectionChanged -= PART_GridContainerListBox_SelectionChanged;
             PART_GridContainerListBox.PART_GridContainerListBox.SelectedItem = newVm;
             PART_GridContainerListBox.PART_GridContainerListBox.SelectionChanged += PART_GridContainerListBox_SelectionChanged;
-            viewModel.Children[idx] = newVm;
+            OnEmptyCell();
 
             if (idx == viewModel.PrimaryPosID)
             {
@@ -547,10 +548,11 @@ namespace IxtaVan.Desktop.UserControls.Anyi
                 // The clipboard keeps the same source item, so pasting again builds another new
                 // view model from it.
                 var newVm = new DragableAnyiEffectGridContainerCopyItemViewModel(CopyedItem);
+                viewModel.Children[idx] = newVm;
                 PART_GridContainerListBox.PART_GridContainerListBox.SelectionChanged -= PART_GridContainerListBox_SelectionChanged;
                 PART_GridContainerListBox.PART_GridContainerListBox.SelectedItem = newVm;
                 PART_GridContainerListBox.PART_GridContainerListBox.SelectionChanged += PART_GridContainerListBox_SelectionChanged;
-                viewModel.Children[idx] = newVm;
+                OnNotEmptyCell(newVm);
 
                 if (idx == viewModel.PrimaryPosID)
                 {
@@ -654,6 +656,7 @@ namespace IxtaVan.Desktop.UserControls.Anyi
             newEffect.EffectInformation = effectInfo;
             newEffect.NativeType = effectInfo.NativeType;
             vm.ClassicEffect = newEffect;
+            viewModel.IsChanged = true;
             WindowService.SendNotice("消息", "动画录入成功");
         }
     }
