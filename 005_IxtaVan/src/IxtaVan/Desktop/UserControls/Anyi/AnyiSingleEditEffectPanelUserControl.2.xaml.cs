@@ -228,7 +228,7 @@ namespace IxtaVan.Desktop.UserControls.Anyi
             VisualBrush visualBrush = null;
 
             // Grid Text Text
-            if (senderUiElement.Name == "PART_GroupGrid")
+            if (senderUiElement.Name == "PART_GroupGrid2")
             {
                 winElement = senderUiElement.FindName("PART_TextBlock") as FrameworkElement;
                 visualBrush = new VisualBrush(winElement);
