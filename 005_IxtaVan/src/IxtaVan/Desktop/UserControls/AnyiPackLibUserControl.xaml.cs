@@ -281,7 +281,7 @@ namespace IxtaVan.Desktop.UserControls
 
             AnyiGroupViewModel group = data.Groups[0];
             var testEffect = new TestEffect();
-            var vm = new AnyiEffectViewModel();
+            var vm = new AnyiEffectViewModel { AnyiEffect = testEffect };
             group.Effects.Add(vm);
         }
 
