@@ -2470,6 +2470,8 @@ public partial class TimelineS2 : UserControl, IOnClosed
                 item.CurrentTick = t;
 
                 PART_Panel.UpdateTag();
+
+                SaveTagToSlide();
             }
             else
             {
@@ -2485,13 +2487,15 @@ public partial class TimelineS2 : UserControl, IOnClosed
     {
         var item = TimelineMenuContext.SelectedItem;
 
-        InputTextResult test = InputTextPage.CreateInputBox("请重新输入时间", "时间目前仅支持输入秒数，但是支持计算", item.CurrentTick.ToString());
+        InputTextResult test = InputTextPage.CreateInputBox("请重新输入名称", "请输入新的名称", item.Content?.ToString());
 
         if (test.IsOK)
         {
             item.Content = test.Content;
 
             PART_Panel.UpdateTag();
+
+            SaveTagToSlide();
         }
     }
 
@@ -2606,7 +2610,7 @@ public partial class TimelineS2 : UserControl, IOnClosed
 
                 int firstAnimSlideIndex = effect.OriginIndex;
 
-                if (firstAnimSlideIndex >= 0 && firstAnimSlideIndex <= limit)
+                if (firstAnimSlideIndex > 0 && firstAnimSlideIndex <= limit)
                 {
                     Microsoft.Office.Interop.PowerPoint.Effect firstPointEffect = sequence[firstAnimSlideIndex];
 
@@ -2617,7 +2621,7 @@ public partial class TimelineS2 : UserControl, IOnClosed
                 {
                     int documentEffectIndex_2 = item2.OriginIndex;
 
-                    if (documentEffectIndex_2 >= 0 && documentEffectIndex_2 <= limit)
+                    if (documentEffectIndex_2 > 0 && documentEffectIndex_2 <= limit)
                     {
                         Microsoft.Office.Interop.PowerPoint.Effect pointEffect_2 = sequence[documentEffectIndex_2];
 
