@@ -2,7 +2,7 @@
  * Hosts the user centre's five pages and switches between them by tag, using either a button click
  * or a UserCenterEventArgs message sent with this control's token. The constructor loads the XAML,
  * registers each page with the ViewLocator, maps each tag to a Goto_ method and shows Home first.
- * It then subscribes to the messenger and adds a class-level click handler. Both entry points end
+ * It then subscribes to the messenger and adds an instance click handler. Both entry points end
  * in CommandActor.Execute, so a tag picks the same page whether it comes from a button's Tag or
  * from a Nav message's Content. Info and Error messages go to the toast container instead.
  */
@@ -62,9 +62,9 @@ namespace IxtaVan.Desktop.UserControls.UserCenter
             // keep the control alive. Messages sent without this token never reach Receive.
             WeakReferenceMessenger.Default.Register<UserCenterEventArgs,string?>(this,RecipientMVVMTKToken);
 
-            // The handler is registered for this control's runtime type on Button.ClickEvent, so
+            // The handler is added to this instance on Button.ClickEvent, so
             // clicks that bubble from any button inside reach UserControl_Click.
-            EventManager.RegisterClassHandler(this.GetType(),Button.ClickEvent,new RoutedEventHandler(UserControl_Click));
+            this.AddHandler(Button.ClickEvent,new RoutedEventHandler(UserControl_Click));
         }
 
         private void UserControl_Click(object sender, RoutedEventArgs e)
