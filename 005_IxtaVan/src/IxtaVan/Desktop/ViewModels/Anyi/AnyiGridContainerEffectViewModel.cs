@@ -90,6 +90,7 @@ namespace IxtaVan.Desktop.ViewModels.Anyi
                 return;
             }
             PackIconShortName = c.PackIconShortName;
+            NativeAnimType = c.NativeAnimType;
             _advancedNativeAnimType = c.AdvancedNativeAnimType;
             IconSVGPath = c.IconSVGPath;
             IconType = c.IconType;
