@@ -135,6 +135,7 @@ namespace IxtaVan.Desktop.ViewModels.Anyi
         
         private void Delete()
         {
+            if (IsReadOnly) return;
             // Only an explicit true from the dialog deletes; false or null keeps the group.
             var result = NoticeHelper.Show("确认要删除吗？", $"确认要删除动画组{ this.Name }吗？");
             if (result == true)
