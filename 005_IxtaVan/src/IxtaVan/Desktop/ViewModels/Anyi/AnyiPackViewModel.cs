@@ -161,10 +161,17 @@ namespace IxtaVan.Desktop.ViewModels.Anyi
                     Logger.Info($"AnyiPackViewModel.SaveAs: filePath is readonly");
                     return;
                 }
-                // FileMode.Create creates the file or truncates an existing one; the using
-                // declaration closes the stream once Pack completes or throws.
-                using var fileStream = new FileStream(ast, FileMode.Create);
-                await AnyiPackerV3.Pack(pack, fileStream);
+                // The pack is written to a temporary file first; it moves over the target only
+                // after Pack completes, and the using block closes the stream before that.
+                var tempPath = ast + ".tmp";
+                using (var fileStream = new FileStream(tempPath, FileMode.Create))
+                {
+                    await AnyiPackerV3.Pack(pack, fileStream);
+                }
+                if (File.Exists(ast))
+                    File.Replace(tempPath, ast, null);
+                else
+                    File.Move(tempPath, ast);
             }
             catch(Exception e)
             {
