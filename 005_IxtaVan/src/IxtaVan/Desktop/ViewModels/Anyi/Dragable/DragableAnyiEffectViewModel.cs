@@ -53,6 +53,7 @@ namespace IxtaVan.Desktop.ViewModels.Anyi.Dragable
 
         public void UpdateHiddenUpdateButton()
         {
+            var backup = new DragableAnyiEffectViewModel(this);
             AnyiEditEffectUserControl c = new(this, true);
             var v = WindowService.CreateDialog(c);
             if(v == true)
@@ -68,8 +69,15 @@ namespace IxtaVan.Desktop.ViewModels.Anyi.Dragable
             }
             else
             {
-                // Any result other than true clears IsChanged.
-                IsChanged = false;
+                // Any result other than true puts back the values this item had before the dialog.
+                Name = backup.Name;
+                IconSVGPath = backup.IconSVGPath;
+                ImageSource = backup.ImageSource;
+                IconType = backup.IconType;
+                Brush = backup.Brush;
+                Description = backup.Description;
+                AdvancedNativeAnimType = backup.AdvancedNativeAnimType;
+                PackIconShortName = backup.PackIconShortName;
             }
         }
     }
