@@ -8,6 +8,7 @@ namespace IxtaVan.Desktop.ViewModels.Anyi.Dragable;
 
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
@@ -27,7 +28,7 @@ public class DragableAnyiPackListHelper
             });
 
     // 已登记选择事件的Selector
-    static readonly HashSet<Selector> map = [];
+    static readonly ConditionalWeakTable<Selector, object> map = new();
 
     /// <summary>
     /// 设置SelectedItems时，如果该Selector尚未登记，就订阅其选择变化并登记
@@ -43,7 +44,7 @@ public class DragableAnyiPackListHelper
             if (!map.TryGetValue(selector, out _))
             {
                 selector.SelectionChanged += SelectionChanged;
-                map.Add(selector);
+                map.Add(selector, new object());
             }
         }
 
