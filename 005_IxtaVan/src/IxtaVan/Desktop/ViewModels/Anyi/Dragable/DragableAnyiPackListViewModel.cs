@@ -185,6 +185,7 @@ namespace IxtaVan.Desktop.ViewModels.Anyi.Dragable
                 if(!isContains)
                 {
                     CurrentDragableData = null;
+                    LazySelectedPack = null;
                     // The backing field is cleared, bypassing the setter, so OnSelectedPackChanged
                     // does not restart the delayed load for a null pack.
                     _selectedPack = null;
