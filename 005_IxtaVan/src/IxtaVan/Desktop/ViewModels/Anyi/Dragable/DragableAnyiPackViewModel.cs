@@ -248,6 +248,7 @@ namespace IxtaVan.Desktop.ViewModels.Anyi.Dragable
             _iconWork = _icon;
             _nameWork = _name;
             _descriptionWork = _description;
+            _iconResourceWork = _iconResource;
 
             Cancel();
         }
