@@ -43,17 +43,20 @@ public partial class TestMaskRenderWindow : Window
             v.Show();
             return v;
         });
-        this.TargetWindow = new Lazy<TargetWindow>(() =>
-        {
-            var v = new TargetWindow();
-            v.BorderBrush = Brushes.Blue;
-            v.Show();
-            return v;
-        });
+        this.TargetWindow = new Lazy<TargetWindow>(CreateTargetWindow);
         this.Timer = new System.Timers.Timer();
         this.Timer.Interval = 100;
         this.Timer.Elapsed += Timer_Elapsed;
         InitializeComponent();
+    }
+
+    private TargetWindow CreateTargetWindow()
+    {
+        var v = new TargetWindow();
+        v.BorderBrush = Brushes.Blue;
+        v.Show();
+        v.Closed += (_, _) => this.TargetWindow = new Lazy<TargetWindow>(CreateTargetWindow);
+        return v;
     }
 
     /// <summary>
@@ -62,6 +65,8 @@ public partial class TestMaskRenderWindow : Window
     protected override void OnClosed(EventArgs e)
     {
         this.MaskCanvasWindow.Value.Close();
+        this.Timer.Stop();
+        this.Timer.Dispose();
         base.OnClosed(e);
     }
 
