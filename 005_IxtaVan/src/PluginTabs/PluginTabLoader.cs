@@ -252,7 +252,7 @@ namespace PluginTabs
 
 
         /// <summary>
-        /// The source is enumerated twice, so Enumerate_Items_ runs twice. unorderedItems becomes
+        /// The source is enumerated once, and both lists share its items. unorderedItems becomes
         /// the top-level list; orderedItems fixes the order in which children are attached. Parents
         /// are matched by ID, not by object identity.
         /// </summary>
@@ -266,7 +266,7 @@ namespace PluginTabs
             }
 
             List<ICommandItem> orderedItems = new();
-            foreach (var i in c)
+            foreach (var i in unorderedItems)
             {
                 orderedItems.Add(i);
             }
