@@ -4,7 +4,7 @@
  * StoreTab is the entry point: it registers the ID, which creates an empty cache the first time,
  * then merges every group and records the tab name. GetTabs later rebuilds each registered tab
  * from its cache, stamps the tab ID onto every FinalGroup and returns the tabs ordered by Index.
- * All three collections are public shared state that only the constructor creates.
+ * All collections are shared state that only the constructor creates.
  */
 using System;
 using System.Collections.Generic;
@@ -22,6 +22,7 @@ namespace RibbonCommandTabs
         //保存TabControl对应的Component
         public Dictionary<string, string> tabNames;
         public Dictionary<string, GroupCache> tabGroups;
+        private Dictionary<string, ICommandTab> tabSources;
         /// <summary>
         /// Returns null for an ID that was never registered, so callers must register it first. For
         /// a registered ID it returns the cached instance, and adds a new one only if no cache
@@ -69,6 +70,7 @@ namespace RibbonCommandTabs
                 e.AddGroupIndex(m.ID, m.Index);
             }
             SetTabName(d, c.Name);
+            tabSources[d] = c;
         }
         public IList<ICommandTab> GetTabs()
         {
@@ -79,6 +81,7 @@ namespace RibbonCommandTabs
                 GroupCache i = GetOrCreateGroups(c);
                 IList<ICommandGroup> g = i.BuildGroups();
                 FinalCommandTab n = new FinalCommandTab() { ID = c, Name = j, Groups = g };
+                if (tabSources.TryGetValue(c, out ICommandTab s)) n.Index = s.Index;
                 foreach (FinalGroup m in g.OfType<FinalGroup>())
                 {
                     m.TabID = c;
@@ -118,6 +121,7 @@ namespace RibbonCommandTabs
             tabIds = new HashSet<string>();
             tabNames = new Dictionary<string, string>();
             tabGroups = new Dictionary<string, GroupCache>();
+            tabSources = new Dictionary<string, ICommandTab>();
         }
     }
 }

@@ -71,6 +71,20 @@ namespace IxtaVan.Tests.Loose
             Assert.Equal("more", g.More?.ID);
         }
 
+        [Fact]
+        public void RegistryOrdersTabsByTheirIndex()
+        {
+            var registry = new CommandTabRegistry();
+            foreach (var (id, index) in new[] { ("A", 2), ("B", 1) })
+            {
+                var tab = new CommandTab(id) { Name = id, Index = index };
+                tab.Groups.Add(new CommandGroup("G" + id) { Name = "G" });
+                registry.StoreTab(tab);
+            }
+
+            Assert.Equal(new[] { "B", "A" }, registry.GetTabs().Select(t => t.ID));
+        }
+
         public class Note : ISaveChangable
         {
             public string Id { get; set; }
