@@ -18,12 +18,14 @@ namespace Shell
         }
         public static void RevealInExplorer(string path)
         {
-            var process = new Process();
-            process.StartInfo.FileName = "explorer";
-            // Quotes are stripped from the path so it cannot close the surrounding quotes early. A
-            // null path yields an empty quoted argument.
-            process.StartInfo.Arguments = "/select,\"" + path?.Replace("\"", string.Empty) + "\"";
-            process.Start();
+            using (var process = new Process())
+            {
+                process.StartInfo.FileName = "explorer";
+                // Quotes are stripped from the path so it cannot close the surrounding quotes early. A
+                // null path yields an empty quoted argument.
+                process.StartInfo.Arguments = "/select,\"" + path?.Replace("\"", string.Empty) + "\"";
+                process.Start();
+            }
         }
     }
 }
