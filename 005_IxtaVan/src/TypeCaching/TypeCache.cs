@@ -46,8 +46,12 @@ namespace TypeCaching
             }
             res = new InstanceCache(type);
             // TryAdd fails only if another thread added the same type after the lookup above; in
-            // that race this method throws instead of using the other thread's cache.
+            // that race this method uses the other thread's cache.
             if (typeMap.TryAdd(type, res))
+            {
+                return res;
+            }
+            if (typeMap.TryGetValue(type, out res))
             {
                 return res;
             }
