@@ -103,7 +103,7 @@ internal static class EffectTiming
                 return 1 - t_GetMapValue(value, type);
             case EasingMode2.EaseInEaseOut:
                 value = value * 2;
-                return value < 1 ? t_GetMapValue(value, type) / 2 : t_GetMapValue(value, type);
+                return value < 1 ? t_GetMapValue(value, type) / 2 : 1 - t_GetMapValue(2 - value, type) / 2;
         }
     }
 
@@ -115,17 +115,20 @@ internal static class EffectTiming
     /// <returns> 映射后的值（0~1）。 </returns>
     private static float t_GetMapValue(float value, EasingType type)
     {
+        if (s_random == null)
+            s_random = new Random();
         // Any type not listed falls back to the identity, the same as Linear.
         return type switch
         {
             EasingType.Linear => value,
             EasingType.Exponential => value * value * value * value,
-            EasingType.Lottery => (float)new Random().NextDouble(),
+            EasingType.Lottery => (float)s_random.NextDouble(),
             EasingType.Lasting => (float)-(Math.Pow(2, 10 * (value - 1)) * Math.Sin((value - 1.075) * 6.283 / 0.3)),
             _ => value,
         };
     }
     #endregion
+    private static Random s_random;
     #region 动画效果获得组
     /// <summary>
     /// Passing true turns every call to this method into a compile error rather than a warning.
