@@ -6,6 +6,7 @@
 using System;
 using System.Net.Http;
 using System.Text.Json;
+using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 
 namespace WeChatOpenIdAuth
@@ -21,13 +22,13 @@ namespace WeChatOpenIdAuth
         public class WeChatOpenIdLoginResult
         {
             /// <summary>
-            /// Holds the login outcome. The fields are read and written only through the Get/Set
-            /// method pairs below.
+            /// Holds the login outcome. The fields are filled by the JSON deserializer and otherwise
+            /// read and written only through the Get/Set method pairs below.
             /// </summary>
-            private bool isLoggedIn;
-            private int resultCode;
-            private string? errorMessage;
-            private object? payload;
+            [JsonInclude] private bool isLoggedIn;
+            [JsonInclude] private int resultCode;
+            [JsonInclude] private string? errorMessage;
+            [JsonInclude] private object? payload;
 
             public bool GetIsLoggedIn() => isLoggedIn;
             public void SetIsLoggedIn(bool value) => isLoggedIn = value;
