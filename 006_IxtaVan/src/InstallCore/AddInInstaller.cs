@@ -106,7 +106,7 @@ namespace IxtaVan.InstallCore
         public void Install()
         {
             var target = InstallDirPath;
-            Install(target);
+            InstallSync(target);
         }
 
         public async Task Install(string targetDir)
@@ -667,7 +667,7 @@ namespace IxtaVan.InstallCore
                 }
 
                 var files = Manifest.FilePathList;
-                var dirs = Directory.GetDirectories(dir, "*", SearchOption.AllDirectories);
+                var dirs = Directory.Exists(dir) ? Directory.GetDirectories(dir, "*", SearchOption.AllDirectories) : Array.Empty<string>();
                 foreach (var file in files)
                 {
                     var fileToDel = Path.Combine(dir, file);
@@ -680,9 +680,9 @@ namespace IxtaVan.InstallCore
 
                 foreach (var directory in dirs.OrderByDescending(f => f.Length))
                 {
-                    if (Directory.GetFiles(directory).Length == 0)
+                    if (Directory.GetFileSystemEntries(directory).Length == 0)
                     {
-                        Directory.Delete(directory, true);
+                        Directory.Delete(directory, false);
                     }
                 }
             }
@@ -818,7 +818,7 @@ namespace IxtaVan.InstallCore
         {
             using (var currentUser = Registry.CurrentUser)
             {
-                var key = currentUser.CreateSubKey(@"software\microsoft\office\powerpoint\addins\Dorlatra");
+                using var key = currentUser.CreateSubKey(@"software\microsoft\office\powerpoint\addins\Dorlatra");
                 key.SetValue(AddInInstaller.DESCRIPTION, description);
                 key.SetValue(AddInInstaller.FRIENDLYNAME, name);
                 key.SetValue(AddInInstaller.MANIFEST, @"file:///" + assembyPath + "|vstolocal");
