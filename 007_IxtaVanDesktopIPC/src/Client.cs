@@ -12,7 +12,7 @@ public static class Client
 {
     public static async void SendMessage(string message)
     {
-        var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+        using var socket = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
         try
         {
             socket.Connect(new IPEndPoint(IPAddress.Loopback, Common.LoopbackPort));
