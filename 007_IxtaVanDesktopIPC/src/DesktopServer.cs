@@ -47,7 +47,7 @@ public static class Listener
             {
                 try
                 {
-                    var clientSocket = _listenSocket.Accept();
+                    using var clientSocket = _listenSocket.Accept();
 
                     ClearBuffer();
                     // Reads only what the first Receive returns, at most 4096 bytes.
