@@ -354,7 +354,8 @@ namespace IxtaVan.Pay.ViewModels
         public void Dispose()
         {
             // Cancels both loops before disposing their sources. The polling and countdown loops
-            // read these fields on every pass, so cancelling ends them at their next check.
+            // check these sources on every pass, so cancelling ends them at their next check.
+            _isDisposed = true;
             _cancellationPrederSource.Cancel();
             _cancellationRequestSource.Cancel();
             _cancellationPrederSource.Dispose();
@@ -679,11 +680,16 @@ namespace IxtaVan.Pay.ViewModels
         async void StartListen()
         {
             // The replacement source cancels itself after OrderAvailableTime, which bounds polling
-            // to 30 minutes. The loop reads the field on every pass, so whichever source the field
-            // holds decides when the loop ends.
+            // to 30 minutes. The loop checks its own source on every pass, so replacing the field
+            // ends an earlier loop.
+            if (_isDisposed)
+            {
+                return;
+            }
             _cancellationPrederSource.Cancel();
             _cancellationPrederSource.Dispose();
-            _cancellationPrederSource = new CancellationTokenSource(OrderAvailableTime);
+            var listenSource = new CancellationTokenSource(OrderAvailableTime);
+            _cancellationPrederSource = listenSource;
 
             var user = IocHelper.GetStorageService().Get<UserInfo>();
             var token = user.Token;
@@ -695,7 +701,7 @@ namespace IxtaVan.Pay.ViewModels
             // request time.
             await Task.Run(async () =>
             {
-                while (_cancellationPrederSource.IsCancellationRequested == false)
+                while (listenSource.IsCancellationRequested == false)
                 {
                     response = await Dorlatra.CyteLor.API.API.GetPayOrderState(
                         new Dorlatra.CyteLor.Vo.Pay.GetPayOrderStateRequestVo(token, OrderId));
@@ -709,6 +715,11 @@ namespace IxtaVan.Pay.ViewModels
                     await Task.Delay(300);
                 }
             });
+
+            if (listenSource != _cancellationPrederSource)
+            {
+                return;
+            }
 
             // response stays null only when the source was already cancelled before the first
             // pass, so no request was ever made.
@@ -739,6 +750,10 @@ namespace IxtaVan.Pay.ViewModels
         {
             // Same replace-and-self-cancel pattern as StartListen, so the countdown also stops
             // after OrderAvailableTime even if the elapsed-time check never fires.
+            if (_isDisposed)
+            {
+                return;
+            }
             _cancellationRequestSource.Cancel();
             _cancellationRequestSource.Dispose();
             _cancellationRequestSource = new CancellationTokenSource(OrderAvailableTime);
@@ -986,5 +1001,6 @@ namespace IxtaVan.Pay.ViewModels
         /// charged amount for memberships.
         /// </summary>
         private string _mchOrderId;
+        private bool _isDisposed;
     }
 }

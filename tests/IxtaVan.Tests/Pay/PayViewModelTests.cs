@@ -66,6 +66,24 @@ namespace IxtaVan.Tests.Pay
         }
 
         [Fact]
+        public async Task ASecondOrderEndsTheFirstPoll()
+        {
+            var (bus, _, vm) = await Start();
+            vm.SubmitOrderCommand.Execute(null);
+            await Until(() => vm.OrderId != null);
+            var first = vm.OrderId;
+            vm.SubmitOrderCommand.Execute(null);
+            await Until(() => vm.OrderId != first);
+            await Task.Delay(1000);
+
+            // Only the second order's poll is left to report when the window closes.
+            vm.Dispose();
+            await Until(() => bus.Of<PayEventArgs>().Any(a => a.Type == PayEventArgs.ArgType.Error));
+            await Task.Delay(500);
+            Assert.Single(bus.Of<PayEventArgs>(), a => a.Type == PayEventArgs.ArgType.Error);
+        }
+
+        [Fact]
         public async Task ServerErrorOnOrderIsShownAndNoPollStarts()
         {
             var (bus, storage, vm) = await Start();
