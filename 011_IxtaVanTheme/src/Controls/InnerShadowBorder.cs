@@ -26,9 +26,9 @@ namespace IxtaVan.Theme.Controls
             if (value is InnerShadowBorder)
             {
                 InnerShadowBorder border = value as InnerShadowBorder;
-                // Uses the Width and Height properties, and TopLeft as both radii, ignoring the
+                // Uses the ActualWidth and ActualHeight properties, and TopLeft as both radii, ignoring the
                 // other corners. Any other input gives null, meaning no clip.
-                Rect rect = new Rect(0, 0, border.Width, border.Height);
+                Rect rect = new Rect(0, 0, border.ActualWidth, border.ActualHeight);
                 double radiu = border.CornerRadius.TopLeft;
                 return new RectangleGeometry(rect, radiu, radiu);
             }
