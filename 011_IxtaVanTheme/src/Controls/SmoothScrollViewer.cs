@@ -17,13 +17,19 @@ namespace IxtaVan.Theme.Controls
     public class SmoothScrollViewer : ScrollViewer
     {
         /// <summary>
-        /// The last wheel target rather than the current offset, so quick notches add up from where
-        /// the previous one was heading.
+        /// The last wheel target while its animation runs, so quick notches add up from where the
+        /// previous one was heading; otherwise the current offset is taken.
         /// </summary>
         private double LastLocation = 0;
 
+        private bool isAnimating = false;
+
         protected override void OnMouseWheel(MouseWheelEventArgs e)
         {
+            if (!isAnimating)
+            {
+                LastLocation = this.VerticalOffset;
+            }
             double delta = e.Delta;
             // Example: a target of 0 and one notch down with Delta -120 gives 120, which is then
             // clamped to the range 0 through ScrollableHeight.
@@ -59,6 +65,8 @@ namespace IxtaVan.Theme.Controls
             doubleAnimation.From = this.VerticalOffset; //开始于
             doubleAnimation.To = ToValue;
             doubleAnimation.Duration = TimeSpan.FromMilliseconds(500);
+            doubleAnimation.Completed += (s, args) => isAnimating = false;
+            isAnimating = true;
             this.BeginAnimation(ScrollViewerBehavior.VerticalOffsetProperty, doubleAnimation, HandoffBehavior.Compose);
         }
     }
