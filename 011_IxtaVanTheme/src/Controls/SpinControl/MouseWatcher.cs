@@ -78,6 +78,7 @@ namespace IxtaVan.Theme.Controls.SpinControl
             _currentPoint = point;
 
             _currentPassedScreenId = 0;
+            _distance = 0;
 
             // This must come after _startPoint is set, because UpdateScreen reads it.
             UpdateScreen();
