@@ -137,11 +137,22 @@ namespace IxtaVan.Theme.Controls.SpinControl
             AddVisual(_border);
             AddVisual(_increaseButton, _decreaseButton);
             Unloaded += SpinButton_Unloaded;
+            Loaded += SpinButton_Loaded;
+        }
+
+        private void SpinButton_Loaded(object sender, RoutedEventArgs e)
+        {
+            Unloaded -= SpinButton_Unloaded;
+            Unloaded += SpinButton_Unloaded;
+            _increaseButton.Click -= _increaseButton_Click;
+            _increaseButton.Click += _increaseButton_Click;
+            _decreaseButton.Click -= _decreaseButton_Click;
+            _decreaseButton.Click += _decreaseButton_Click;
         }
 
         /// <summary>
-        /// Detaches the constructor's click handlers and this handler itself. Nothing reattaches
-        /// them if the same instance is loaded again.
+        /// Detaches the constructor's click handlers and this handler itself. SpinButton_Loaded
+        /// reattaches them if the same instance is loaded again.
         /// </summary>
         private void SpinButton_Unloaded(object sender, RoutedEventArgs e)
         {
@@ -161,12 +172,12 @@ namespace IxtaVan.Theme.Controls.SpinControl
                 return;
             }
 
-            // In bound mode, a value at or below MinValue restarts from 0 before the step, and the
+            // In bound mode, a value at or below MinValue restarts from MinValue before the step, and the
             // result is clamped into [MinValue, MaxValue]. With MinValue 0, MaxValue 10 and a step
             // of 0.25, 0 stays 0 (max(0, -0.25)) and 10 becomes 9.75.
             if (pValue <= MinValue)
             {
-                pValue = 0;
+                pValue = MinValue;
             }
             var value = Math.Min(MaxValue, Math.Max(MinValue, pValue - SmallChangeValue));
             SetDataFromDataContext(value);
@@ -188,7 +199,7 @@ namespace IxtaVan.Theme.Controls.SpinControl
             // and a step of 0.25, 9.9 becomes min(10, 10.15) = 10 and 0 becomes 0.25.
             if (pValue <= MinValue)
             {
-                pValue = 0;
+                pValue = MinValue;
             }
             var value = Math.Min(MaxValue, Math.Max(MinValue, pValue + SmallChangeValue));
             SetDataFromDataContext(value);
@@ -242,12 +253,12 @@ namespace IxtaVan.Theme.Controls.SpinControl
 
             if (pValue <= MinValue)
             {
-                pValue = 0;
+                pValue = MinValue;
             }
 
-            // The wheel result is clamped at MinValue only, not at MaxValue. For example, a value
+            // The wheel result is clamped into [MinValue, MaxValue]. For example, a value
             // of 2 with Delta 120, Ctrl held and LargeChangeValue 0.5 becomes 2.5.
-            var value = Math.Max(MinValue, pValue + (e.Delta / Math.Abs(e.Delta)) * tChangeValueToAccess);
+            var value = Math.Min(MaxValue, Math.Max(MinValue, pValue + (e.Delta / Math.Abs(e.Delta)) * tChangeValueToAccess));
             SetDataFromDataContext(value);
             RaiseLazyValueChanged(value);
         }
