@@ -268,6 +268,12 @@ namespace IxtaVan.Theme.Controls.SpinControl
         private void DataContextPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             var propName = e.PropertyName;
+            // A null or empty name means every property changed, so the box is refreshed as well.
+            if (string.IsNullOrEmpty(propName))
+            {
+                UpdateToTextBox();
+                return;
+            }
             // Only a change to the property named by PropertyPath refreshes the box; the match
             // ignores case, so "Width" and "width" both count.
             if (propName.Equals(PropertyPath, StringComparison.OrdinalIgnoreCase))
@@ -380,6 +386,7 @@ namespace IxtaVan.Theme.Controls.SpinControl
                 // Commit order: store the value in the DataContext, refresh Value and the text
                 // from it, then raise the drag-completed, lazy-change and edit-completed
                 // notifications.
+                _isLastEmptyString = false;
                 SetDataFromDataContext(newValue);
 
                 UpdateToTextBox();
@@ -446,8 +453,8 @@ namespace IxtaVan.Theme.Controls.SpinControl
             }
             else if (e.Property == SpinValueTypeProperty)
             {
-                // The converter is created only once; later SpinValueType changes keep the first
-                // converter but still refresh the text.
+                // The converter is recreated for the new SpinValueType, then the text is refreshed.
+                _displayTextConverter = null;
                 if (_displayTextConverter == null)
                 {
                     var spinValue = (SpinValueEnum) e.NewValue;
@@ -635,6 +642,10 @@ namespace IxtaVan.Theme.Controls.SpinControl
             var dvalue = GetDataFromDataContext();
 
             SetValue(ValueProperty, dvalue);
+            if (_isLastEmptyString && dvalue != 0)
+            {
+                _isLastEmptyString = false;
+            }
             if (_isLastEmptyString)
             {
                 SetTextBoxValue(string.Empty);
