@@ -47,6 +47,7 @@ namespace IxtaVan.Theme.Controls.SpinControl
         {
             // A full-width full stop is accepted as the decimal point.
             text = text.Replace('。', '.');
+            text = text.Replace('：', ':');
 
             double number;
             if (double.TryParse(text, out number))
