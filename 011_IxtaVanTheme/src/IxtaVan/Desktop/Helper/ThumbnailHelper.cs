@@ -89,10 +89,14 @@ namespace IxtaVan.Desktop.Helper
                 default:
                     break;
             }
+            Image bitmap = null;
+            Graphics picture = null;
+            try
+            {
             //新建一个bmp图片
-            Image bitmap = new Bitmap(ow, oh);
+            bitmap = new Bitmap(ow, oh);
             //新建一个画板
-            Graphics picture = Graphics.FromImage(bitmap);
+            picture = Graphics.FromImage(bitmap);
             //设置高质量差值法                        
             picture.InterpolationMode = InterpolationMode.HighQualityBicubic;
             //设置高质量，低速绘制            
@@ -104,8 +108,6 @@ namespace IxtaVan.Desktop.Helper
             // bitmap.
             picture.DrawImage(originalImage, new Rectangle(0, 0, ow, oh), new Rectangle(x, y, owidth, oheight),
                 GraphicsUnit.Pixel);
-            try
-            {
                 //以jpg格式保存缩略图
                 EncoderParameters pararms = new EncoderParameters();
                 long[] quality = new long[1];
@@ -201,10 +203,14 @@ namespace IxtaVan.Desktop.Helper
                 default:
                     break;
             }
+            Image img_BitMap = null;
+            Graphics gp = null;
+            try
+            {
             //新建一个bmp图片
-            Image img_BitMap = new Bitmap(ow, oh);
+            img_BitMap = new Bitmap(ow, oh);
             //新建一个画板
-            Graphics gp = Graphics.FromImage(img_BitMap);
+            gp = Graphics.FromImage(img_BitMap);
             //设置高质量差值法                        
             gp.InterpolationMode = InterpolationMode.HighQualityBicubic;
             //设置高质量，低速绘制            
@@ -214,8 +220,6 @@ namespace IxtaVan.Desktop.Helper
             gp.Clear(Color.Transparent);
             gp.DrawImage(img_OriginalImage, new Rectangle(0, 0, ow, oh), new Rectangle(x, y, owidth, oheight),
                 GraphicsUnit.Pixel);
-            try
-            {
                 //以jpg格式保存缩略图
                 EncoderParameters pararms = new EncoderParameters();
                 long[] quality = new long[1];
