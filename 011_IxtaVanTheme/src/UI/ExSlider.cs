@@ -167,17 +167,19 @@ public class ExSlider : Slider
     }
 
     /// <summary>
-    /// Maps the current Value to a pixel offset across ActualWidth, adds the drag distance, clamps
-    /// the sum to 0..ActualWidth and maps it back into the range. For example, with Minimum 0,
-    /// Maximum 100, Value 40 and width 200, the offset is 80; a drag of +30 gives 110, and 110 /
-    /// 200 * 100 yields 55.
+    /// Maps the current Value to a pixel offset across the travel width (ActualWidth minus
+    /// ThumbSize), adds the drag distance, clamps the sum to 0..travel width and maps it back into
+    /// the range. For example, with Minimum 0, Maximum 100, Value 40 and travel width 200, the
+    /// offset is 80; a drag of +30 gives 110, and 110 / 200 * 100 yields 55.
     /// </summary>
     private void _currentThumb_DragDelta(object sender, DragDeltaEventArgs e)
     {
         double value = Value;
         double horizontalMove = e.HorizontalChange;
-        double width = ActualWidth;
-        double valueMove = Math.Min(Math.Max(width * (value - Minimum) / (Maximum - Minimum) + horizontalMove, 0), ActualWidth) / ActualWidth * (Maximum - Minimum) + Minimum;
+        double width = ActualWidth - ThumbSize;
+        if (width <= 0)
+            return;
+        double valueMove = Math.Min(Math.Max(width * (value - Minimum) / (Maximum - Minimum) + horizontalMove, 0), width) / width * (Maximum - Minimum) + Minimum;
         // Slider coerces Value into Minimum..Maximum, and the change reaches OnPropertyChanged,
         // which re-arranges the children so the thumb follows.
         Value = valueMove;
