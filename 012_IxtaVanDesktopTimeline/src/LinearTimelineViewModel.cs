@@ -181,8 +181,8 @@ namespace IxtaVan.Desktop.Timeline
         public ObservableCollection<TagViewModel> Tags { get { return _tags; } set { _tags = value; OnPropertyChanged(nameof(Tags)); } }
 
         /// <summary>
-        /// Slide number, that is the position in the deck, of the slide whose markers are loaded.
-        /// It is 0 until the first slide is shown.
+        /// Unique slide Id, which stays with the slide when the deck is reordered, of the slide
+        /// whose markers are loaded. It is 0 until the first slide is shown.
         /// </summary>
         int _lastSlideId;
         /// <summary>
@@ -310,11 +310,11 @@ namespace IxtaVan.Desktop.Timeline
 
 
         /// <summary>
-        /// Ignored when the same slide number is passed again.
+        /// Ignored when the same slide is passed again.
         /// </summary>
         public void UpdateSlide(PowerPoint.Slide slide)
         {             
-            if(_lastSlideId== slide.SlideNumber)
+            if(_lastSlideId== slide.SlideID)
             {
                 return;
             }
@@ -327,7 +327,7 @@ namespace IxtaVan.Desktop.Timeline
 
 
             _lastSlide = slide;
-            _lastSlideId = slide.SlideNumber;
+            _lastSlideId = slide.SlideID;
 
             // Resets the view for each new slide: time 0, visible range 0 to 30 s, and a duration
             // value of 60 s.
