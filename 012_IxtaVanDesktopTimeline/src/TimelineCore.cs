@@ -151,14 +151,15 @@ namespace IxtaVan.Desktop.Timeline
             }
 
             var spidSet = GetShapeIdInSequence(sequence);
-            // Every shape on the slide is visited. Shapes the sequence uses get their nodes and an
-            // origin tag. The others lose all ES-prefixed tags, so data from an earlier save does
-            // not linger on them.
+            // Every shape on the slide is visited and loses all ES-prefixed tags, so data from an
+            // earlier save does not linger on it. Shapes the sequence uses then get their nodes and
+            // an origin tag.
             foreach (var spid in spidMap.Keys)
             {
                 Tags tags = spidMap[spid].Tags;
                 if (spidSet.Contains(spid))
                 {
+                    ClearShapeTag(tags);
                     // A group is selected whole when any of its children targets this shape;
                     // SaveGroupToShape then writes only those children.
                     var tmpArray = sequence.Nodes.Where(n => ContainSpid(n, spid)).ToArray();
