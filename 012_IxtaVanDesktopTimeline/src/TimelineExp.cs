@@ -36,7 +36,7 @@ namespace IxtaVan.Desktop.Timeline
             var rxMat = _rxxRegex.Value.Matches(exp);
             if (rxMat != null)
             {
-                for (var i = 0; i < rxMat.Count; i++)
+                for (var i = rxMat.Count - 1; i >= 0; i--)
                 {
                     var tmpRx = rxMat[i].Value;
                     if (tmpRx.Length == 1)
@@ -48,7 +48,7 @@ namespace IxtaVan.Desktop.Timeline
                         // 精细控制替换，不去修改原来的delay
                         // 因为这里的计算会在任务窗格修改的时候也执行
                         // 但是不应该修改动画的DelayTime值
-                        exp = exp.Replace(tmpRx, randExp);
+                        exp = exp.Substring(0, rxMat[i].Index) + randExp + exp.Substring(rxMat[i].Index + rxMat[i].Length);
                     }
                     else
                     {

@@ -18,6 +18,7 @@ namespace IxtaVan.Tests.Timeline
         [InlineData("r2", 0, 2)]
         [InlineData("1+rnd(0.5)", 1, 1.5)]
         [InlineData("r1。5*2", 0, 3)]
+        [InlineData("r1+r12", 0, 13)]
         public void RandomShorthandsStayWithinTheirBounds(string exp, double min, double max)
         {
             var seen = new System.Collections.Generic.HashSet<double>();
