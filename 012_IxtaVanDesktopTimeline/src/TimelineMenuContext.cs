@@ -229,10 +229,9 @@ namespace IxtaVan.Desktop.Timeline
             _makeLargerGroupEnable = hasGroup && groupCount + effectCount >= 2;
             _pickAwayFromGroupEnable = canPickAway;
             _ungroupEnable = hasGroup;
-            // Reads the gated properties rather than the fields, so the result depends on MenuType
-            // at the time of this call; setting MenuType later through UpdateNotify does not
-            // recompute it.
-            _groupVisible = MakeGroupEnable || MakeLargerGroupEnable || PickAwayFromGroupEnable || UngroupEnable;
+            // Reads the fields rather than the gated properties, so the result does not depend on
+            // MenuType at the time of this call; the GroupVisible getter applies the gate.
+            _groupVisible = _makeGroupEnable || _makeLargerGroupEnable || _pickAwayFromGroupEnable || _ungroupEnable;
             // Tri-state: all click-triggered gives true, all auto gives false, and mixed or empty
             // gives null. The option matching the current state is disabled, so an all-click
             // selection leaves only the auto entry enabled, and null enables both.

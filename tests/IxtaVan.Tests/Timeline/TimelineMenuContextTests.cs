@@ -77,5 +77,16 @@ namespace IxtaVan.Tests.Timeline
             Assert.False(tag.RenameEnable);
             Assert.False(tag.DeleteEnable);
         }
+
+        [Fact]
+        public void AnimationMenuAfterATagMenuShowsTheGroupEntries()
+        {
+            var menu = new TimelineMenuContext().UpdateTag(false);
+            menu.UpdateNotify(TimelineMenuType.Tag);
+
+            menu.UpdateAnimation(Sequence(), new[] { 1, 5 }).UpdateNotify(TimelineMenuType.Animation);
+
+            Assert.True(menu.GroupVisible);
+        }
     }
 }
