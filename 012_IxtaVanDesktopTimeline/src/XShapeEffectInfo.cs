@@ -5,6 +5,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace IxtaVan.Desktop.Timeline
@@ -15,8 +16,7 @@ namespace IxtaVan.Desktop.Timeline
     public class Tag
     {
         /// <summary>
-        /// Marker position, written with the default double-to-string conversion and read back with
-        /// double.Parse.
+        /// Marker position, written and read back in the invariant culture.
         /// </summary>
         public double Tick;
         public string Content;
@@ -35,7 +35,7 @@ namespace IxtaVan.Desktop.Timeline
         /// </summary>
         public static void SaveTag(Microsoft.Office.Interop.PowerPoint.Slide slide, IEnumerable<Tag> tags)
         {
-            slide.Tags.Add(TagTick, string.Join(",", tags.Select(t => t.Tick)));
+            slide.Tags.Add(TagTick, string.Join(",", tags.Select(t => t.Tick.ToString(CultureInfo.InvariantCulture))));
             slide.Tags.Add(TagContent, string.Join(";", tags.Select(t => t.Content)));
         }
 
@@ -54,7 +54,7 @@ namespace IxtaVan.Desktop.Timeline
 
             for (int i = 0; i < ticks.Length; i++)
             {
-                tags.Add(new Tag() { Tick = double.Parse(ticks[i]), Content = contents[i] });
+                tags.Add(new Tag() { Tick = double.Parse(ticks[i], CultureInfo.InvariantCulture), Content = contents[i] });
             }
             return tags;
         }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using IxtaVan.Core;
 using IxtaVan.Desktop.Models;
@@ -201,6 +202,23 @@ namespace IxtaVan.Tests.Timeline
             var markers = TagResolver.GetTag(slide).ToList();
             Assert.Equal(new[] { 1.5, 4 }, markers.Select(m => m.Tick));
             Assert.Equal(new[] { "intro", "end" }, markers.Select(m => m.Content));
+        }
+
+        [Fact]
+        public void TimeMarkersReadBackUnderACommaDecimalCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var slide = OfficeFake.Create<Slide>(new { Tags = FakeTags.Create() });
+                TagResolver.SaveTag(slide, new[] { new Tag { Tick = 1.5, Content = "intro" } });
+                Assert.Equal(1.5, Assert.Single(TagResolver.GetTag(slide)).Tick);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }
