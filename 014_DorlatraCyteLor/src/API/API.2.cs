@@ -88,7 +88,7 @@ namespace Dorlatra.CyteLor.API
 		/// </summary>
 		public static async Task<GetCommonPluginsResponseDto> GetCommonPlugins()
 		{
-			string url = "api/plugins/addPlugin";
+			string url = "api/plugins/getCommonPlugins";
 			// The POST is sent with no body. The send, the status check or the parse can throw,
 			// and the exception reaches the caller.
 			HttpRequestMessage request = new HttpRequestMessage(HttpMethod.Post, url);
