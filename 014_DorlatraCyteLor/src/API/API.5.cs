@@ -257,10 +257,11 @@ namespace Dorlatra.CyteLor.API
                 // throws a TaskCanceledException, which is not an HttpRequestException. It
                 // therefore lands in the general catch with its full text rather than the network
                 // message.
-                var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(5));
-                
-                var response = await PelremexHttpClient.SendAsync(request, cts.Token);
-                cts.Dispose();
+                HttpResponseMessage response;
+                using (var cts = new System.Threading.CancellationTokenSource(TimeSpan.FromSeconds(5)))
+                {
+                    response = await PelremexHttpClient.SendAsync(request, cts.Token);
+                }
 
                 response.EnsureSuccessStatusCode();
 
