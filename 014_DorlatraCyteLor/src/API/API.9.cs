@@ -581,20 +581,25 @@ namespace Dorlatra.CyteLor.API
                 var filePath = vo.FilePath;
                 var fileName = Path.GetFileName(filePath);
                 var fileBytes = File.OpenRead(filePath);
-
-                var token = vo.Token;
-                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                var content = new MultipartFormDataContent
+                try
                 {
-                    { new StreamContent(fileBytes), "file", fileName }
-                };
+                    var token = vo.Token;
+                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                    var content = new MultipartFormDataContent
+                    {
+                        { new StreamContent(fileBytes), "file", fileName }
+                    };
 
-                request.Content = content;
+                    request.Content = content;
 
-                var response = await _httpClient.SendAsync(request);
-                response.EnsureSuccessStatusCode();
-                fileBytes.Close();
-                return (await response.Content.ReadAsStringAsync()).ToPojo<UploadSoftwarePackageResponseDto>();
+                    var response = await _httpClient.SendAsync(request);
+                    response.EnsureSuccessStatusCode();
+                    return (await response.Content.ReadAsStringAsync()).ToPojo<UploadSoftwarePackageResponseDto>();
+                }
+                finally
+                {
+                    fileBytes.Close();
+                }
             }
             catch (Exception e)
             {
@@ -761,19 +766,25 @@ namespace Dorlatra.CyteLor.API
                 var filePath = vo.FilePath;
                 var fileName = Path.GetFileName(filePath);
                 var fileBytes = File.OpenRead(filePath);
-
-                var token = vo.Token;
-                var content = new MultipartFormDataContent
+                try
                 {
-                    { new StreamContent(fileBytes), "file", fileName }
-                };
+                    var token = vo.Token;
+                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                    var content = new MultipartFormDataContent
+                    {
+                        { new StreamContent(fileBytes), "file", fileName }
+                    };
 
-                request.Content = content;
+                    request.Content = content;
 
-                var response = await _httpClient.SendAsync(request);
-                response.EnsureSuccessStatusCode();
-                fileBytes.Close();
-                return (await response.Content.ReadAsStringAsync()).ToPojo<UploadResponseDto>();
+                    var response = await _httpClient.SendAsync(request);
+                    response.EnsureSuccessStatusCode();
+                    return (await response.Content.ReadAsStringAsync()).ToPojo<UploadResponseDto>();
+                }
+                finally
+                {
+                    fileBytes.Close();
+                }
             }
             catch (Exception e)
             {
