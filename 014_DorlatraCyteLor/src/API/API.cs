@@ -182,19 +182,21 @@ namespace Dorlatra.CyteLor.API
                 // empty string in the interpolation, giving a query that ends in channelCode= with
                 // nothing after it.
                 string uri = $"api/plugins/getChannelPlugins?channelCode={vo.ChannelCode}";
-                var request = new HttpRequestMessage(HttpMethod.Get, uri);
+                using (var request = new HttpRequestMessage(HttpMethod.Get, uri))
 
                 // GetAwaiter().GetResult() blocks the calling thread until the reply arrives. It
                 // rethrows the original exception rather than wrapping it in an
                 // AggregateException, so the catch below sees the real cause.
-                var response = Client.SendAsync(request).GetAwaiter().GetResult();
-                // A non-2xx status throws HttpRequestException here, so an error body is never
-                // parsed as the response type; that case also ends in the catch.
-                response.EnsureSuccessStatusCode();
-                string buffer = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-                // ToPojo turns the body text into the response type; if it throws, the catch
-                // converts that into a failure result as well.
-                return buffer.ToPojo<GetChannelPluginsResponseDto>();
+                using (var response = Client.SendAsync(request).GetAwaiter().GetResult())
+                {
+                    // A non-2xx status throws HttpRequestException here, so an error body is never
+                    // parsed as the response type; that case also ends in the catch.
+                    response.EnsureSuccessStatusCode();
+                    string buffer = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    // ToPojo turns the body text into the response type; if it throws, the catch
+                    // converts that into a failure result as well.
+                    return buffer.ToPojo<GetChannelPluginsResponseDto>();
+                }
             }
             catch (Exception e)
             {
@@ -240,12 +242,14 @@ namespace Dorlatra.CyteLor.API
                 // Same blocking pattern as GetChannelPluginsSync, keyed by PluginId. GetPluginById
                 // at the end of the class is the awaitable form of the same endpoint.
                 string uri = $"api/plugins/getPluginById?pluginId={vo.PluginId}";
-                var request = new HttpRequestMessage(HttpMethod.Get, uri);
+                using (var request = new HttpRequestMessage(HttpMethod.Get, uri))
 
-                var response = Client.SendAsync(request).GetAwaiter().GetResult();
-                response.EnsureSuccessStatusCode();
-                string buffer = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-                return buffer.ToPojo<GetPluginByIdResponseDto>();
+                using (var response = Client.SendAsync(request).GetAwaiter().GetResult())
+                {
+                    response.EnsureSuccessStatusCode();
+                    string buffer = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    return buffer.ToPojo<GetPluginByIdResponseDto>();
+                }
             }
             catch (Exception e)
             {
@@ -322,11 +326,13 @@ namespace Dorlatra.CyteLor.API
                 // give api/sys/addInstallInfo?macAddress=A1&channelCode=c&version=2.
                 string uri =
                     $"api/sys/addInstallInfo?macAddress={vo.DeviceCode}&channelCode={vo.ChannelCode}&version={vo.Version}";
-                var request = new HttpRequestMessage(HttpMethod.Get, uri);
-                var response = Client.SendAsync(request).GetAwaiter().GetResult();
-                response.EnsureSuccessStatusCode();
-                string buffer = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
-                return buffer.ToPojo<AddInstallInfoResponseDto>();
+                using (var request = new HttpRequestMessage(HttpMethod.Get, uri))
+                using (var response = Client.SendAsync(request).GetAwaiter().GetResult())
+                {
+                    response.EnsureSuccessStatusCode();
+                    string buffer = response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    return buffer.ToPojo<AddInstallInfoResponseDto>();
+                }
             }
             catch (Exception e)
             {
