@@ -37,13 +37,12 @@ namespace Dorlatra.CyteLor.Converters
             {
                 dtoTarget = Activator.CreateInstance(objectType) as BaseResponseDto;
                 PropertyInfo dataProperty = GetMarkedInfo(objectType, "data");
-                if (dataProperty is null)
+                if (dataProperty != null)
                 {
-                    return dtoTarget;
+                    // 从JSON中获取数据
+                    object dataValue = jDataObj.ToObject(dataProperty.PropertyType);
+                    dataProperty.SetValue(dtoTarget, dataValue);
                 }
-                // 从JSON中获取数据
-                object dataValue = jDataObj.ToObject(dataProperty.PropertyType);
-                dataProperty.SetValue(dtoTarget, dataValue);
             }
             else if (jDataObj?.Type == JTokenType.Object)
             {

@@ -1,5 +1,6 @@
 using Dorlatra.CyteLor.Common;
 using Dorlatra.CyteLor.Dto.Plugins;
+using Dorlatra.CyteLor.Dto.User;
 using Dorlatra.CyteLor.Dto.Wx;
 using Dorlatra.CyteLor.Extensions;
 using Dorlatra.CyteLor.Vo.Plugins;
@@ -28,6 +29,14 @@ namespace IxtaVan.Tests.Leaf
                 .ToPojo<GetChannelPluginsResponseDto>();
             Assert.Equal("ok", dto.Message);
             Assert.Equal(7, Assert.Single(dto.Data).PluginId);
+        }
+
+        [Fact]
+        public void DataArrayWithoutAMarkedPropertyKeepsTheStatus()
+        {
+            var dto = "{\"code\":200,\"message\":\"ok\",\"success\":true,\"data\":[]}".ToPojo<ModifyUserNameResponseDto>();
+            Assert.True(dto.Success);
+            Assert.Equal(ResultCode.SUCCESS, dto.Code);
         }
 
         [Fact]
