@@ -25,39 +25,58 @@ namespace Dorlatra.CyteLor.Helpers
         public static void Download(Uri uri, string localPath, DownloadProgressChangedEventHandler downloadEvents)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            WebClient.DownloadProgressChanged += downloadEvents;
-            WebClient.DownloadFile(uri, localPath);
-            WebClient.DownloadProgressChanged -= downloadEvents;
+            using (var webClient = new WebClient())
+            {
+                webClient.DownloadProgressChanged += downloadEvents;
+                try
+                {
+                    webClient.DownloadFile(uri, localPath);
+                }
+                finally
+                {
+                    webClient.DownloadProgressChanged -= downloadEvents;
+                }
+            }
         }
         public static async Task DownloadAsync(Uri uri, string localPath)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            await WebClient.DownloadFileTaskAsync(uri, localPath);
+            using (var webClient = new WebClient())
+            {
+                await webClient.DownloadFileTaskAsync(uri, localPath);
+            }
         }
         public static void Download(Uri uri, string localPath)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            WebClient.DownloadFile(uri, localPath);
+            using (var webClient = new WebClient())
+            {
+                webClient.DownloadFile(uri, localPath);
+            }
         }
         public static void DownloadUnsafe(Uri uri, string localPath)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             var httpUri = new Uri(uri.OriginalString.Replace("https://", "http://"));
-            WebClient.DownloadFile(httpUri, localPath);
+            using (var webClient = new WebClient())
+            {
+                webClient.DownloadFile(httpUri, localPath);
+            }
         }
         public static void DownloadClassic(Uri uri, string localPath)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
             var httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, uri);
-            HttpResponseMessage httpResponseMessage = HttpClient.SendAsync(httpRequestMessage).GetAwaiter().GetResult();
-
-            httpResponseMessage.EnsureSuccessStatusCode();
-
-            Stream readAsStreamAsync = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
-            using (var localFileStream = new FileStream(localPath, FileMode.Create))
+            using (HttpResponseMessage httpResponseMessage = HttpClient.SendAsync(httpRequestMessage).GetAwaiter().GetResult())
             {
-                readAsStreamAsync.CopyTo(localFileStream);
+                httpResponseMessage.EnsureSuccessStatusCode();
+
+                using (Stream readAsStreamAsync = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult())
+                using (var localFileStream = new FileStream(localPath, FileMode.Create))
+                {
+                    readAsStreamAsync.CopyTo(localFileStream);
+                }
             }
         }
         public static void DownloadClassicUnsafe(Uri uri, string localPath)
@@ -65,14 +84,15 @@ namespace Dorlatra.CyteLor.Helpers
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
             var httpRequestMessage = new HttpRequestMessage(HttpMethod.Get, uri);
-            HttpResponseMessage httpResponseMessage = HttpClient.SendAsync(httpRequestMessage).GetAwaiter().GetResult();
-
-            httpResponseMessage.EnsureSuccessStatusCode();
-
-            Stream readAsStreamAsync = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
-            using (var localFileStream = new FileStream(localPath, FileMode.Create))
+            using (HttpResponseMessage httpResponseMessage = HttpClient.SendAsync(httpRequestMessage).GetAwaiter().GetResult())
             {
-                readAsStreamAsync.CopyTo(localFileStream);
+                httpResponseMessage.EnsureSuccessStatusCode();
+
+                using (Stream readAsStreamAsync = httpResponseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult())
+                using (var localFileStream = new FileStream(localPath, FileMode.Create))
+                {
+                    readAsStreamAsync.CopyTo(localFileStream);
+                }
             }
         }
 
