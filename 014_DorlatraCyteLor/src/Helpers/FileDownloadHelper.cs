@@ -26,11 +26,18 @@ namespace Dorlatra.CyteLor.Helpers
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-            _client.Value.DownloadProgressChanged += downloadEvents;
-
-            _client.Value.DownloadFile(uri, localPath);
-
-            _client.Value.DownloadProgressChanged -= downloadEvents;
+            using (var client = new WebClient())
+            {
+                client.DownloadProgressChanged += downloadEvents;
+                try
+                {
+                    client.DownloadFile(uri, localPath);
+                }
+                finally
+                {
+                    client.DownloadProgressChanged -= downloadEvents;
+                }
+            }
 
         }
 
@@ -39,7 +46,10 @@ namespace Dorlatra.CyteLor.Helpers
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-            await _client.Value.DownloadFileTaskAsync(uri, localPath);
+            using (var client = new WebClient())
+            {
+                await client.DownloadFileTaskAsync(uri, localPath);
+            }
         }
 
 
@@ -47,7 +57,10 @@ namespace Dorlatra.CyteLor.Helpers
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-            _client.Value.DownloadFile(uri, localPath);
+            using (var client = new WebClient())
+            {
+                client.DownloadFile(uri, localPath);
+            }
         }
 
         /// <summary>
@@ -61,23 +74,26 @@ namespace Dorlatra.CyteLor.Helpers
 
             var newUri =new Uri(uri.OriginalString.Replace("https://", "http://"));
 
-            _client.Value.DownloadFile(newUri, localPath);
+            using (var client = new WebClient())
+            {
+                client.DownloadFile(newUri, localPath);
+            }
         }
 
         public static void DownloadClassic(Uri uri, string localPath)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-            var responseMessage = _httpClient.Value.SendAsync(
-                new HttpRequestMessage(HttpMethod.Get, uri)).GetAwaiter().GetResult();
-
-            responseMessage.EnsureSuccessStatusCode();
-
-            var readAsStream = responseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();
-
-            using (var fs = new FileStream(localPath, FileMode.Create))
+            using (var responseMessage = _httpClient.Value.SendAsync(
+                new HttpRequestMessage(HttpMethod.Get, uri)).GetAwaiter().GetResult())
             {
-                readAsStream.CopyTo(fs);
+                responseMessage.EnsureSuccessStatusCode();
+
+                using (var readAsStream = responseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult())
+                using (var fs = new FileStream(localPath, FileMode.Create))
+                {
+                    readAsStream.CopyTo(fs);
+                }
             }
         }
 
@@ -85,17 +101,17 @@ namespace Dorlatra.CyteLor.Helpers
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-            var responseMessage = _httpClient.Value.SendAsync(
+            using (var responseMessage = _httpClient.Value.SendAsync(
                 new HttpRequestMessage(HttpMethod.Get, uri)
-            ).GetAwaiter().GetResult();
-
-            responseMessage.EnsureSuccessStatusCode();
-
-            var readAsStream = responseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult();//远程流
-
-            using (var fs = new FileStream(localPath, FileMode.Create))
+            ).GetAwaiter().GetResult())
             {
-                readAsStream.CopyTo(fs);
+                responseMessage.EnsureSuccessStatusCode();
+
+                using (var readAsStream = responseMessage.Content.ReadAsStreamAsync().GetAwaiter().GetResult())//远程流
+                using (var fs = new FileStream(localPath, FileMode.Create))
+                {
+                    readAsStream.CopyTo(fs);
+                }
             }
         }
 
@@ -110,21 +126,21 @@ namespace Dorlatra.CyteLor.Helpers
             {
                 Download(uri, localPath);
             }
-            catch (Exception)
+            catch (Exception ex1)
             {
                 try
                 {
                     DownloadClassic(uri, localPath);
                 }
-                catch (Exception)
+                catch (Exception ex2)
                 {
                     try
                     {
                         DownloadClassicUnsafe(uri, localPath);
                     }
-                    catch (Exception)
+                    catch (Exception ex3)
                     {
-                        throw new WebException($"网络异常 uri {uri} localPath {localPath}");
+                        throw new WebException($"网络异常 uri {uri} localPath {localPath}", new AggregateException(ex1, ex2, ex3));
                     }
                 }
             }
