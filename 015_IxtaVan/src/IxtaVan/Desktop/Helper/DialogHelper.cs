@@ -33,9 +33,9 @@ namespace IxtaVan.Desktop.Helper
         public static string GetDialogId(Type type)
         {
             // The ID starts with the number of entries from ScreenHelper.GetScreens as two digits,
-            // e.g. 2 screens and a type named SettingsDialog give 02-SettingsDialog. Both branches
-            // build this same string, so the same dialog gets a different ID under a different
-            // monitor count.
+            // e.g. 2 screens and a type named SettingsDialog give 02-SettingsDialog. A non-empty
+            // DialogIDAttribute.ID replaces the type name after the prefix, so the same dialog
+            // gets a different ID under a different monitor count.
             var num = ScreenHelper.GetScreens().Length;
             var attr = type.GetCustomAttribute<DialogIDAttribute>();
             if (attr is null || string.IsNullOrWhiteSpace(attr.ID))
@@ -45,7 +45,7 @@ namespace IxtaVan.Desktop.Helper
             }
             else
             {
-                return $"{num:00}-{type.Name}";
+                return $"{num:00}-{attr.ID}";
             }
         }
 
