@@ -40,13 +40,13 @@ namespace IxtaVan.Desktop.OneScreen
                     PrimaryDPI = (float)uni.PrimaryDPI,//获取主副屏
                 });
             }
-            // The predicate sets IsPrimary and returns true, so FirstOrDefault stops at the first
-            // entry. Only Screens[0], in Screen.AllScreens order, is flagged, and no screen is
-            // flagged when the list is empty.
+            // The predicate flags the entry whose DeviceID matches Screen.PrimaryScreen, so
+            // FirstOrDefault stops at that entry. No screen is flagged when the list is empty
+            // or no entry matches.
             var primary = Screens.FirstOrDefault(sc =>
             {
-                sc.IsPrimary = true;
-                return true;
+                sc.IsPrimary = sc.DeviceID == Screen.PrimaryScreen?.DeviceName;
+                return sc.IsPrimary;
             });
             uni.Screens = Screens.ToArray();
             return uni;
