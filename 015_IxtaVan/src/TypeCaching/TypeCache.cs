@@ -48,14 +48,14 @@ namespace TypeCaching
                 //添加实例至map 并返回
                 InstanceCache cache = new InstanceCache(type);
                 // TryAdd fails only if another thread added the same type after the TryGetValue
-                // above, and that case throws instead of returning the other thread's cache.
+                // above, and that case returns the other thread's cache.
                 if (_underlyingData.TryAdd(type, cache))
                 {
                     return cache;
                 }
                 else//添加失败
                 {
-                    throw new Exception($"TypeCache.GetInstanceCache: map.TryAdd 添加实例失败 type {type} ");
+                    return _underlyingData[type];
                 }
             }
         }
