@@ -347,17 +347,17 @@ namespace TorriTro.TimeAxis
         {
             var d = GetFromHorizontalDelta(delta);
 
-            // Lower edge: EndPoint is reduced by the current StartPoint before StartPoint is set
-            // to 0.
+            // Lower edge: StartPoint is set to 0 first, then EndPoint is set to the kept span.
             if (this.StartPoint + d < 0)
             {
-                this.EndPoint -= StartPoint;
+                var diff = this.EndPoint - this.StartPoint;
                 this.StartPoint = 0;
+                this.EndPoint = diff;
             }
             else
             {
-                this.EndPoint += d;
                 this.StartPoint += d;
+                this.EndPoint += d;
             }
         }
 
@@ -371,8 +371,8 @@ namespace TorriTro.TimeAxis
             {
                 var diff = this.EndPoint - this.StartPoint;
 
-                this.StartPoint = this.Duration - diff;
                 this.EndPoint = this.Duration;
+                this.StartPoint = this.Duration - diff;
             }
             else
             {
@@ -393,13 +393,14 @@ namespace TorriTro.TimeAxis
 
             if (this.StartPoint + d < 0)
             {
-                this.EndPoint -= StartPoint;
+                var diff = this.EndPoint - this.StartPoint;
                 this.StartPoint = 0;
+                this.EndPoint = diff;
             }
             else
             {
-                this.EndPoint += d;
                 this.StartPoint += d;
+                this.EndPoint += d;
             }
         }
 
@@ -410,8 +411,8 @@ namespace TorriTro.TimeAxis
             if (this.EndPoint + d > this.Duration)
             {
                 var diff = this.EndPoint - this.StartPoint;
-                this.StartPoint = this.Duration - diff;
                 this.EndPoint = this.Duration;
+                this.StartPoint = this.Duration - diff;
             }
             else
             {
@@ -684,7 +685,7 @@ namespace TorriTro.TimeAxis
                     var start = customSlider.StartPoint;
                     var end = customSlider.EndPoint;
 
-                    if (start > duration)
+                    if (start > duration - MinInterval)
                     {
                         customSlider.StartPoint = duration - MinInterval;
                         customSlider.InvalidateProperty(StartPointProperty);
