@@ -75,8 +75,10 @@ namespace TorriTro.TimeAxis
 
         protected override Size MeasureOverride(Size constraint)
         {
-            // The desired size is the whole available constraint.
-            return constraint;
+            // The desired size is the whole available constraint, or MinMeasureSize where it is unbounded.
+            double width = double.IsInfinity(constraint.Width) ? MinMeasureSize : constraint.Width;
+            double height = double.IsInfinity(constraint.Height) ? MinMeasureSize : constraint.Height;
+            return new Size(width, height);
         }
 
         protected override Size ArrangeOverride(Size arrangeBounds)
