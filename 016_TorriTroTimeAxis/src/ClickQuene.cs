@@ -16,7 +16,7 @@ namespace TorriTro.TimeAxis
         public Point Point;
 
         /// <summary>
-        /// Fails on a null item, a distance above mouseDelta, or obj1 minus obj2 above intervalMs.
+        /// Fails on a null item, a distance above mouseDelta, or a time gap between them above intervalMs.
         /// Example: (0,0) and (0.6,0.8) are 1.0 apart, which passes a limit of 1.
         /// </summary>
         public static bool IsSimilar(ClickQueueItem obj1, ClickQueueItem obj2, double intervalMs, double mouseDelta)
@@ -33,7 +33,7 @@ namespace TorriTro.TimeAxis
                 return false;
 
             // 考虑时间间隔
-            var intervalSec = (obj1.DateTime - obj2.DateTime).TotalMilliseconds;
+            var intervalSec = Math.Abs((obj1.DateTime - obj2.DateTime).TotalMilliseconds);
             if (intervalSec > intervalMs)
                 return false;
 
@@ -43,7 +43,7 @@ namespace TorriTro.TimeAxis
 
     public class ClickQuene
     {
-        public const double IntervalMillSecond = 2;
+        public const double IntervalMillSecond = 500;
         public const double MouseDeltaLength = 1;
         public event EventHandler OnDoubleClick;
         public event EventHandler OnSingleClick;
