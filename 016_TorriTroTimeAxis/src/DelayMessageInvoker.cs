@@ -55,8 +55,8 @@ namespace TorriTro.TimeAxis
         }
 
         /// <summary>
-        /// Start calls this only when no loop is running, so the old source is disposed before it
-        /// is replaced.
+        /// Start calls this when no loop is running, or when the running loop was stopped and will
+        /// read the new source instead. The old source is disposed before it is replaced.
         /// </summary>
         private void CreateCancellationTokenSource()
         {
@@ -77,7 +77,7 @@ namespace TorriTro.TimeAxis
             _tempSender = sender;
 
             // A running loop already reads _last and _tempSender, so only those two fields change
-            // while it runs.
+            // while it runs, unless it was stopped and has not yet seen the cancellation.
             if (_waitTask == null)
             {
                 CreateCancellationTokenSource();
@@ -89,6 +89,10 @@ namespace TorriTro.TimeAxis
                 {
                     CreateCancellationTokenSource();
                     _waitTask = Task.Run(DelayTrigger);
+                }
+                else if (_cancellationTokenSource.IsCancellationRequested)
+                {
+                    CreateCancellationTokenSource();
                 }
             }
         }
@@ -114,6 +118,9 @@ namespace TorriTro.TimeAxis
                     catch (Exception)
                     {
                     }
+
+                    if (_last + _interval != time)
+                        continue;
 
                     _cancellationTokenSource?.Cancel();
                     return;
