@@ -416,13 +416,14 @@ namespace TorriTro.TimeAxis
             TimeSpan change = GetFromHorizontalDelta(delta);
             if (this.StartPoint + change < TimeSpan.Zero)
             {
-                this.EndPoint -= this.StartPoint;
+                TimeSpan startTime = this.StartPoint;
                 this.StartPoint = TimeSpan.Zero;
+                this.EndPoint -= startTime;
             }
             else
             {
-                this.EndPoint += change;
                 this.StartPoint += change;
+                this.EndPoint += change;
             }
         }
 
@@ -437,8 +438,8 @@ namespace TorriTro.TimeAxis
             if (this.EndPoint + change > this.Duration)
             {
                 TimeSpan rangeTime = this.EndPoint - this.StartPoint;
-                this.StartPoint = this.Duration - rangeTime;
                 this.EndPoint = this.Duration;
+                this.StartPoint = this.Duration - rangeTime;
             }
             else
             {
@@ -455,13 +456,14 @@ namespace TorriTro.TimeAxis
             TimeSpan change = GetFromVerticalDelta(delta);
             if (this.StartPoint + change < TimeSpan.Zero)
             {
-                this.EndPoint -= this.StartPoint;
+                TimeSpan startTime = this.StartPoint;
                 this.StartPoint = TimeSpan.Zero;
+                this.EndPoint -= startTime;
             }
             else
             {
-                this.EndPoint += change;
                 this.StartPoint += change;
+                this.EndPoint += change;
             }
         }
 
@@ -474,8 +476,8 @@ namespace TorriTro.TimeAxis
             if (this.EndPoint + change > this.Duration)
             {
                 TimeSpan rangeTime = this.EndPoint - this.StartPoint;
-                this.StartPoint = this.Duration - rangeTime;
                 this.EndPoint = this.Duration;
+                this.StartPoint = this.Duration - rangeTime;
             }
             else
             {
@@ -750,7 +752,7 @@ namespace TorriTro.TimeAxis
             var startTime = element.StartPoint;
             var endTime = element.EndPoint;
 
-            if (startTime > duration)
+            if (startTime + CommonData.MinInterval > duration)
             {
                 element.StartPoint = duration - CommonData.MinInterval;
                 element.InvalidateProperty(DuoSlider.StartPointProperty);
