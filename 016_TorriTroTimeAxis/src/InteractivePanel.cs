@@ -237,9 +237,10 @@ namespace TorriTro.TimeAxis
             {
                 var head = _items.Take(index).Where(i => !_selectedItems.Contains(i)).ToArray();
                 var tail = _items.Skip(index).Where(i => !_selectedItems.Contains(i)).ToArray();
+                var moved = _selectedItems.OrderBy(i => _items.IndexOf(i)).ToArray();
                 _items.Clear();
                 _items.AddRange(head);
-                _items.AddRange(_selectedItems);
+                _items.AddRange(moved);
                 _items.AddRange(tail);
             }
         }
@@ -250,8 +251,9 @@ namespace TorriTro.TimeAxis
         private void ResortToFirst()
         {
             var otherItems = _items.Where(i => !_selectedItems.Contains(i)).ToArray();
+            var moved = _selectedItems.OrderBy(i => _items.IndexOf(i)).ToArray();
             _items.Clear();
-            _items.AddRange(_selectedItems);
+            _items.AddRange(moved);
             _items.AddRange(otherItems);
         }
 
@@ -261,9 +263,10 @@ namespace TorriTro.TimeAxis
         private void ResortToTail()
         {
             var otherItems = _items.Where(i => !_selectedItems.Contains(i)).ToArray();
+            var moved = _selectedItems.OrderBy(i => _items.IndexOf(i)).ToArray();
             _items.Clear();
             _items.AddRange(otherItems);
-            _items.AddRange(_selectedItems);
+            _items.AddRange(moved);
         }
         #endregion
 
@@ -413,6 +416,13 @@ namespace TorriTro.TimeAxis
 
         public void Clear()
         {
+            foreach (var item in _items)
+            {
+                item.IsSelected = false;
+                item.OnVerticalDrag -= Item_OnVerticalDrag;
+                item.OnClick -= Item_OnClick;
+                base.RemoveVisualChild(item);
+            }
             _items.Clear();
             _selectedItems.Clear();
         }
