@@ -84,6 +84,7 @@ namespace TorriTro.TimeAxis
             _currentPoint = point;
             // Resets the wrap count so that each drag is measured from zero.
             _currentPassedScreenId = 0;
+            _distance = 0;
             UpdateScreen();
         }
 
