@@ -62,7 +62,7 @@ namespace IxtaVan.Core
 
         public override int GetHashCode()
         {
-            return this.Blue << 16 + this.Green << 8 + this.Red;
+            return (this.Blue << 16) + (this.Green << 8) + this.Red;
         }
 
         public override string ToString()
