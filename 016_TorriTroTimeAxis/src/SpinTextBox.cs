@@ -66,8 +66,8 @@ namespace TorriTro.TimeAxis
         private MouseWatcher _mouseWatcher;
 
         /// <summary>
-        /// Created lazily from SpinValueType; both places that create it check for null, so a later
-        /// change of SpinValueType does not replace it.
+        /// Created lazily from SpinValueType; a later change of SpinValueType replaces it with one
+        /// for the new type.
         /// </summary>
         protected SpinTextBoxDisplayTextConverter _displayTextConverter;
 
@@ -214,8 +214,9 @@ namespace TorriTro.TimeAxis
         /// </summary>
         private void DataContextPropertyChanged(object sender, PropertyChangedEventArgs e)
         {
-            // Only the property named by PropertyPath, compared without case, refreshes the text.
-            if (e.PropertyName.Equals(this.PropertyPath, StringComparison.OrdinalIgnoreCase))
+            // The property named by PropertyPath, compared without case, or a change of all
+            // properties (null or empty name) refreshes the text.
+            if (string.IsNullOrEmpty(e.PropertyName) || string.Equals(e.PropertyName, this.PropertyPath, StringComparison.OrdinalIgnoreCase))
             {
                 UpdateToTextBox();
             }
@@ -392,7 +393,8 @@ namespace TorriTro.TimeAxis
             }
             else if (e.Property == SpinValueTypeProperty)
             {
-                // A converter is created only if none exists; the text is refreshed either way.
+                // The converter is rebuilt for the new value type; the text is refreshed either way.
+                this._displayTextConverter = null;
                 if (this._displayTextConverter == null)
                 {
                     var valueType = (SpinValueEnum)e.NewValue;
@@ -533,7 +535,10 @@ namespace TorriTro.TimeAxis
             this.RaiseLazyValueChanged(value);
             // The reported value is read back from the source after the commit, not taken from the
             // typed text.
-            OnEditCompleted?.Invoke(this, new SpinTextBoxEditCompletedArguments() { NewValue = TimeSpan.FromSeconds(value), RawString = edittedText });
+            if (!double.IsNaN(value))
+            {
+                OnEditCompleted?.Invoke(this, new SpinTextBoxEditCompletedArguments() { NewValue = TimeSpan.FromSeconds(value), RawString = edittedText });
+            }
         }
         #region UPDATE
         /// <summary>
@@ -551,6 +556,7 @@ namespace TorriTro.TimeAxis
             if (this._isLastEmptyString)
             {
                 this.SetTextBoxValue(string.Empty);
+                this._isLastEmptyString = false;
             }
             else
             {
