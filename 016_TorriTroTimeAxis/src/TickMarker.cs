@@ -122,9 +122,7 @@ namespace TorriTro.TimeAxis
             var endBound = Math.Ceiling(endPoint.TotalSeconds);
 
             // Example: window 12.3–47.8 s gives bounds 12 and 48 and a span of 36, so the step is
-            // 1. The alignment below leaves 12, and the ticks run from 13 to 47. With a step of
-            // about 0.4 and a bound of 7, the remainder of about 0.2 moves the first candidate to
-            // 6.8.
+            // 1. The alignment below leaves 12, and the ticks run from 13 to 47.
             var step = this.GetStep((int)startBound, (int)endBound);
             //!!!需要保证 工作在单位变化之前
             startBound -= startBound % step;
@@ -176,7 +174,7 @@ namespace TorriTro.TimeAxis
             var deltaSeconds = (double)(endBoundInt - starSeconds);
 
             // The step is picked from the span by fixed thresholds: 36 s gives 1, 120 s gives
-            // 0.4f, which widens to a double slightly above 0.4, and 1800 s gives 3.
+            // 1, and 1800 s gives 3.
             if (deltaSeconds >= 25 * 60)
             {
                 return 3d;
@@ -187,7 +185,7 @@ namespace TorriTro.TimeAxis
             }
             if (deltaSeconds >= 60)
             {
-                return 0.4f;
+                return 1d;
             }
             if (deltaSeconds >= 30)
             {
