@@ -443,7 +443,7 @@ namespace TorriTro.TimeAxis
 
         /// <summary>
         /// Auto-scroll loop for row dragging. Each pass stops on the abort flag or on a missing or
-        /// cancelled token. Otherwise it synchronously asks the UI thread to scroll. The rows
+        /// cancelled token. Otherwise it asynchronously asks the UI thread to scroll. The rows
         /// scroll up by AutoScrollUnit while the pointer is above the bottom of the tick strip, and
         /// down while it is below the top of the horizontal scroller. The offset up is floored at
         /// zero. Each pass then sleeps TempUpdateMouseThreadInterval.
@@ -459,7 +459,7 @@ namespace TorriTro.TimeAxis
                     _tempInformationControlUpdateMouseThreadCancellationTokenSource.IsCancellationRequested)
                     return;
 
-                Application.Current.Dispatcher.Invoke(() =>
+                Application.Current.Dispatcher.InvokeAsync(() =>
                 {
                     // Returning here only ends this pass; the loop keeps polling until the token
                     // is cancelled or the abort flag is set.
@@ -542,11 +542,11 @@ namespace TorriTro.TimeAxis
         private void Control_XDragCompleted(object sender, EventArgs e)
         {
             _tempInformationControlUpdateMouseThreadCancellationTokenSource?.Cancel();
+            (sender as FrameworkElement)?.ReleaseMouseCapture();
             if (_tempTargetInsertIndex == null)
                 return;
             if (EffectRange == null)
                 return;
-            (sender as FrameworkElement)?.ReleaseMouseCapture();
 
             switch (_tempEffectRangeUnityValue)
             {
@@ -782,7 +782,8 @@ namespace TorriTro.TimeAxis
         /// Starts a row drag. It resets the insert index, then fixes the selection and snapshots
         /// through the core method, and remembers the dragged control for the timer. The token must
         /// be replaced before the thread starts or resumes, or the loop would see the old cancelled
-        /// token and exit at once. The thread is resumed if suspended and started if never run.
+        /// token and exit at once. The thread is resumed if suspended, started if never run, and
+        /// replaced by a new thread if it has stopped.
         /// </summary>
         private void Control_XDragStarted(object sender, EventArgs e)
         {
@@ -807,6 +808,11 @@ namespace TorriTro.TimeAxis
             }
             else if (_tempInformationControlUpdateMouseThread.ThreadState == System.Threading.ThreadState.Unstarted)
             {
+                _tempInformationControlUpdateMouseThread.Start();
+            }
+            else if (_tempInformationControlUpdateMouseThread.ThreadState == System.Threading.ThreadState.Stopped)
+            {
+                _tempInformationControlUpdateMouseThread = new Thread(InformationControlUpdateMouseThreadMethod);
                 _tempInformationControlUpdateMouseThread.Start();
             }
 
@@ -944,10 +950,7 @@ namespace TorriTro.TimeAxis
                 _tempInformationControlUpdateMouseThread.Start();
             }
 
-            do
-            {
-
-            } while (_tempInformationControlUpdateMouseThread.ThreadState != System.Threading.ThreadState.Stopped);
+            _tempInformationControlUpdateMouseThread.Join();
         }
 
 
