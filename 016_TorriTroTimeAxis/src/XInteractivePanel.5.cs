@@ -154,6 +154,9 @@ namespace TorriTro.TimeAxis
                     break;
             }
 
+            // Signalled once more in case the worker parks after the state was read above; the
+            // event stays set until it waits, so it wakes, sees the flag and returns.
+            _tempSelectionRangeUpdateMouseThreadWake.Set();
             do
             {
 
@@ -435,8 +438,8 @@ namespace TorriTro.TimeAxis
         /// <summary>
         /// Start work shared by all four thumbs. With no effect range it returns before touching
         /// anything. Otherwise it captures the mouse so that deltas keep arriving outside the
-        /// thumb, and snapshots the nodes to move. It then wakes or starts the mouse-follow thread
-        /// and installs a fresh cancellation token for the thread's loop to check. Last, it loads
+        /// thumb, and snapshots the nodes to move. It then installs a fresh cancellation token for
+        /// the thread's loop to check and wakes or starts the mouse-follow thread. Last, it loads
         /// snap points from the effect range.
         /// </summary>
         private void Selection_DragStarted(object sender, DragStartedEventArgs e)
@@ -453,6 +456,7 @@ namespace TorriTro.TimeAxis
             }
             thumb.CaptureMouse();
             LoadTempSelectionControlNodes();
+            _tempSelectionRangeUpdateMouseThreadCancellationTokenSource = new CancellationTokenSource();
 
             switch (_tempSelectionRangeUpdateMouseThread.ThreadState)
             {
@@ -465,7 +469,6 @@ namespace TorriTro.TimeAxis
                 default:
                     break;
             }
-            _tempSelectionRangeUpdateMouseThreadCancellationTokenSource = new CancellationTokenSource();
             UpdateAbsorbPoints(EffectRange.ToArray());
         }
         /// <summary>
