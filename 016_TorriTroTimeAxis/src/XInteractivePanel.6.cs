@@ -643,7 +643,7 @@ namespace TorriTro.TimeAxis {
 
 				// Converts both Y values to content offsets below the tick area, so rows can be
 				// found regardless of scrolling.
-				var absoluteOffsetStart = startOffset + start.Y - tickAreaHeight;
+				var absoluteOffsetStart = currentOffset + start.Y - tickAreaHeight;
 				var absoluteOffsetEnd = currentOffset + current.Y - tickAreaHeight;
 				var rectStart = Math.Min(absoluteOffsetStart, absoluteOffsetEnd);
 				var rectEnd = Math.Max(absoluteOffsetStart, absoluteOffsetEnd);
