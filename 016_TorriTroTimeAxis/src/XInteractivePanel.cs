@@ -876,6 +876,8 @@ namespace TorriTro.TimeAxis
                 pair.Control.DragDelta -= Control_DragDelta;
                 pair.Control.XDoubleClicked -= Control_XDoubleClicked;
                 pair.Control.XDragStarted -= Control_XDragStarted;
+                pair.Control.XMouseEnter -= Control_XMouseEnter;
+                pair.Control.XMouseLeave -= Control_XMouseLeave;
                 pair.Track = null;
                 pair.Control = null;
                 for (int childIndex = 0; childIndex < pair.Children.Count; childIndex++)
