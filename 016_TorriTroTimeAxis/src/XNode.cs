@@ -657,8 +657,8 @@ namespace TorriTro.TimeAxis
             {
                 TimeRangeData v = c.GetTimeRangeData();
 
-                double localStartValue = (v.Start - oldStart) / oldDur;
-                double localEndValue = (v.End - oldStart) / oldDur;
+                double localStartValue = oldDur == 0 ? 0 : (v.Start - oldStart) / oldDur;
+                double localEndValue = oldDur == 0 ? 0 : (v.End - oldStart) / oldDur;
                 double newStart = rangeData.Start + newDur * localStartValue;
                 double newEnd = rangeData.Start + newDur * localEndValue;
 

@@ -61,6 +61,18 @@ namespace IxtaVan.Tests.TimeAxis
         }
 
         [Fact]
+        public void GroupOfInstantsMovesToTheTargetStart()
+        {
+            var group = new XGroup { UID = 3 };
+            group.Children.Add(Effect(1, 5, 5));
+            group.Children.Add(Effect(2, 5, 5));
+
+            group.SetTimeRangeData(new TimeRangeData(1, 3));
+
+            Assert.All(group.Children, c => AssertRange(1, 1, c.GetTimeRangeData()));
+        }
+
+        [Fact]
         public void SelectionIsMovedAndStretchedAsOneBlock()
         {
             XNode[] nodes = { Effect(1, 2, 4), Effect(2, 4, 6) };
