@@ -641,7 +641,7 @@ namespace TorriTro.TimeAxis
                 nodeGroup.UID = ++maxUID;
                 nodeGroup.DisplayName = string.Format("组合 {0}", id);
                 if (nameDic.TryGetValue(id, out string name))
-                    nodeGroup.DisplayName = lst.First().DisplayName;
+                    nodeGroup.DisplayName = name;
                 nodeGroup.Children.AddRange(lst);
                 groups.Add(nodeGroup);
             }
