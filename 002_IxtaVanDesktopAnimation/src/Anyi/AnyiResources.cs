@@ -74,7 +74,8 @@ namespace IxtaVan.Desktop.Animation.Anyi
                 case PackUrlEnum.LocalPath:
                     // The URL is passed straight to the Uri constructor, so LocalPath values must
                     // be absolute paths or full URIs.
-                    return new BitmapImage(new Uri(packResource.URL));
+                    try { return new BitmapImage(new Uri(packResource.URL)); }
+                    catch (IOException) { return null; }
                 case PackUrlEnum.RawData:
                     return ImageHelper.CreateImageSource(packResource.Raw, ImageQuality.High);
             }
