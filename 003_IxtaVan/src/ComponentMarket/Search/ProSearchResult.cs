@@ -49,8 +49,8 @@ namespace ComponentMarket.Search
         }
 
         /// <summary>
-        /// The page number sent with the next request; it starts at 1 and goes up by one only after
-        /// a page that yields at least one item.
+        /// The page number sent with the next request; it starts at 1 and goes up by one after each
+        /// page that returned rows, even when none of them was usable.
         /// </summary>
         private int _currentPage = 1;
         public int GetPageIndex()
@@ -178,15 +178,16 @@ namespace ComponentMarket.Search
                 this._isLoadMorePluginLocker = false;
                 return;
             }
-            // Rows with a blank Url are dropped, so a page where every row is blank is handled as
-            // an empty result.
+            // Rows with a blank Url are dropped; a page where every row is blank counts as an empty
+            // result only while the gallery holds no items, and the page index moves past it.
             dto.Rows = dto.Rows.Where(i => !string.IsNullOrWhiteSpace(i.Url)).ToArray();
             if (dto.Rows.Length == 0)
             {
                 Logger.Warn($"{nameof(ProSearchResult)}.AppendNextPage: {this} dto.rows length is 0");
                 ComponentMarketEventArgs.SendNotice("消息", "无法搜索到相应内容……");
-                this.IsEmpty = true;
-                this.HasMoreComponentsInGallery = false;
+                this.IsEmpty = this.ComponentsInGallery.Count == 0;
+                this.SetPageIndex(this.GetPageIndex() + 1);
+                this.HasMoreComponentsInGallery = this.HasMorePages();
                 this._isLoadMorePluginLocker = false;
                 return;
             }
