@@ -131,9 +131,11 @@ namespace IxtaVan.Core.Animation
             dynamic start = this.From;
             dynamic end = this.To;
 
-            // Progress fraction, not clamped above 1: with Delay 1, Duration 2 and second 2, sec
+            // Progress fraction, capped at 1: with Delay 1, Duration 2 and second 2, sec
             // is 0.5, so From 0.2 and To 0.6 give 0.4.
             float sec = (second - delay) / duration;
+            if (sec > 1)
+                sec = 1;
 
             double evaluatedValue = (end - start) * sec + start;
 
