@@ -6,7 +6,9 @@
  * BezierCurveHelper for C and c nodes. SVGCNode.GetReverseHandles supports path reversal by
  * reordering its handle pairs.
  */
+using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace IxtaVan.Core.SVG
@@ -202,7 +204,7 @@ namespace IxtaVan.Core.SVG
     {
         public override string ToString()
         {
-            return $"M {this.X} {this.Y}";
+            return FormattableString.Invariant($"M {this.X} {this.Y}");
         }
     }
 
@@ -210,7 +212,7 @@ namespace IxtaVan.Core.SVG
     {
         public override string ToString()
         {
-            return $"m {this.X} {this.Y}";
+            return FormattableString.Invariant($"m {this.X} {this.Y}");
         }
     }
 
@@ -242,7 +244,7 @@ namespace IxtaVan.Core.SVG
 
         public override string ToString()
         {
-            return $"C {string.Join(" ",Handles)} {this.X} {this.Y}";
+            return FormattableString.Invariant($"C {string.Join(" ", Handles.Select(h => h.ToString(CultureInfo.InvariantCulture)))} {this.X} {this.Y}");
         }
 
         /// <summary>
@@ -301,7 +303,7 @@ namespace IxtaVan.Core.SVG
 
         public override string ToString()
         {
-            return $"C {string.Join(" ", Handles)} {this.X} {this.Y}";
+            return FormattableString.Invariant($"C {string.Join(" ", Handles.Select(h => h.ToString(CultureInfo.InvariantCulture)))} {this.X} {this.Y}");
         }
     }
 
@@ -310,7 +312,7 @@ namespace IxtaVan.Core.SVG
     {
         public override string ToString()
         {
-            return $"L {this.X} {this.Y}";
+            return FormattableString.Invariant($"L {this.X} {this.Y}");
         }
     }
 
@@ -319,7 +321,7 @@ namespace IxtaVan.Core.SVG
     {
         public override string ToString()
         {
-            return $"l {this.X} {this.Y}";
+            return FormattableString.Invariant($"l {this.X} {this.Y}");
         }
     }
 
