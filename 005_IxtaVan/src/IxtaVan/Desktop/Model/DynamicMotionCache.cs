@@ -184,10 +184,10 @@ namespace IxtaVan.Desktop.Model
                         case MotionDirection.AsStart:
                             // The path starts at the shape's current position (0 0) and ends at
                             // the anchor offset.
-                            motion.Path = $"M 0 0 L {x} {y}";
+                            motion.Path = System.FormattableString.Invariant($"M 0 0 L {x} {y}");
                             break;
                         case MotionDirection.AsEnd:
-                            motion.Path = $"M {-x} {-y} L 0 0";
+                            motion.Path = System.FormattableString.Invariant($"M {-x} {-y} L 0 0");
                             break;
                     }
                 });
