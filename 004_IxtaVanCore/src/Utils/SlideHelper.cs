@@ -74,8 +74,8 @@ namespace IxtaVan.Core.Utils
                     var docWnd = (slide.Parent as Presentation).Windows._Index(1) as DocumentWindow;
                     docWnd.Activate();
                     docWnd.Selection.Unselect();
-                    // GotoSlide takes a position, not an ID, hence SlideNumber.
-                    docWnd.View.GotoSlide(slide.SlideNumber);
+                    // GotoSlide takes a position, not an ID, hence SlideIndex.
+                    docWnd.View.GotoSlide(slide.SlideIndex);
 
                     // 遍历所有Shape检查是否ID吻合
                     foreach (Shape shape in slide.Shapes)
