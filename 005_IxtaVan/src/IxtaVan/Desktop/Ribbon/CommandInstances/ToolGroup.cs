@@ -328,7 +328,7 @@ namespace IxtaVan.Desktop.Ribbon.CommandInstances
 
             // The slide number is read before Close, because the window and its view go away with
             // the presentation.
-            var index = (args.Application.ActiveWindow.View.Slide as Slide).SlideNumber;
+            var index = (args.Application.ActiveWindow.View.Slide as Slide).SlideIndex;
             var oldPath = string.Empty;
             if (hasFileSuffix)
             {
