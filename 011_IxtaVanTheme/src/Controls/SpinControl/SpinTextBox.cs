@@ -629,7 +629,10 @@ namespace IxtaVan.Theme.Controls.SpinControl
             var data = GetDataFromDataContext();
             RaiseValueOnEditCompleted(data);
             RaiseLazyValueChanged(data);
-            OnEditCompleted?.Invoke(this, new SpinTextBoxEditCompletedArguments {NewValue = TimeSpan.FromSeconds(data), RawString = rawText});
+            if (!double.IsNaN(data))
+            {
+                OnEditCompleted?.Invoke(this, new SpinTextBoxEditCompletedArguments {NewValue = TimeSpan.FromSeconds(data), RawString = rawText});
+            }
         }
 
         /// <summary>
