@@ -1,6 +1,0 @@
-namespace Dorlatra.CyteLor.Dto.Draw
-{
-    public class BuyDrawPackageResponseDto : BaseResponseDto
-    {
-    }
-}

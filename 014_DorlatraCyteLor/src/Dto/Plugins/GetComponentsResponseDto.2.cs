@@ -1,7 +1,0 @@
-namespace Dorlatra.CyteLor.Dto.Plugins
-{
-    public class GetComponentsResponseDto : BaseResponseDto
-    {
-
-    }
-}

@@ -1,6 +1,0 @@
-namespace Dorlatra.CyteLor.Dto.Plugins
-{
-    public class UploadPluginFileResponseDto : BaseResponseDto
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace Dorlatra.CyteLor.Dto.Sys
-{
-    public class AddInstallInfoResponseDto : BaseResponseDto
-    {
-    }
-}

@@ -1,6 +1,0 @@
-namespace Dorlatra.CyteLor.Helpers
-{
-    public class InternetHelper
-    {
-    }
-}
