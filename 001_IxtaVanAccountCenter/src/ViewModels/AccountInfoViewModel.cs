@@ -53,7 +53,7 @@ namespace IxtaVan.AccountCenter.ViewModels
         private string _uid;
         private Uri _avatarUri;
         private bool _isMember;
-        private bool _hasPassword;
+        private bool _passwordIsNull;
         private string _phoneNumber;
         private string _weixinName;
         private DateTime _createTime;
@@ -93,10 +93,10 @@ namespace IxtaVan.AccountCenter.ViewModels
             set => SetProperty(ref _isMember, value);
         }
 
-        public bool HasPassword
+        public bool PasswordIsNull
         {
-            get => _hasPassword;
-            set => SetProperty(ref _hasPassword, value);
+            get => _passwordIsNull;
+            set => SetProperty(ref _passwordIsNull, value);
         }
 
         public string PhoneNumber
@@ -185,7 +185,7 @@ namespace IxtaVan.AccountCenter.ViewModels
             UID = userInfo.UID;
             AvatarUri = userInfo.Avatar;
             IsMember = userInfo.IsMember;
-            HasPassword = userInfo.PasswordIsNull;
+            PasswordIsNull = userInfo.PasswordIsNull;
             PhoneNumber = userInfo.PhoneNumber;
             WeixinName = userInfo.WechatName;
             CreateTime = userInfo.CreateTime;
@@ -584,7 +584,7 @@ namespace IxtaVan.AccountCenter.ViewModels
             UID = result.UID;
             AvatarUri = result.Avatar;
             IsMember = result.IsMember;
-            HasPassword = result.PasswordIsNull;
+            PasswordIsNull = result.PasswordIsNull;
             PhoneNumber = result.PhoneNumber;
             WeixinName = result.WechatName;
             CreateTime = result.CreateTime;
