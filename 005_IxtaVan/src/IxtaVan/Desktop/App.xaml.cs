@@ -106,7 +106,7 @@ namespace IxtaVan.Desktop
             if (!Core.Initializer.IsVSTOProject)
             {
                 // A listener already on this port means another copy is running.
-                noMultiInstance = !PortInUse(12479);
+                noMultiInstance = !PortInUse(IPC.Common.LoopbackPort);
                 if (noMultiInstance)
                 {
                     IPC.Listener.OnMessageReceived += Listener_OnMessageReceived;
