@@ -71,7 +71,7 @@ namespace IxtaVan.AccountCenter.Helpers
             else
             {
                 var uiresponse = BaseResponseDtoHelper.CreateLoginUserEventArgs(resultResponse);
-                uiresponse.Raise("LoginViewqe15yrqw1rf");
+                uiresponse.Raise(Utils.ViewDefines.LoginView);
                 return false;
             }
         }
@@ -84,7 +84,7 @@ namespace IxtaVan.AccountCenter.Helpers
                 Content = message,
                 Title = "消息",
             };
-            loginUserEventArgs.Raise("LoginViewqe15yrqw1rf");
+            loginUserEventArgs.Raise(Utils.ViewDefines.LoginView);
         }
     }
 }

@@ -68,7 +68,7 @@ namespace IxtaVan.AccountCenter.Helpers
                     eventArgs.Content = $"打开用户信息面板出现了错误 {response.Message}";
                     eventArgs.Title = "打开遇到了错误";
                     eventArgs.Type = AccountInfoEventArgs.ArgType.Error;
-                    eventArgs.Raise("LoginViewqe15yrqw1rf");
+                    eventArgs.Raise(Utils.ViewDefines.LoginView);
                 }
             }
            );

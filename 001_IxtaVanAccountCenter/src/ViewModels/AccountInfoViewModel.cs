@@ -479,7 +479,7 @@ namespace IxtaVan.AccountCenter.ViewModels
             // The logout notice goes out on the bus before the close request is raised, so
             // listeners learn of the logout before this page's window is asked to close.
             ServiceLocator.GetEventBus().Send("logout", "xmlribbon");
-            ae.Raise("AccountInfoqefdzasgxzb");
+            ae.Raise(Utils.ViewDefines.AccountInfoView);
         }
 
         /// <summary>
@@ -492,7 +492,7 @@ namespace IxtaVan.AccountCenter.ViewModels
             ev.Content = msg;
             ev.Title = "信息";
             ev.Type = AccountInfoEventArgs.ArgType.Info;
-            ev.Raise("AccountInfoqefdzasgxzb");
+            ev.Raise(Utils.ViewDefines.AccountInfoView);
         }
 
         private void ShowError(string err)
@@ -501,7 +501,7 @@ namespace IxtaVan.AccountCenter.ViewModels
             ev.Content = err;
             ev.Title = "错误";
             ev.Type = AccountInfoEventArgs.ArgType.Error;
-            ev.Raise("AccountInfoqefdzasgxzb");
+            ev.Raise(Utils.ViewDefines.AccountInfoView);
         }
 
         /// <summary>

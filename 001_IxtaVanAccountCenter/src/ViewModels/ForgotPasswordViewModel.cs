@@ -54,7 +54,7 @@ public class ForgotPasswordViewModel : ObservableObject
             Content = message,
             Title = "消息"
         };
-        args.Raise("LoginViewqe15yrqw1rf");
+        args.Raise(Utils.ViewDefines.LoginView);
     }
 
 

@@ -55,7 +55,7 @@ public class ForgotPasswordViewModel2 : ObservableObject
             Content = message,
             Title = "消息"
         };
-        args.Raise("LoginViewqe15yrqw1rf");
+        args.Raise(Utils.ViewDefines.LoginView);
     }
 
 

@@ -232,7 +232,7 @@ namespace IxtaVan.AccountCenter.ViewModels
                     Content = $"pack://application:,,,/IxtaVan.AccountCenter;component/Views/Login/AfterWeixinScanView.xaml",
                     Type = LoginUserEventArgs.ArgType.Nav
                 };
-                navArgs.Raise("LoginViewqe15yrqw1rf");
+                navArgs.Raise(Utils.ViewDefines.LoginView);
 
                 cancelStopSign = true;
             }
@@ -384,7 +384,7 @@ namespace IxtaVan.AccountCenter.ViewModels
                 Type = LoginUserEventArgs.ArgType.CloseWindow,
 
             };
-            navArgs.Raise("LoginViewqe15yrqw1rf");
+            navArgs.Raise(Utils.ViewDefines.LoginView);
         }
 
         /// <summary>
@@ -455,7 +455,7 @@ namespace IxtaVan.AccountCenter.ViewModels
             if (!smsResult.Success)
             {
                 _loginLastSendSmsDate = default;
-                BaseResponseDtoHelper.CreateLoginUserEventArgs(smsResult).Raise("LoginViewqe15yrqw1rf");
+                BaseResponseDtoHelper.CreateLoginUserEventArgs(smsResult).Raise(Utils.ViewDefines.LoginView);
                 return;
             }
 
@@ -479,7 +479,7 @@ namespace IxtaVan.AccountCenter.ViewModels
             if (!smsResult.Success)
             {
                 _registerLastSendSmsDate = default;
-                BaseResponseDtoHelper.CreateLoginUserEventArgs(smsResult).Raise("LoginViewqe15yrqw1rf");
+                BaseResponseDtoHelper.CreateLoginUserEventArgs(smsResult).Raise(Utils.ViewDefines.LoginView);
                 return;
             }
 
@@ -524,7 +524,7 @@ namespace IxtaVan.AccountCenter.ViewModels
             var qrCodeResult = await API.GetLoginQrCode(null);
             if (!qrCodeResult.Success)
             {
-                BaseResponseDtoHelper.CreateLoginUserEventArgs(qrCodeResult).Raise("LoginViewqe15yrqw1rf");
+                BaseResponseDtoHelper.CreateLoginUserEventArgs(qrCodeResult).Raise(Utils.ViewDefines.LoginView);
                 return;
             }
 

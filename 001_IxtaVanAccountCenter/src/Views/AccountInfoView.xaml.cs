@@ -48,7 +48,7 @@ public partial class AccountInfoView : UserControl, IRecipient<AccountInfoEventA
 		base.Loaded -= OnLoaded;
 		Window window = Window.GetWindow(this);
 		window.Closed += OnWindowClosed;
-		ServiceLocator.GetEventBus().Register<AccountInfoEventArgs>(this, "AccountInfoqefdzasgxzb");
+		ServiceLocator.GetEventBus().Register<AccountInfoEventArgs>(this, Utils.ViewDefines.AccountInfoView);
 	}
 
 	private void OnWindowClosed(object sender, EventArgs e)
@@ -56,7 +56,7 @@ public partial class AccountInfoView : UserControl, IRecipient<AccountInfoEventA
 		if (sender is Window window)
 		{
 			window.Closed -= OnWindowClosed;
-			ServiceLocator.GetEventBus().Remove<AccountInfoEventArgs>(this, "AccountInfoqefdzasgxzb");
+			ServiceLocator.GetEventBus().Remove<AccountInfoEventArgs>(this, Utils.ViewDefines.AccountInfoView);
 			if (accountInfoViewModel != null)
 			{
 				accountInfoViewModel.Dispose();

@@ -54,7 +54,7 @@ public partial class LoginView : UserControl, IRecipient<LoginUserEventArgs>
 		base.Loaded -= OnLoaded;
 		Window window = Window.GetWindow(this);
 		window.Closed += OnWindowClosed;
-		ServiceLocator.GetEventBus().Register<LoginUserEventArgs>(this, "LoginViewqe15yrqw1rf");
+		ServiceLocator.GetEventBus().Register<LoginUserEventArgs>(this, Utils.ViewDefines.LoginView);
 	}
 
 	private void OnWindowClosed(object sender, EventArgs e)
@@ -62,7 +62,7 @@ public partial class LoginView : UserControl, IRecipient<LoginUserEventArgs>
 		if (sender is Window window)
 		{
 			window.Closed -= OnWindowClosed;
-			ServiceLocator.GetEventBus().Remove<LoginUserEventArgs>(this, "LoginViewqe15yrqw1rf");
+			ServiceLocator.GetEventBus().Remove<LoginUserEventArgs>(this, Utils.ViewDefines.LoginView);
 			if (loginViewModel != null)
 			{
 				loginViewModel.StopAll();

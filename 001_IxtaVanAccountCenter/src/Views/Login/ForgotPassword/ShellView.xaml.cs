@@ -36,7 +36,7 @@ public partial class ShellView : UserControl, IRecipient<LoginUserEventArgs>
         var window = Window.GetWindow(this);
         window.Closed += OnClosed;
 
-        ServiceLocator.GetEventBus().Register<LoginUserEventArgs>(this, "LoginViewqe15yrqw1rf");
+        ServiceLocator.GetEventBus().Register<LoginUserEventArgs>(this, Utils.ViewDefines.LoginView);
 
         // The view-model subscription is made only if the DataContext is already a
         // ForgotPasswordViewModel2 when the control loads.
@@ -62,7 +62,7 @@ public partial class ShellView : UserControl, IRecipient<LoginUserEventArgs>
 
         // Uses the same token as the registration in OnLoaded, so it removes exactly that
         // subscription.
-        ServiceLocator.GetEventBus().Remove<LoginUserEventArgs>(this, "LoginViewqe15yrqw1rf");
+        ServiceLocator.GetEventBus().Remove<LoginUserEventArgs>(this, Utils.ViewDefines.LoginView);
 
         if (DataContext is ForgotPasswordViewModel2 vm)
         {
