@@ -580,26 +580,20 @@ namespace Dorlatra.CyteLor.API
 
                 var filePath = vo.FilePath;
                 var fileName = Path.GetFileName(filePath);
-                var fileBytes = File.OpenRead(filePath);
-                try
-                {
-                    var token = vo.Token;
-                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                    var content = new MultipartFormDataContent
-                    {
-                        { new StreamContent(fileBytes), "file", fileName }
-                    };
+                using var fileBytes = File.OpenRead(filePath);
 
-                    request.Content = content;
-
-                    var response = await _httpClient.SendAsync(request);
-                    response.EnsureSuccessStatusCode();
-                    return (await response.Content.ReadAsStringAsync()).ToPojo<UploadSoftwarePackageResponseDto>();
-                }
-                finally
+                var token = vo.Token;
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                var content = new MultipartFormDataContent
                 {
-                    fileBytes.Close();
-                }
+                    { new StreamContent(fileBytes), "file", fileName }
+                };
+
+                request.Content = content;
+
+                var response = await _httpClient.SendAsync(request);
+                response.EnsureSuccessStatusCode();
+                return (await response.Content.ReadAsStringAsync()).ToPojo<UploadSoftwarePackageResponseDto>();
             }
             catch (Exception e)
             {
@@ -765,26 +759,20 @@ namespace Dorlatra.CyteLor.API
 
                 var filePath = vo.FilePath;
                 var fileName = Path.GetFileName(filePath);
-                var fileBytes = File.OpenRead(filePath);
-                try
-                {
-                    var token = vo.Token;
-                    request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
-                    var content = new MultipartFormDataContent
-                    {
-                        { new StreamContent(fileBytes), "file", fileName }
-                    };
+                using var fileBytes = File.OpenRead(filePath);
 
-                    request.Content = content;
-
-                    var response = await _httpClient.SendAsync(request);
-                    response.EnsureSuccessStatusCode();
-                    return (await response.Content.ReadAsStringAsync()).ToPojo<UploadResponseDto>();
-                }
-                finally
+                var token = vo.Token;
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", token);
+                var content = new MultipartFormDataContent
                 {
-                    fileBytes.Close();
-                }
+                    { new StreamContent(fileBytes), "file", fileName }
+                };
+
+                request.Content = content;
+
+                var response = await _httpClient.SendAsync(request);
+                response.EnsureSuccessStatusCode();
+                return (await response.Content.ReadAsStringAsync()).ToPojo<UploadResponseDto>();
             }
             catch (Exception e)
             {
