@@ -9,17 +9,11 @@ namespace Dorlatra.CyteLor.Helpers
 {
     public static class FileDownloadHelper
     {
-        private static Lazy<WebClient> _webClient = new Lazy<WebClient>(() =>
-        {
-            ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            return new WebClient();
-        });
         private static Lazy<HttpClient> _httpClient = new Lazy<HttpClient>(() =>
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
             return new HttpClient();
         });
-        private static WebClient WebClient => _webClient.Value;
         private static HttpClient HttpClient => _httpClient.Value;
 
         public static void Download(Uri uri, string localPath, DownloadProgressChangedEventHandler downloadEvents)

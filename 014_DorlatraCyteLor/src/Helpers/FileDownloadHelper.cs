@@ -8,13 +8,6 @@ namespace Dorlatra.CyteLor.Helpers
 {
     public static class FileDownloadHelper
     {
-        private static readonly Lazy<WebClient> _client =
-            new Lazy<WebClient>(() =>
-            {
-                ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-                return new WebClient();
-            });
-
         //This is your http client handle it as a signleton
         private static readonly Lazy<HttpClient> _httpClient =
             new Lazy<HttpClient>(() => {
