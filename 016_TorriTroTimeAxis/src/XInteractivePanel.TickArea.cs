@@ -717,11 +717,10 @@ namespace TorriTro.TimeAxis
 
         public void SelectAll()
         {
-            // Stores the UIDs of all top-level nodes directly, so group children are not listed
-            // individually. This bypasses the filtering, the unity classification and
-            // OnEffectRangeSelectionChanged. Because the layer is cleared and no frames are built,
-            // the frame arrange pass finds mismatched counts and draws nothing for this range.
-            _effectRange = SelectAllCore(_sequence);
+            // Selects the UIDs of all top-level nodes, so group children are not listed
+            // individually. They go through EffectRange, which filters and classifies them,
+            // builds one frame each and raises OnEffectRangeSelectionChanged.
+            EffectRange = SelectAllCore(_sequence);
             InvalidateArrange();
         }
         private int[] SelectAllCore(XSequence sequence)
