@@ -865,10 +865,21 @@ namespace TorriTro.TimeAxis
 
         private void SelectedMainPositionRightMove(double delta)
         {
-            // No cap is applied on this path, so both ends keep moving later by the full delta.
+            // Uses the same Duration cap as the downward move, with the time step taken from the
+            // horizontal delta.
             var deltaTime = SelectedGetFromHorizontalDelta(delta);
-            SelectedEndPoint += deltaTime;
-            SelectedStartPoint += deltaTime;
+            var max = Duration;
+            if (SelectedEndPoint + deltaTime > max)
+            {
+                var selectedDuration = SelectedEndPoint - SelectedStartPoint;
+                SelectedStartPoint = max - selectedDuration;
+                SelectedEndPoint = max;
+            }
+            else
+            {
+                SelectedEndPoint += deltaTime;
+                SelectedStartPoint += deltaTime;
+            }
         }
         private void SelectedMainPositionUpMove(double delta)
         {
