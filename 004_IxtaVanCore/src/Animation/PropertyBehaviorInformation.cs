@@ -43,8 +43,8 @@ namespace IxtaVan.Core.Animation
 
         public PropertyBehaviorInformation(PropertyBehaviorInformation information)
         {
-            // Fills this new instance by running the source's CopyTo onto it, so the source's
-            // KeyPoints must not be null or the loop there throws.
+            // Fills this new instance by running the source's CopyTo onto it; a source without
+            // key points gives a copy with an empty list, which previews the same way.
             information.CopyTo(this);
         }
 
@@ -61,7 +61,7 @@ namespace IxtaVan.Core.Animation
                 ((PropertyBehaviorInformation)dst).To = this.To;
 
                 ((PropertyBehaviorInformation)dst).KeyPoints = new List<KeyPointInformation>();
-                foreach (KeyPointInformation point in this.KeyPoints)
+                foreach (KeyPointInformation point in this.KeyPoints ?? new List<KeyPointInformation>())
                 {
                     ((PropertyBehaviorInformation)dst).KeyPoints.Add(new KeyPointInformation(point));
                 }
@@ -81,6 +81,7 @@ namespace IxtaVan.Core.Animation
         }
         private void ReverseKeyPoints()
         {
+            if (this.KeyPoints == null) return;
             foreach (var k in this.KeyPoints)
             {
                 k.Time = 1.0d - k.Time;
@@ -158,14 +159,14 @@ namespace IxtaVan.Core.Animation
                 return 0;
             }
 
-            // Takes the first point, among all but the last, whose Time is at or past sec, and if
-            // there is none, index 0 stays selected.
-            for (int i = 0; i < this.KeyPoints.Count - 1; i++)
+            // Takes the last point whose Time is at or before sec, so the segment from it to the
+            // next point holds sec; past the last point's Time the last point is taken, and before
+            // the first point's Time index 0 stays selected.
+            for (int i = 0; i < this.KeyPoints.Count; i++)
             {
-                if (this.KeyPoints[i].Time >= sec)
+                if (this.KeyPoints[i].Time <= sec)
                 {
                     selectKeyPoint = i;
-                    break;
                 }
             }
             KeyPointInformation selectedKeyPoint = this.KeyPoints[selectKeyPoint];
@@ -176,7 +177,7 @@ namespace IxtaVan.Core.Animation
                 Lorroro.Expression.MetaNode startMetaNode;
                 double startCalculatedValue;
                 int startErrorCode;
-                FormulaBuilder.CalculateExpression((string)selectedKeyPoint.Value, 0.0d,
+                FormulaBuilder.CalculateExpression(selectedKeyPoint.Value.ToString(), 0.0d,
                     FunctionCatalog.DefaultFunctions, SystemConstCatalog.DefaultSystemConsts, out startTokenList, out startMetaNode, out startCalculatedValue, out startErrorCode);
                 if (startErrorCode != -1)
                 {
@@ -200,8 +201,8 @@ namespace IxtaVan.Core.Animation
             else
             {
                 // Evaluates this point's Value and the next point's Value as expressions,
-                // interpolates between them with the overall progress sec, then feeds that number
-                // into this point's Formula as its input.
+                // interpolates between them with the progress of sec within this segment, then
+                // feeds that number into this point's Formula as its input.
                 string formula = selectedKeyPoint.Formula;
                 string startString = selectedKeyPoint.Value.ToString();
                 string endString = this.KeyPoints[selectKeyPoint + 1].Value.ToString();
@@ -231,9 +232,10 @@ namespace IxtaVan.Core.Animation
                     return 0.0d;
                 }
                 
-                // Example: values 0 and 1 at sec 0.25 give 0.25, which the formula below then
-                // transforms.
-                double result = (endCalculatedValue - startCalculatedValue) * sec + startCalculatedValue;
+                // Example: values 0 and 1 at times 0 and 0.5, at sec 0.125, give 0.25, which the
+                // formula below then transforms.
+                double segmentProgress = (sec - selectedKeyPoint.Time) / (this.KeyPoints[selectKeyPoint + 1].Time - selectedKeyPoint.Time);
+                double result = (endCalculatedValue - startCalculatedValue) * segmentProgress + startCalculatedValue;
 
                 List<Lorroro.Expression.MetaNode> tokenList;
                 Lorroro.Expression.MetaNode metaNode;
@@ -253,8 +255,8 @@ namespace IxtaVan.Core.Animation
         private void ToPreviewSetObjectStateValue(ObjectState objectState, dynamic value)
         {
             // Position and size values are fractions of the canvas, so X 0.25 on an 800-wide
-            // canvas becomes 200. Opacity, rotation and visibility are assigned unscaled, and
-            // other properties leave the state unchanged.
+            // canvas becomes 200. Opacity and rotation are assigned unscaled, any non-zero value
+            // makes the shape visible, and other properties leave the state unchanged.
             switch ((MsoAnimProperty)this.Property)
             {
                 case MsoAnimProperty.msoAnimX:
@@ -276,7 +278,7 @@ namespace IxtaVan.Core.Animation
                     objectState.Rotation = value;
                     break;
                 case MsoAnimProperty.msoAnimVisibility:
-                    objectState.Visibility = value;
+                    objectState.Visibility = value != 0;
                     break;
             }
         }

@@ -303,7 +303,7 @@ namespace IxtaVan.Core.SVG
 
         public override string ToString()
         {
-            return FormattableString.Invariant($"C {string.Join(" ", Handles.Select(h => h.ToString(CultureInfo.InvariantCulture)))} {this.X} {this.Y}");
+            return FormattableString.Invariant($"c {string.Join(" ", Handles.Select(h => h.ToString(CultureInfo.InvariantCulture)))} {this.X} {this.Y}");
         }
     }
 

@@ -1,5 +1,6 @@
 /*
- * Both helpers return sqrt((1 - v) / 2) as a float. For cosA = 0, GetSinHalfOfA gives about 0.707.
+ * Both helpers take cos A and return a float: sin(A/2) = sqrt((1 - cosA) / 2) and
+ * cos(A/2) = sqrt((1 + cosA) / 2). For cosA = 0, GetSinHalfOfA gives about 0.707.
  */
 using System.Numerics;
 
@@ -12,9 +13,9 @@ namespace IxtaVan.Core.SVG
             return (float)System.Math.Sqrt((1 - cosA) / 2);
         }
 
-        public static float GetCosHalfOfA(float sinA)
+        public static float GetCosHalfOfA(float cosA)
         {
-            return (float)System.Math.Sqrt((1 - sinA) / 2);
+            return (float)System.Math.Sqrt((1 + cosA) / 2);
         }
     }
 }

@@ -84,6 +84,32 @@ namespace IxtaVan.Tests.Core
         }
 
         [Fact]
+        public void KeyPointPreviewFollowsTheSegmentHoldingTheTime()
+        {
+            var fade = new PropertyBehaviorInformation
+            {
+                Property = (int)MsoAnimProperty.msoAnimOpacity,
+                KeyPoints = new() { new(0, "0", "$"), new(0.3, "1", "$"), new(1, "0", "$") },
+            };
+            fade.Timing.Duration = 1;
+            var state = new ObjectState();
+
+            fade.ToPreview(state, 0.2f);
+            Assert.Equal(2 / 3.0, state.Opacity, 3);
+            fade.ToPreview(state, 0.65f);
+            Assert.Equal(0.5, state.Opacity, 3);
+            fade.ToPreview(state, 2f);
+            Assert.Equal(0, state.Opacity, 3);
+
+            // Without key points the behaviour still copies, and visibility takes a number.
+            var show = new PropertyBehaviorInformation { Property = (int)MsoAnimProperty.msoAnimVisibility, From = 0.0, To = 1.0 };
+            show.Timing.Duration = 1;
+            var copy = Assert.IsType<PropertyBehaviorInformation>(show.Clone());
+            copy.ToPreview(state, 1f);
+            Assert.True(state.Visibility);
+        }
+
+        [Fact]
         public void XmlRoundTripKeepsTheModel()
         {
             var group = IxtaVan.Core.Animation.EffectInformation.Record(new[] { RecordedEffect(), RecordedEffect() });

@@ -1,6 +1,7 @@
 using IxtaVan.Core.Helper;
 using Lorroro.Expression;
 using System.Collections.Generic;
+using System.Globalization;
 using Xunit;
 
 namespace IxtaVan.Tests.Core
@@ -46,12 +47,30 @@ namespace IxtaVan.Tests.Core
         [InlineData("#unknown+1", 0)]
         [InlineData("2 3", 1)]
         [InlineData("1.2.3", 0)]
+        [InlineData("１+1", 0)]
+        [InlineData("1+#", 2)]
         public void ReportsWhereAMalformedFormulaFails(string formula, int position)
         {
             Assert.False(formula.CheckExpressionValidation(out int errPos));
             Assert.Equal(position, errPos);
             Assert.False(formula.TryCalculate(out double value));
             Assert.Equal(0, value);
+        }
+
+        [Fact]
+        public void ReadsDecimalsWithADotUnderACommaCulture()
+        {
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.True("2.5*2".TryCalculate(out double value));
+                Assert.Equal(5, value);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

@@ -15,6 +15,14 @@ namespace IxtaVan.Tests.Core
                 n => { Assert.IsType<SVGLNode>(n); Assert.Equal(3, n.X); Assert.Equal(4, n.Y); },
                 n => { Assert.IsType<SVGLNode>(n); Assert.Equal(6, n.X); Assert.Equal(0.8f, n.Y); },
                 n => { Assert.IsType<SVGZNode>(n); Assert.Equal(10, n.X); Assert.Equal(-5, n.Y); });
+            Assert.Equal("c 1 2 3 4 5 6", SVGPathAnalyzer.PrasePath("M 0 0 c 1 2 3 4 5 6")[1].ToString());
+        }
+
+        [Fact]
+        public void HalfAngleCosineOfAZeroAngleIsOne()
+        {
+            Assert.Equal(1, VectorHelper.GetCosHalfOfA(1), 5);
+            Assert.Equal(0.7071, VectorHelper.GetSinHalfOfA(0), 4);
         }
 
         [Fact]

@@ -9,6 +9,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text;
 
 namespace Lorroro.Expression
@@ -259,10 +260,9 @@ namespace Lorroro.Expression
 
         private static MetaNode StartFromSystemConstSign(string exp, int index, int length, out int pos)
         {
-            // The caller passes the index just after '#'. Starting at index + 1 therefore takes
-            // that first character without the letter/digit/underscore test that the later
-            // characters get.
-            pos = index + 1;//跳过#开始位置
+            // The caller passes the index just after '#', so every character of the name gets
+            // the letter/digit/underscore test, and a '#' with no name gives an empty one.
+            pos = index;//跳过#开始位置
 
             while (pos < length)
             {
@@ -434,8 +434,9 @@ namespace Lorroro.Expression
             char ch = exp[index];//不会出现字符串结束符情况
 
             // Dispatches on the first character. The scanner it calls sets pos to just past the
-            // token it read, which is how the caller moves forward.
-            if (char.IsNumber(ch))
+            // token it read, which is how the caller moves forward. Only ASCII digits start a
+            // number, as they are all StartFromNumber takes; other digits become Error tokens.
+            if (ch <= '9' && ch >= '0')
                 return StartFromNumber(exp, index, length, out pos);
             else if (char.IsLetter(ch))
                 return StartFromAlpha(exp, index, length, out pos);
@@ -1055,7 +1056,7 @@ namespace Lorroro.Expression
                 // StartFromNumber has already turned a full-width dot into '.'.
                 if (node.Type == MetaNodeType.ValueNum)
                 {
-                    return double.Parse(node.Value);
+                    return double.Parse(node.Value, CultureInfo.InvariantCulture);
                 }
                 else if (node.Type == MetaNodeType.ValueVar)
                 {
