@@ -359,15 +359,15 @@ namespace Dorlatra.CyteLor.API
 
         public static async Task<ModifyAvatarResponseDto> ModifyAvatar(ModifyAvatarRequestVo vo)
         {
-            // Profile changes such as the avatar, password and user name all go through GetAsync,
-            // not PostAsync.
+            // Profile changes such as the avatar and user name go through GetAsync, not
+            // PostAsync; the password change below is posted, so the passwords stay out of the URL.
             var result = await Client.GetAsync<ModifyAvatarResponseDto>("api/user/modifyAvatar", vo);
             return result;
         }
 
         public static async Task<ModifyPasswordRequestDto> ModifyPassword(ModifyPasswordRequestVo vo)
         {
-            var result = await Client.GetAsync<ModifyPasswordRequestDto>("api/user/modifyPassword", vo);
+            var result = await Client.PostAsync<ModifyPasswordRequestDto>("api/user/modifyPassword", vo);
             return result;
         }
 
@@ -485,9 +485,9 @@ namespace Dorlatra.CyteLor.API
 
         public static async Task<LoginResponseDto> Login(LoginRequestVo vo)
         {
-            // Password login uses GetAsync, while the phone-number variant is PhoneNumberLogin
-            // above.
-            var result = await Client.GetAsync<LoginResponseDto>("api/user/login", vo);
+            // Password login uses PostAsync, so the password stays out of the URL, while the
+            // phone-number variant is PhoneNumberLogin above.
+            var result = await Client.PostAsync<LoginResponseDto>("api/user/login", vo);
             return result;
         }
         

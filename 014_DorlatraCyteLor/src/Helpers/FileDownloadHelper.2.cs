@@ -51,10 +51,9 @@ namespace Dorlatra.CyteLor.Helpers
         public static void DownloadUnsafe(Uri uri, string localPath)
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
-            var httpUri = new Uri(uri.OriginalString.Replace("https://", "http://"));
             using (var webClient = new WebClient())
             {
-                webClient.DownloadFile(httpUri, localPath);
+                webClient.DownloadFile(uri, localPath);
             }
         }
         public static void DownloadClassic(Uri uri, string localPath)

@@ -57,7 +57,7 @@ namespace Dorlatra.CyteLor.Helpers
         }
 
         /// <summary>
-        /// 可尝试绕过异常
+        /// 按原地址下载，https 不降为 http
         /// </summary>
         /// <param name="uri"></param>
         /// <param name="localPath"></param>
@@ -65,11 +65,9 @@ namespace Dorlatra.CyteLor.Helpers
         {
             ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
 
-            var newUri =new Uri(uri.OriginalString.Replace("https://", "http://"));
-
             using (var client = new WebClient())
             {
-                client.DownloadFile(newUri, localPath);
+                client.DownloadFile(uri, localPath);
             }
         }
 

@@ -1,6 +1,10 @@
+using System;
+using System.IO;
+using System.Net;
 using System.Threading.Tasks;
 using Dorlatra.CyteLor.API;
 using Dorlatra.CyteLor.Common;
+using Dorlatra.CyteLor.Helpers;
 using Dorlatra.CyteLor.Vo.Pay;
 using Dorlatra.CyteLor.Vo.User;
 using Xunit;
@@ -28,6 +32,14 @@ namespace IxtaVan.Tests.Pay
             // A code is good once.
             var again = await API.PhoneNumberLogin(new PhoneNumberLoginRequestVo(phone, StandInHost.SmsCode(phone, "login"), "test"));
             Assert.Equal(ResultCode.SMSCODE_EXPIRE, again.Code);
+        }
+
+        [Fact]
+        public void DownloadKeepsASecureAddressSecure()
+        {
+            // The stand-in speaks plain HTTP only, so the https address must fail, not be fetched over http.
+            var secure = new Uri(StandInHost.Server.BaseAddress.Replace("http://", "https://") + "files/avatar.png");
+            Assert.ThrowsAny<WebException>(() => FileDownloadHelper.DownloadUnsafe(secure, Path.GetTempFileName()));
         }
 
         [Fact]
