@@ -38,7 +38,7 @@ namespace Account
         /// </summary>
         public async Task<RegisterResult> RegisterAsync(RegisterRequest registerVo)
         {
-            var res = await ApiClient.PostAsync<RegisterRequest, RegisterResult>("user/login", registerVo);
+            var res = await ApiClient.PostAsync<RegisterRequest, RegisterResult>("user/register", registerVo);
             return res;
         }
     }

@@ -180,11 +180,11 @@ namespace IxtaVan.Theme.Controls.SpinControl
 		/// <param name="value"></param>
 		protected void SetDataFromDataContext(double value)
 		{
-			// Listeners get the value before clamping: with MinValue 0 and MaxValue 10, a value of
-			// 12 raises 12 but stores 10.
-			RaiseValueChanged(value);
-
+			// Listeners get the clamped value that is stored: with MinValue 0 and MaxValue 10, a
+			// value of 12 raises and stores 10.
 			value = Math.Max(MinValue, Math.Min(value, MaxValue));
+
+			RaiseValueChanged(value);
 
 			if (!IsUseBind)
 			{

@@ -136,6 +136,8 @@ public partial class ScreenSettingDataContext : ObservableObject
     {
         if (sender is not SingleScreenViewModel model) return;
         if (e.PropertyName != nameof(SingleScreenViewModel.IsPrimaryScreen)) return;
+        // A screen cleared because another one became primary keeps that one's DPI.
+        if (!model.IsPrimaryScreen && SingleScreens.Any(s => s.IsPrimaryScreen)) return;
 
         // Dividing by 100 turns the percent value back into a raw scale, for example 125 becomes
         // 1.25.
@@ -154,7 +156,7 @@ public partial class ScreenSettingDataContext : ObservableObject
 
 
         // Every screen gets the same PrimaryDPI. Each other screen is then cleared, and a screen
-        // that was primary raises the handler again through its false branch.
+        // that was primary raises the handler again, which returns at the check above.
         foreach (var item in SingleScreens)
         {
             item.screen.PrimaryDPI = dpi;
