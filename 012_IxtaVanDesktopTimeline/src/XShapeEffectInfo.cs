@@ -1,12 +1,14 @@
 /*
  * Saves timeline markers on a slide as two tag values and reads them back. SaveTag writes all
- * ticks joined by commas and all contents joined by semicolons. GetTag splits both strings and
- * pairs the parts by position, so the i-th tick belongs with the i-th content.
+ * ticks joined by commas and all contents joined by semicolons, with a backslash before each
+ * semicolon or backslash inside a content. GetTag splits both strings and pairs the parts by
+ * position, so the i-th tick belongs with the i-th content.
  */
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace IxtaVan.Desktop.Timeline
 {
@@ -36,7 +38,7 @@ namespace IxtaVan.Desktop.Timeline
         public static void SaveTag(Microsoft.Office.Interop.PowerPoint.Slide slide, IEnumerable<Tag> tags)
         {
             slide.Tags.Add(TagTick, string.Join(",", tags.Select(t => t.Tick.ToString(CultureInfo.InvariantCulture))));
-            slide.Tags.Add(TagContent, string.Join(";", tags.Select(t => t.Content)));
+            slide.Tags.Add(TagContent, string.Join(";", tags.Select(t => t.Content?.Replace("\\", "\\\\").Replace(";", "\\;"))));
         }
 
         /// <summary>
@@ -45,7 +47,7 @@ namespace IxtaVan.Desktop.Timeline
         public static IEnumerable<Tag> GetTag(Microsoft.Office.Interop.PowerPoint.Slide slide)
         {
             string[] ticks = slide.Tags[TagTick].Split(',');
-            string[] contents = slide.Tags[TagContent].Split(';');
+            string[] contents = Regex.Split(slide.Tags[TagContent], @"(?<=(?<!\\)(?:\\\\)*);").Select(c => Regex.Replace(c, @"\\([\\;])", "$1")).ToArray();
             List<Tag> tags = new List<Tag>();
 
             // A single blank part in either list makes the result empty rather than partial.

@@ -197,11 +197,11 @@ namespace IxtaVan.Tests.Timeline
             var slide = OfficeFake.Create<Slide>(new { Tags = tags });
             Assert.Empty(TagResolver.GetTag(slide));
 
-            TagResolver.SaveTag(slide, new[] { new Tag { Tick = 1.5, Content = "intro" }, new Tag { Tick = 4, Content = "end" } });
+            TagResolver.SaveTag(slide, new[] { new Tag { Tick = 1.5, Content = @"intro; c:\" }, new Tag { Tick = 4, Content = "end" } });
 
             var markers = TagResolver.GetTag(slide).ToList();
             Assert.Equal(new[] { 1.5, 4 }, markers.Select(m => m.Tick));
-            Assert.Equal(new[] { "intro", "end" }, markers.Select(m => m.Content));
+            Assert.Equal(new[] { @"intro; c:\", "end" }, markers.Select(m => m.Content));
         }
 
         [Fact]
