@@ -519,7 +519,7 @@ namespace TorriTro.TimeAxis
 
         /// <summary>
         /// Maps the click X to a time in the visible window: time = StartPoint + X /
-        /// DesiredSize.Width × (EndPoint − StartPoint). For a window of 10 s to 30 s, a width of
+        /// ActualWidth × (EndPoint − StartPoint). For a window of 10 s to 30 s, a width of
         /// 400 and X = 100, this gives 10 + 0.25 × 20 = 15 s.
         /// </summary>
         private void _spacePanelBorder_MouseLeftButtonDown(object sender, MouseButtonEventArgs e)
@@ -531,9 +531,8 @@ namespace TorriTro.TimeAxis
             // scrubbing continues until the button is released.
             border.CaptureMouse();
             var point = e.GetPosition(sender as Border);
-            // Width comes from DesiredSize, not the arranged size. MeasureOverride reports a width
-            // of 10 when given an infinite width constraint.
-            var viewWidth = DesiredSize.Width;
+            // Width is the arranged width, the one ArrangeOverride lays the axis out over.
+            var viewWidth = ActualWidth;
             var totalDuration = EndPoint - StartPoint;
             var percent = point.X / viewWidth;
             CurrentTime = StartPoint + TimeSpan.FromSeconds((percent) * totalDuration.TotalSeconds);
@@ -558,7 +557,7 @@ namespace TorriTro.TimeAxis
                 return;
             }
             var point = e.GetPosition(sender as Border);
-            var viewWidth = DesiredSize.Width;
+            var viewWidth = ActualWidth;
             var totalDuration = EndPoint - StartPoint;
             var percent = point.X / viewWidth;
            // With StartPoint 0, a 20 s window, a width of 400 and X = −40 outside the strip, the
@@ -1057,9 +1056,9 @@ namespace TorriTro.TimeAxis
 
         private void ObColl_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            // Only Add creates a container, and it takes just NewItems[0], so a notification
-            // carrying several items produces one container. The other actions leave the existing
-            // containers unchanged.
+            // Add creates a container and takes just NewItems[0], so a notification carrying
+            // several items produces one container. Remove drops the containers of the removed
+            // items, Reset drops them all, and Replace and Move leave them unchanged.
             switch (e.Action)
             {
                 case NotifyCollectionChangedAction.Add:
@@ -1081,12 +1080,20 @@ namespace TorriTro.TimeAxis
                     InvalidateProperty(TagItemTemplateProperty);
                     break;
                 case NotifyCollectionChangedAction.Remove:
+                    foreach (var removed in _tagItems.Where(t => e.OldItems.Contains(t.DataContext)).ToList())
+                    {
+                        _tagItems.Remove(removed);
+                        RemoveVisualChild(removed);
+                    }
+                    InvalidateArrange();
                     break;
                 case NotifyCollectionChangedAction.Replace:
                     break;
                 case NotifyCollectionChangedAction.Move:
                     break;
                 case NotifyCollectionChangedAction.Reset:
+                    ClearTags();
+                    InvalidateArrange();
                     break;
                 default:
                     break;
@@ -1103,7 +1110,7 @@ namespace TorriTro.TimeAxis
         }
         /// <summary>
         /// The drag delta itself is ignored. In horizontal layout the time comes from the mouse X
-        /// relative to the whole control, mapped over DesiredSize.Width. For a width of 500, a
+        /// relative to the whole control, mapped over ActualWidth. For a width of 500, a
         /// window of 0 to 50 s and X = 125, the result is 12.5 s. In vertical layout CurrentTime is
         /// left unchanged.
         /// </summary>
@@ -1120,7 +1127,7 @@ namespace TorriTro.TimeAxis
                 // thumbs releases it.
                 control.CaptureMouse(); //只要当前鼠标还按着就捕获，所以这个鼠标可以拖动
                 var point = Mouse.GetPosition(this);
-                var viewWidth = DesiredSize.Width;
+                var viewWidth = ActualWidth;
                 var totalDuration = EndPoint - StartPoint;
                 var percent = point.X / viewWidth; 
                 // No clamp is applied, so a pointer left of the control yields a time before
@@ -1502,8 +1509,7 @@ namespace TorriTro.TimeAxis
             }
             else if (e.Property == TagContainerStyleProperty)
             {
-                // Each container gets the new style, and TagItemTemplate is reapplied with it,
-                // because containers built from TagsSource below do not receive a ContentTemplate.
+                // Each container gets the new style, and TagItemTemplate is reapplied with it.
                 var newStyle = e.NewValue as Style;
                 foreach (var tagItem in _tagItems)
                 {
@@ -1549,7 +1555,8 @@ namespace TorriTro.TimeAxis
                             var tagItem = new TagItem()
                             {
                                 DataContext = item,
-                                Style = TagContainerStyle
+                                Style = TagContainerStyle,
+                                ContentTemplate = TagItemTemplate
                             };
                             tagItem.OnClick += Item_OnClick;
                             tagItem.OnDragDelta += Item_OnDragDelta;

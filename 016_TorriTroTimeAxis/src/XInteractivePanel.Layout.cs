@@ -1107,13 +1107,16 @@ namespace TorriTro.TimeAxis
         }
         /// <summary>
         /// The static Source shows a still frame first. ImageBehavior.SetAnimatedSource then plays
-        /// the GIF's frames on the same Image, so the GIF is laid out with the image path.
+        /// the GIF's frames on the same Image, so the GIF is laid out with the image path. As for a
+        /// still image, a previous video is cleared and collapsed.
         /// </summary>
         public void AddWallpaperGIF(Uri wallpaperUri)
         {
             _wallpaperType = WallpaperType.Image;
 
             this._image.Source = new System.Windows.Media.Imaging.BitmapImage(wallpaperUri);
+            this._mediaElement.Source = null;
+            this._mediaElement.Visibility = Visibility.Collapsed;
             this._image.Visibility = Visibility.Visible;
 
             ImageBehavior.SetAnimatedSource(this._image, new System.Windows.Media.Imaging.BitmapImage(wallpaperUri));
@@ -1121,12 +1124,13 @@ namespace TorriTro.TimeAxis
 
         /// <summary>
         /// Clearing and collapsing the media element keeps a previous video from drawing over or
-        /// under the image.
+        /// under the image, and clearing the animated source stops a previous GIF driving it.
         /// </summary>
         public void AddWallpaperImage(Uri wallpaperUri)
         {
             _wallpaperType = WallpaperType.Image;
 
+            ImageBehavior.SetAnimatedSource(this._image, null);
             this._image.Source = new System.Windows.Media.Imaging.BitmapImage(wallpaperUri);
             this._mediaElement.Source = null;
             this._mediaElement.Visibility = Visibility.Collapsed;
